@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using MongoDB.Bson;
+using Realms;
+
+namespace EvsaVia.OblaDor.Realm
+{
+    /// <summary>
+    /// Realm object for showroom visit data, partitioned by buyer
+    /// </summary>
+    public partial class ShowroomVisit : IRealmObject
+    {
+        [PrimaryKey]
+        [MapTo("_id")]
+        public ObjectId Id { get; set; }
+
+        /// <summary>
+        /// Mapped to "_partition", so the buyer id decides which sync partition holds this visit;
+        /// Required means it can never be null.
+        /// </summary>
+        [Required]
+        [MapTo("_partition")]
+        public string BuyerId { get; set; }
+
+        [MapTo("marketId")]
+        public int MarketId { get; set; }
+
+        [Required]
+        [MapTo("exhibitorCoreBrandId")]
+        public string ExhibitorCoreBrandId { get; set; }
+
+        [MapTo("initialActivityType")]
+        public string InitialActivityType { get; set; } = "manual-checkin";
+
+        /// <summary>
+        /// Defaults to local time when the object is created; an explicitly set value replaces it.
+        /// </summary>
+        [MapTo("timestamp")]
+        public DateTimeOffset Timestamp { get; set; } = DateTimeOffset.Now;
+
+        /// <summary>
+        /// Getter-only lists are managed by Realm; add or remove items, never assign a new list.
+        /// </summary>
+        [MapTo("photos")]
+        public IList<ShowroomPhoto> Photos { get; }
+
+        [MapTo("showroomScans")]
+        public IList<ShowroomScan> ShowroomScans { get; }
+    }
+}

@@ -1,0 +1,25 @@
+using MongoDB.Bson;
+using PropertyChanged;
+using Realms;
+
+namespace EvsaVia.OblaDor.Shared.Realm
+{
+    public partial class AppConfiguration : IRealmObject
+    {
+        /// <summary>
+        /// MapTo names are the stored field names; renaming the C# property leaves data intact,
+        /// changing the string does not.
+        /// </summary>
+        [MapTo("_id"), PrimaryKey, DoNotNotify]
+        public ObjectId Id { get; set; }
+        /// <summary>
+        /// Required makes a null partition invalid for Realm.
+        /// </summary>
+        [MapTo("_partition"), Required, DoNotNotify]
+        public string Partition { get; set; }
+        [MapTo("key"), DoNotNotify]
+        public string Key { get; set; }
+        [MapTo("value"), DoNotNotify]
+        public string Value { get; set; }
+    }
+}

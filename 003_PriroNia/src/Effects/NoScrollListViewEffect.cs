@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+
+namespace PriroNia.Effects
+{
+    /// <summary>
+    /// The group and effect name must match the platform-side registration, or the effect is not
+    /// resolved.
+    /// </summary>
+    public class NoScrollListViewEffect : RoutingEffect
+    {
+        public NoScrollListViewEffect()
+                : base("PriroNiaGroup.NoScrollListViewEffect")
+        {
+        }
+    }
+}

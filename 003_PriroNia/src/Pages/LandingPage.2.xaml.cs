@@ -1,0 +1,77 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.CommunityToolkit.Extensions;
+
+using PriroNia.UI.Utils;
+using PriroNia.UI.Properties;
+
+using Velviza.ProgressIndicators;
+using FreshMvvm;
+using PriroNia.UI.ViewModels;
+
+namespace PriroNia.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LandingPage : BaseContentPage
+    {                
+        #region Constructors
+    	public LandingPage()
+        {
+            Console.WriteLine("creating LandingPage");
+
+            // The page model is resolved and bound before InitializeComponent so XAML bindings
+            // find their context, and so the catch block can still report failures through it.
+            var pageModel = FreshPageModelResolver.ResolvePageModel<LandingPageModel>();
+            pageModel.SetPage(this);
+            BindingContext = pageModel;
+
+            try
+            {
+                InitializeComponent();
+
+                Carousel.ItemTemplate = CreateCarouselItemTemplate();
+                                            
+                NavigationPage.SetTitleView(this, new StackLayout() {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    Children = { new Image() 
+                    { 
+                        Source = "prironia_trans_350x120.png",
+                        HeightRequest = 25,
+                        WidthRequest = 75
+                    } }
+                });
+
+                // The banner is always shown; no condition controls it here.
+                DemoBanner.IsVisible = true;
+                DemoBannerText.Text = "Data is for demonstration purposes only";                 
+            }
+            catch( Exception exc )
+            {
+                // Any setup failure is logged and shown as a login failure instead of propagating
+                // out of the constructor.
+                ExceptionDisplayer.LogError(exc);
+                ErrorMessage = String.Empty;
+                pageModel.DisplayLoginFailure("An unexpected error occurred attempting to login; please contact your System Administrator.");
+            } 
+        }
+    	#endregion                       
+
+        #region Private Methods
+        /// <summary>
+        /// Each carousel item is expected to be a view; binding ContentView.Content to "." makes
+        /// the item itself the displayed content, so items that are not views will not render.
+        /// </summary>
+        private static DataTemplate CreateCarouselItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var itemView = new ContentView();
+                itemView.SetBinding(ContentView.ContentProperty, ".");
+                return itemView;
+            });
+        }
+        #endregion
+   }
+}

@@ -1,0 +1,7 @@
+namespace PriroNia.Common.Interfaces
+{
+    public interface IAppServices
+    {
+        void CloseApplication();
+    }
+}
