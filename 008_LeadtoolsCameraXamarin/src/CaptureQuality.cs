@@ -1,0 +1,11 @@
+namespace Leadtools.Camera.Xamarin
+{
+   public enum CaptureQuality
+   {
+      Low,
+      Medium,
+      High,
+      Custom,
+      Manual
+   }
+}

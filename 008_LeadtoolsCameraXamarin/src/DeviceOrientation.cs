@@ -1,0 +1,10 @@
+namespace Leadtools.Camera.Xamarin
+{
+   public enum DeviceOrientation
+   {
+      Portrait,
+      LandscapeLeft,
+      PortraitUpsideDown,
+      LandscapeRight
+   }
+}

@@ -1,0 +1,4 @@
+namespace Leadtools.Camera.Xamarin
+{
+   public delegate void FocusHandler(FocusEventArgs e);
+}
