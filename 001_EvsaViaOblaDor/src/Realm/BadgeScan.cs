@@ -13,7 +13,6 @@ using System.Collections;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using MongoDB.Bson.Serialization;
-using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization.Attributes;

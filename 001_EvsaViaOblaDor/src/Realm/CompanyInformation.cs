@@ -13,6 +13,7 @@ using Realms.Schema;
 using Realms.Weaving;
 using Realms.Helpers;
 using Realms.Serialization;
+using PropertyChanged;
 using System.Collections;
 using System.Dynamic;
 using System.Xml.Serialization;

@@ -13,27 +13,27 @@ namespace EvsaVia.OblaDor.Realm
         /// </summary>
         [MapTo("_id")]
         [PrimaryKey]
-        public MongoDB.Bson.ObjectId Id { get; set; }
+        public MongoDB.Bson.ObjectId Id { get => Accessor.Id; set => Accessor.Id = value; }
 
         /// <summary>
         /// Market this set of filter categories applies to.
         /// </summary>
         [MapTo("marketId")]
-        public int MarketId { get; set; }
+        public int MarketId { get => Accessor.MarketId; set => Accessor.MarketId = value; }
 
         [MapTo("specialProductServiceOfferings")]
-        public FilterInfo SpecialProductServiceOfferings { get; set; }
+        public FilterInfo SpecialProductServiceOfferings { get => Accessor.SpecialProductServiceOfferings; set => Accessor.SpecialProductServiceOfferings = value; }
 
 
         [MapTo("exhibitorBuyingPreferences")]
-        public FilterInfo ExhibitorBuyingPreferences { get; set; }
+        public FilterInfo ExhibitorBuyingPreferences { get => Accessor.ExhibitorBuyingPreferences; set => Accessor.ExhibitorBuyingPreferences = value; }
 
 
         [MapTo("pricePoints")]
-        public FilterInfo PricePoints { get; set; }
+        public FilterInfo PricePoints { get => Accessor.PricePoints; set => Accessor.PricePoints = value; }
 
         [MapTo("styles")]
-        public FilterInfo Styles { get; set; }
+        public FilterInfo Styles { get => Accessor.Styles; set => Accessor.Styles = value; }
     }
 
 }

@@ -44,7 +44,7 @@ namespace EvsaVia.OblaDor.Realm
             // only inside a parent object.
             var objectSchemaBuilder = new ObjectSchema.Builder("FilterInfo", ObjectSchema.ObjectType.EmbeddedObject);
             objectSchemaBuilder.Add(Property.Primitive("displayName", RealmValueType.String, isPrimaryKey: false, indexType: IndexType.None, isNullable: false, managedName: "DisplayName"));
-            objectSchemaBuilder.Add(Property.PrimitiveList("items", RealmValueType.String, isNullable: false, managedName: "Items"));
+            objectSchemaBuilder.Add(Property.PrimitiveList("items", RealmValueType.String, areElementsNullable: false, managedName: "Items"));
             RealmSchema = objectSchemaBuilder.Build();
             // Registering the serializer in the static constructor ties BSON support to the first
             // use of the type; both the schema and the serializer exist before any instance is

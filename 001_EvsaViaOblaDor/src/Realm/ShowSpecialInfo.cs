@@ -11,15 +11,15 @@ namespace EvsaVia.OblaDor.Realm
         /// string breaks existing data and sync.
         /// </summary>
         [PropertyChanged.DoNotNotify]
-        [MapTo("description")] public string Description { get; set; }
+        [MapTo("description")] public string Description { get => Accessor.Description; set => Accessor.Description = value; }
         /// <summary>
         /// Nullable, so a missing brand stays null rather than zero.
         /// </summary>
         [PropertyChanged.DoNotNotify]
-        [MapTo("velvizaBrandId")] public int? VelvizaBrandId { get; set; }
+        [MapTo("velvizaBrandId")] public int? VelvizaBrandId { get => Accessor.VelvizaBrandId; set => Accessor.VelvizaBrandId = value; }
         [PropertyChanged.DoNotNotify]
-        [MapTo("lineName")] public string LineName { get; set; }
+        [MapTo("lineName")] public string LineName { get => Accessor.LineName; set => Accessor.LineName = value; }
         [PropertyChanged.DoNotNotify]
-        [MapTo("showSpecialsId")] public string ShowSpecialsId { get; set; }
+        [MapTo("showSpecialsId")] public string ShowSpecialsId { get => Accessor.ShowSpecialsId; set => Accessor.ShowSpecialsId = value; }
     }
 }

@@ -7,6 +7,7 @@ namespace EvsaVia.OblaDor.Realm
     using Realms.Schema;
     using Realms.Serialization;
     using Realms.Weaving;
+    using PreserveAttribute = Realms.PreserveAttribute;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

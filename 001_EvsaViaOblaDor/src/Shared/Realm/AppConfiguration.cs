@@ -11,15 +11,15 @@ namespace EvsaVia.OblaDor.Shared.Realm
         /// changing the string does not.
         /// </summary>
         [MapTo("_id"), PrimaryKey, DoNotNotify]
-        public ObjectId Id { get; set; }
+        public ObjectId Id { get => Accessor.Id; set => Accessor.Id = value; }
         /// <summary>
         /// Required makes a null partition invalid for Realm.
         /// </summary>
         [MapTo("_partition"), Required, DoNotNotify]
-        public string Partition { get; set; }
+        public string Partition { get => Accessor.Partition; set => Accessor.Partition = value; }
         [MapTo("key"), DoNotNotify]
-        public string Key { get; set; }
+        public string Key { get => Accessor.Key; set => Accessor.Key = value; }
         [MapTo("value"), DoNotNotify]
-        public string Value { get; set; }
+        public string Value { get => Accessor.Value; set => Accessor.Value = value; }
     }
 }

@@ -13,7 +13,6 @@ using Realms;
 using Realms.Schema;
 using Realms.Serialization;
 using Realms.Weaving;
-using PropertyAttribute = Realms.PropertyAttribute;
 
 namespace EvsaVia.OblaDor.Shared.Realm.Category
 {
