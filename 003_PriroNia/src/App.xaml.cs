@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+
 namespace PriroNia
 {
     using PriroNia.Common.Constants;

@@ -67,7 +67,7 @@ namespace PriroNia
             FreshMvvm.FreshIOC.Container.Register<PriroNia.Common.Interfaces.IAppSettings, PriroNia.Services.AppSettings>().AsMultiInstance();
 
             FreshMvvm.FreshIOC.Container.Register<PriroNia.Interfaces.IAppStateManager, Services.AppStateManager>().AsSingleton();
-            FreshMvvm.FreshIOC.Container.Register<PriroNia.Services.IAuthService, Services.AuthService>().AsSingleton();
+            FreshMvvm.FreshIOC.Container.Register<PriroNia.Interfaces.IAuthService, Services.AuthService>().AsSingleton();
             FreshMvvm.FreshIOC.Container.Register<PriroNia.Common.Interfaces.ISecureStorage, Services.SecureStorage>().AsSingleton();
             FreshMvvm.FreshIOC.Container.Register<PriroNia.Interfaces.IJwtManager, Services.JwtManager>().AsSingleton();
             FreshMvvm.FreshIOC.Container.Register<PriroNia.Common.Interfaces.IConnectivity, PriroNia.Common.Services.ConnectivityService>().AsSingleton();
@@ -83,7 +83,7 @@ namespace PriroNia
 
 
             //init api
-            FreshMvvm.FreshIOC.Container.Register<PriroNia.Services.IMelteRo>(RestService.For<PriroNia.Services.IMelteRo>(new System.Net.Http.HttpClient()
+            FreshMvvm.FreshIOC.Container.Register<PriroNia.Interfaces.IVelvizaApi>(RestService.For<PriroNia.Interfaces.IVelvizaApi>(new System.Net.Http.HttpClient()
             {
                 BaseAddress = new System.Uri(FreshMvvm.FreshIOC.Container.Resolve<PriroNia.Common.Interfaces.IAppSettings>().OblaDorBaseUrl),
                 Timeout = System.TimeSpan.FromMilliseconds(5000)

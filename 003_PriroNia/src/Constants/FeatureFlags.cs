@@ -6,7 +6,7 @@ namespace PriroNia.Constants
     /// </summary>
     public static class FeatureFlags
     {
-        public static readonly string AndMoreBranding               = "display-andmore-branding";
+        public static readonly string SelveLixBranding              = "display-andmore-branding";
         public static readonly string MenuOptions                   = "menu-options";
         public static readonly string BetaSellerFunctionality       = "beta-seller-functionality";
         public static readonly string ForceAppUpdate                = "force-app-update";

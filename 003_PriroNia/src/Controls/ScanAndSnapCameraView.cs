@@ -7,6 +7,7 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using CaptureMode = PriroNia.Events.CaptureMode;
 
 namespace PriroNia.Controls
 {
@@ -221,12 +222,12 @@ namespace PriroNia.Controls
                 // after, so handlers can react around the switch.
                 ResolutionChanging?.Invoke(
                     this,
-                    new CameraResolutionChangedEventArgs(oldCameraResolution: oldCameraResolution, newCameraResolution: newCameraResolution));
+                    new CameraResolutionChangedEventArgs(oldValue: oldCameraResolution, newValue: newCameraResolution));
                 Camera.Resolution = newCameraResolution.Size.Value;
                 Camera.CaptureQuality = newCameraResolution.Quality;
                 ResolutionChanged?.Invoke(
                     this,
-                    new CameraResolutionChangedEventArgs(oldCameraResolution: oldCameraResolution, newCameraResolution: newCameraResolution));
+                    new CameraResolutionChangedEventArgs(oldValue: oldCameraResolution, newValue: newCameraResolution));
             }
         }
 

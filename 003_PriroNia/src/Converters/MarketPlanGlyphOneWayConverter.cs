@@ -37,7 +37,7 @@ namespace PriroNia.Converters
             // Only NotOnAPlan gets its own glyph; every other status shares the second glyph.
             switch (brandStatus)
             {
-                case DataStorage.Models.BrandMarketPlanStatus.NotOnAPlan:
+                case DataStorage.Models.BrandMarketPlanStatus.NotOnPlan:
                     return "\uE9AB";
                 default:
                     return "\uE9B7";

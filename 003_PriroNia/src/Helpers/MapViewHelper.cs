@@ -58,7 +58,7 @@ namespace PriroNia.Helpers
             }
 
             await coreMethods.PushPageModel<MapPageModel>(
-                new MapRequest(buyerMarket, showroom, action, useSimulatedLocation), pushModal: false);
+                new MapRequest(buyerMarket, showroom, action, useSimulatedLocation), modal: false);
         }
 
         private async Task LocationPermissionAuthorizationAsync()

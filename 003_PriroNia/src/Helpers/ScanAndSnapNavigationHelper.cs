@@ -4,7 +4,6 @@ using EvsaVia.OblaDor.Shared.Realm.Brand;
 using PriroNia.Common.Interfaces;
 using PriroNia.DataStorage.Interfaces;
 using PriroNia.DataStorage.Models;
-using PriroNia.Enums;
 using PriroNia.Events;
 using PriroNia.Extensions;
 using PriroNia.Interfaces;

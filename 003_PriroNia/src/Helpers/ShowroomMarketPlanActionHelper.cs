@@ -77,7 +77,7 @@ namespace PriroNia.Helpers
             else if (!MarketPlan.HasBeenVisited && BuyerMarket != null && BuyerMarket.UserRegistration != null)
             {
                 // Local time. It is shown as the lowercase long month name, the day and the year.
-                await UpdatePlanActionPropertiesAsync(BrandMarketPlanStatus.Visited, DateTime.Now);
+                await UpdatePlanActionPropertiesAsync(BrandMarketPlanStatus.OnPlanAndVisited, DateTime.Now);
                 marketPlanStatusHelper?.SetShowroomToVisited(dataService, VisitedBrand, MarketPlan.ExhibitorCoreBrandId, BuyerMarket.UserRegistration.BuyerId, BuyerMarket.MarketId);
                 ActionParent.AnalyticsService.TrackEvent(ScreenContext, "brand details set showroom to visited");
             }
@@ -140,7 +140,7 @@ namespace PriroNia.Helpers
                         detailPlanActionIconColor = darkGreen;
                         break;
                     }
-                case BrandMarketPlanStatus.Visited:
+                case BrandMarketPlanStatus.OnPlanAndVisited:
                     {
                         // ToLower runs after formatting, so the culture's month name matches the
                         // other lowercase labels.

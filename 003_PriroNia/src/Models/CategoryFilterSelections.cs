@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DynamicData;
 using PriroNia.Collections;
-using PriroNia.Pages.BuyerHome;
 
 namespace PriroNia.Models
 {
@@ -22,8 +21,8 @@ namespace PriroNia.Models
         {
             get
             {
-                var marketsSelected = Markets.Any(x => x.SelectedState != NodeSelectedState.None);
-                var marketsRefSelected = MarketsRef.Any(x => x.SelectedState != NodeSelectedState.None);
+                var marketsSelected = Markets.Any(x => x.SelectedState != SelectionState.NoneSelected);
+                var marketsRefSelected = MarketsRef.Any(x => x.SelectedState != SelectionState.NoneSelected);
 
                 return marketsSelected || marketsRefSelected;
             }
@@ -35,10 +34,10 @@ namespace PriroNia.Models
         /// </summary>
         public List<ObservableGroupCollection<string, SelectableCategory>> Selections()
         {
-            var marketSelections = Markets.Where(x => x.SelectedState != NodeSelectedState.None && x.Count != 0).ToList();
+            var marketSelections = Markets.Where(x => x.SelectedState != SelectionState.NoneSelected && x.Count != 0).ToList();
 
             var marketRefSelections =
-                MarketsRef.Where(x => x.SelectedState != NodeSelectedState.None && x.Count != 0).ToList();
+                MarketsRef.Where(x => x.SelectedState != SelectionState.NoneSelected && x.Count != 0).ToList();
 
             var selections = new List<ObservableGroupCollection<string, SelectableCategory>>();
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DynamicData;
 using PriroNia.Collections;
-using PriroNia.Pages.BuyerHome;
 
 namespace PriroNia.Models
 {
@@ -22,8 +21,8 @@ namespace PriroNia.Models
         {
             get
             {
-                var mktSelected = Markets.Any(x => x.SelectedState != NodeSelectedState.None);
-                var mktReferenceSelected = MarketsRef.Any(x => x.SelectedState != NodeSelectedState.None);
+                var mktSelected = Markets.Any(x => x.SelectedState != SelectionState.NoneSelected);
+                var mktReferenceSelected = MarketsRef.Any(x => x.SelectedState != SelectionState.NoneSelected);
 
                 return mktSelected || mktReferenceSelected;
             }
@@ -31,8 +30,8 @@ namespace PriroNia.Models
 
         public List<ObservableGroupCollection<string, SelectableLocationItem>> Selections()
         {
-            var marketSelections = Markets.Where(x => x.SelectedState != NodeSelectedState.None && x.Count != 0).ToList();
-            var mktRefSelections = MarketsRef.Where(x => x.SelectedState != NodeSelectedState.None && x.Count != 0).ToList();
+            var marketSelections = Markets.Where(x => x.SelectedState != SelectionState.NoneSelected && x.Count != 0).ToList();
+            var mktRefSelections = MarketsRef.Where(x => x.SelectedState != SelectionState.NoneSelected && x.Count != 0).ToList();
 
             var selections = new List<ObservableGroupCollection<string, SelectableLocationItem>>();
             selections.Add(mktRefSelections);

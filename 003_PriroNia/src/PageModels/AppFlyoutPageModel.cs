@@ -1,6 +1,5 @@
 using PriroNia.Models;
 using PriroNia.Models.MarketsPageItems;
-using PriroNia.Models.ExceptionExtensions;
 using PriroNia.Services;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using PriroNia.ViewModels;
 using PriroNia.Models;
 using PriroNia.Common.Models;
 using PriroNia.DataStorage.Models;
-using PriroNia.Resources.TextResources;
 using PriroNia.Helpers;
 
 namespace PriroNia.PageModels

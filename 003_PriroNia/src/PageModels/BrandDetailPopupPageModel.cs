@@ -586,7 +586,7 @@ namespace PriroNia.PageModels
                 Brand = exhibitor
             });
 
-            AnalyticsService.TrackEvent(screen: null, eventName : "view visited showroom details", data: new object[] { "showroom name", Brand.Name });
+            AnalyticsService.TrackEvent(screenName: null, eventName : "view visited showroom details", eventPropName: "showroom name", eventPropValue: Brand.Name);
         }
 
         /// <summary>
@@ -748,7 +748,7 @@ namespace PriroNia.PageModels
                         this.ShowroomVisitStatusLineTwo = "showroom";
                         this.SnappedPhotoCount = recentShowroomVisit.PhotoCount;
 
-                        ShouldShowProductsScannedSection = recentShowroomVisit.IsOnMibeRel && shouldEverShowProductsScannedSection;
+                        ShouldShowProductsScannedSection = recentShowroomVisit.IsOnVelvizaMarket && shouldEverShowProductsScannedSection;
                     }
                     else
                     {
@@ -761,7 +761,7 @@ namespace PriroNia.PageModels
                             info = tmpRecentShowroomVisit;
 
                             this.Location = tmpRecentShowroomVisit.Location;
-                            this.ShouldShowProductsScannedSection = tmpRecentShowroomVisit.IsOnMibeRel && shouldEverShowProductsScannedSection;
+                            this.ShouldShowProductsScannedSection = tmpRecentShowroomVisit.IsOnVelvizaMarket && shouldEverShowProductsScannedSection;
 
                             // This passes recentShowroomVisit rather than the fetched info. The
                             // block below then logs the fetched info again unless a showroom was
@@ -785,7 +785,7 @@ namespace PriroNia.PageModels
 
                     // A new helper is built on every Init, so it always holds the current plan,
                     // brand and market. It then fills the plan button properties straight away.
-                    marketPlanActionHelper = new ShowroomMarketPlanActionHelper(this, MarketPlan, Brand, BuyerMarket);
+                    marketPlanActionHelper = new ShowroomMarketPlanActionHelper(this, MarketPlan, Brand, photoAlbumService);
                     marketPlanActionHelper.UpdatePlanActionProperties(MarketPlan);
                 }
             }

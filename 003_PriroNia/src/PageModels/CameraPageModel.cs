@@ -14,26 +14,20 @@ using PriroNia.Common.Models;
 using PriroNia.DataStorage.Interfaces;
 using PriroNia.DataStorage.Models;
 using EvsaVia.OblaDor.Realm;
-using MvvmHelpers.Commands;
 using EvsaVia.OblaDor.Shared.Realm.Brand;
 using System.Web;
 using PriroNia.Common.Interfaces;
 using PriroNia.Interfaces;
 using System.Linq.Expressions;
-using PriroNia.Helpers.Logging;
-using PriroNia.State;
-using EvsaVia.OblaDor.Realm.ValueTypes;
 using System.ComponentModel;
-using PriroNia.Common.Interfaces.Logging;
 using PriroNia.DataStorage.Events;
 using MongoDB.Bson;
-using EvsaVia.RealmManagedByAzure;
-using EvsaVia.OblaDor.Log.Event.Client.Entity;
-using EvsaVia.OblaDor.Log.Event.Client.Enum;
-using EvsaVia.OblaDor.SharedConstants;
 
 namespace PriroNia.PageModels
 {
+    // Inside the namespace, so that its Command types win over Xamarin.Forms'.
+    using MvvmHelpers.Commands;
+
     /// <summary>
     /// Popup page model for the camera screen. It switches between photo capture (Snap) and QR
     /// scanning (Scan), saves captured photos to the album and as showroom photos, and keeps the

@@ -1,7 +1,6 @@
 using PriroNia.Common.Interfaces;
 using PriroNia.DataStorage.Interfaces;
 using PriroNia.Interfaces;
-using EvsaVia.OblaDor.Shared.Services;
 using System;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;

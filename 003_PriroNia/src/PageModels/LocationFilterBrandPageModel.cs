@@ -198,7 +198,7 @@ namespace PriroNia.PageModels
         /// </summary>
         private void SelectAllOrNoneItems(ObservableGroupCollection<string, SelectableLocationItem> groupItem)
 		{
-			HapticResponse();
+			HapticResponse(HapticFeedbackType.Click);
 			var marketViewModel = MarketLocations.Where(x => x.Key == groupItem.Key).FirstOrDefault();
 			var marketRefViewModel = MarketLocationsRef.Where(x => x.Key == groupItem.Key).FirstOrDefault();
 			var selectedItemsInMarketView = marketViewModel.Where(x => x.IsSelected);
@@ -314,7 +314,7 @@ namespace PriroNia.PageModels
 
 		private void FloorSelected(SelectableLocationItem groupItem)
 		{
-			HapticResponse();
+			HapticResponse(HapticFeedbackType.Click);
 			groupItem.IsSelected = !groupItem.IsSelected;
 
 			// The state is worked out from the displayed group only. Floor taps come from an

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using Velviza.Logging;
 using PriroNia.Common.Interfaces;
 using PriroNia.Common.Models;
 using PriroNia.DataStorage.Interfaces;

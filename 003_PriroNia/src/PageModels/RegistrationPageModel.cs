@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using Velviza.Logging;
 using PriroNia.Common.Interfaces;
 using PriroNia.DataStorage.Interfaces;
 using PriroNia.DataStorage.Models;

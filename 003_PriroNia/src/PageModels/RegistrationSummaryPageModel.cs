@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Velviza.Logging;
 using PriroNia.Common.Interfaces;
 using PriroNia.Common.Models;
 using PriroNia.DataStorage.Interfaces;

@@ -213,7 +213,7 @@ namespace PriroNia.PageModels
                         ScannedLocationName = showroomInfo.Name;
                         ScannedLocation = showroomInfo.Location;
                         BrandLogo = showroomInfo.ImageUrl;
-                        ShouldShowMibeRelSection = showroomInfo.IsOnMibeRel;
+                        ShouldShowMibeRelSection = showroomInfo.IsOnVelvizaMarket;
                         // Screen tracking needs the brand and a showroom name; without them the
                         // popup still fills in, but no screen event is sent.
                         if (showroomInfoWrapper.Brand != null && showroomInfo.Name != null)
@@ -252,11 +252,11 @@ namespace PriroNia.PageModels
                         BuyerMarket = BuyerMarket,
                         Brand = exhibitor
                     },
-                        includeInHistory: false,
-                        addNavPageToHistoryStack: true);
+                        modal: false,
+                        animate: true);
                 
                 // Tracking happens only after navigation, so a push that throws records no event.
-                AnalyticsService.TrackEvent(eventName: "view visited showroom details", eventDetails: "showroom name", optionalString: exhibitor.Name);
+                AnalyticsService.TrackEvent(eventName: "view visited showroom details", eventPropName: "showroom name", eventPropValue: exhibitor.Name);
             }
         }
 

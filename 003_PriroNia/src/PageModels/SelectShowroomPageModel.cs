@@ -9,8 +9,8 @@ using PriroNia.DataStorage.Events;
 using PriroNia.DataStorage.Interfaces;
 using PriroNia.DataStorage.Models;
 using PriroNia.Interfaces;
+using PriroNia.Extensions;
 using PriroNia.Models;
-using MvvmHelpers.Commands;
 using ReactiveUI;
 
 using Xamarin.Forms;
@@ -18,6 +18,9 @@ using EvsaVia.OblaDor.Shared.Realm.Brand;
 
 namespace PriroNia.PageModels
 {
+    // Inside the namespace, so that its Command types win over Xamarin.Forms'.
+    using MvvmHelpers.Commands;
+
     /// <summary>
     /// Popup listing visited showrooms for a market, with a name search, a camera shortcut per
     /// showroom and a code scanner button.

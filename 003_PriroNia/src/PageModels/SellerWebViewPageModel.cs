@@ -7,7 +7,6 @@ using PriroNia.Extensions;
 using PriroNia.Helpers;
 using PriroNia.Interfaces;
 using PriroNia.Models;
-using PriroNia.Resources;
 using MvvmHelpers;
 using MvvmHelpers.Commands;
 using EvsaVia.OblaDor.Realm;

@@ -12,7 +12,6 @@ using PriroNia.Common.Interfaces;
 using PriroNia.DataStorage.RealmData;
 using PriroNia.DataStorage.Helpers;
 using EvsaVia.OblaDor.Shared;
-using PriroNia.Resources;
 using Xamarin.Essentials;
 
 namespace PriroNia.PageModels

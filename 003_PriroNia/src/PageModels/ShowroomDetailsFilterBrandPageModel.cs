@@ -13,7 +13,6 @@ using PriroNia.Extensions;
 using PriroNia.Helpers;
 using PriroNia.Interfaces;
 using PriroNia.Models;
-using PriroNia.Resources;
 using PriroNia.Services;
 using MvvmHelpers.Commands;
 using Xamarin.Essentials;

@@ -17,7 +17,6 @@ using PriroNia.Extensions;
 using PriroNia.Helpers;
 using PriroNia.Interfaces;
 using PriroNia.Models;
-using PriroNia.PageModels.PopupPageModels;
 using PriroNia.Services;
 using EvsaVia.OblaDor.Shared.Realm.Brand;
 using MvvmHelpers.Commands;
@@ -1033,7 +1032,7 @@ namespace PriroNia.PageModels
         {
             base.ViewHasAppeared(sender, e);
 
-            await ShowTutorial(TutorialType.ViewShowroomDetails);
+            await ShowTutorial(TutorialType.ShowroomDetails);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
-using EvsaVia.OblaDor.Shared.Model;
 using PriroNia.Common.Interfaces;
 using PriroNia.Common.Models;
 using PriroNia.DataStorage.Events;

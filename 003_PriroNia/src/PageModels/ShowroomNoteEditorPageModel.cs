@@ -17,7 +17,7 @@ namespace PriroNia.PageModels
 
         private readonly IShowroomService showroomService;
 
-        private IShowroomNoteEditorHandler noteEditor;
+        private INotesEditor noteEditor;
         private string formattedTitle;
         private string originalShowroomNotes;
         private string editedShowroomNotes;
@@ -81,7 +81,7 @@ namespace PriroNia.PageModels
             }
         }
 
-        public void AttachToNotesEditor(IShowroomNoteEditorHandler noteEditor)
+        public void AttachToNotesEditor(INotesEditor noteEditor)
         {
             this.noteEditor = noteEditor;
         }

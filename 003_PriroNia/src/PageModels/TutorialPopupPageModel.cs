@@ -185,7 +185,7 @@ namespace PriroNia.PageModels
             // fourth slot, and only ShowroomPhoto shows the camera image.
             switch(tutorialType)
             {
-                case TutorialType.ShowroomPhoto:
+                case TutorialType.Camera:
                     SetInstructionOneText("Capture & save photos by showroom ");
                     SetInstructionTwoText("Add notes to your Photos & share them with anyone");
                     SetInstructionThreeText("Photos automatically organized in your device's photo album");
@@ -193,7 +193,7 @@ namespace PriroNia.PageModels
                     HeadingTitle = "IN-APP CAMERA";
                     ShouldShowCameraImage = true;
                     break;
-                case TutorialType.OrganizeYourBrandingPlans:
+                case TutorialType.MarketPlan:
                     SetInstructionOneText("Add brands to your plan");
                     SetInstructionTwoText("Prioritize by location or create a custom sort");
                     SetInstructionThreeText("Visits, photos & notes organized here automatically");
@@ -207,7 +207,7 @@ namespace PriroNia.PageModels
                     HeadingIconGlyph = "\ue970";
                     HeadingTitle = "BRAND DIRECTORY";
                     break;
-                case TutorialType.MapDirections:
+                case TutorialType.ShowroomDetails:
                     SetInstructionOneText("Get step by step directions");
                     SetInstructionTwoText("Add brand to your market plan");
                     SetInstructionThreeText("Create or review brand album & notes");

@@ -57,21 +57,5 @@ namespace PriroNia.Pages
             } 
         }
     	#endregion                       
-
-        #region Private Methods
-        /// <summary>
-        /// Each carousel item is expected to be a view; binding ContentView.Content to "." makes
-        /// the item itself the displayed content, so items that are not views will not render.
-        /// </summary>
-        private static DataTemplate CreateCarouselItemTemplate()
-        {
-            return new DataTemplate(() =>
-            {
-                var itemView = new ContentView();
-                itemView.SetBinding(ContentView.ContentProperty, ".");
-                return itemView;
-            });
-        }
-        #endregion
    }
 }

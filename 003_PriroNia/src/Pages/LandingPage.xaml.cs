@@ -7,6 +7,15 @@ namespace PriroNia.Pages
 {
     public partial class LandingPage : BaseContentPage
     {
+        private CarouselView Carousel;
+        private IndicatorView indicatorView;
+
+        public LandingPage()
+        {
+            InitializeComponent();
+            Carousel.ItemTemplate = CreateCarouselItemTemplate();
+        }
+
         /// <summary>
         /// Builds the page in code. The resources are added first because the buttons below look up
         /// "ActionButtonStyle", "DisabledButton" and "invertedBoolConverter" by key.
@@ -77,10 +86,6 @@ namespace PriroNia.Pages
             };
             Carousel.SetBinding(CarouselView.PositionProperty, "Position");
 
-            var itemTemplateLoader = new ItemTemplateLoader { root = this };
-            var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
-            itemTemplateLoader.parentValues = new object[] { itemTemplate, Carousel, mainGrid, rootLayout, this };
-            Carousel.ItemTemplate = itemTemplate;
             mainGrid.Children.Add(Carousel);
 
             var logoGrid = new Grid
@@ -307,5 +312,21 @@ namespace PriroNia.Pages
                 TextColor = Color.White
             };
         }
+
+        #region Private Methods
+        /// <summary>
+        /// Each carousel item is expected to be a view; binding ContentView.Content to "." makes
+        /// the item itself the displayed content, so items that are not views will not render.
+        /// </summary>
+        private static DataTemplate CreateCarouselItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var itemView = new ContentView();
+                itemView.SetBinding(ContentView.ContentProperty, ".");
+                return itemView;
+            });
+        }
+        #endregion
     }
 }

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace PriroNia.Pages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ShowroomNoteEditorPage : BaseContentPage, IShowroomNoteEditorHandler
+    public partial class ShowroomNoteEditorPage : BaseContentPage, INotesEditor
     {
         public ShowroomNoteEditorPage()
         {

@@ -9,7 +9,6 @@ using ITimeProfilerService = PriroNia.Common.Interfaces.ITimeProfilerService;
 using SettingsProviderException = PriroNia.Exceptions.SettingsProviderException;
 using IUser = PriroNia.Common.Models.User;
 using DynamicSettingAttribute = PriroNia.Helpers.DynamicSettingAttribute;
-using App = PriroNia.Constants.FeatureFlags;
 using Common = PriroNia.Common.Constants;
 using PriroNia.Events;
 using PriroNia.Common.Helpers;
@@ -17,6 +16,9 @@ using PriroNia.Common.Models;
 
 namespace PriroNia.Services
 {
+    // Inside the namespace, so that it wins over the class PriroNia.App.
+    using App = PriroNia.Constants.FeatureFlags;
+
     /// <inheritdoc/>
     public class AppDynamicSettingsService : IAppDynamicSettingsService
     {
@@ -34,7 +36,7 @@ namespace PriroNia.Services
         /// These casts throw InvalidCastException if the attribute returns a different type, for
         /// example an int boxed where a long is read.
         /// </summary>
-        public bool AndMoreBrandingFlag => (bool)GetValue(App.AndMoreBranding);
+        public bool SelveLixBrandingFlag => (bool)GetValue(App.SelveLixBranding);
         public bool BetaSellerFunctionalityFlag => (bool)GetValue(App.BetaSellerFunctionality);
         public bool ForceAppUpdateFlag => (bool)GetValue(App.ForceAppUpdate);
         public bool StartupTextFlag => (bool)GetValue(App.StartupText);

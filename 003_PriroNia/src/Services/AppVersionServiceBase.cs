@@ -72,7 +72,7 @@ namespace PriroNia.Services
                                              response.RequestMessage.Method.ToString(),
                                              requestHeaders: null,  // don't log it
                                              response.StatusCode, 0, 0, content,
-                                             responseHeaders: null,
+                                             additionalParameters: null,
                                              requestStartTicks, requestStopTicks);
 
                             appInfo = ParseAppInfoFromStoreResponse(content);

@@ -164,7 +164,7 @@ namespace PriroNia.Services
 
                     // A failed silent refresh does not abort sign-in. The cached identity token is
                     // used instead, and the backend exchange below decides whether it still works.
-                    if (acquireTokenResult.State != AcquireTokenState.Complete || acquireTokenResult.AuthenticationResult == null)
+                    if (acquireTokenResult.State != AcquireTokenState.Ok || acquireTokenResult.AuthenticationResult == null)
                     {
                         string properties = $"SignInAsyncWithExistingAccessToken failed, but we have a cached MsalJWT! State: {acquireTokenResult.State}";
                         analyticsService.TrackEvent(className, $"SignInWithExistingToken", $"SignInAsyncWithExistingAccessTokenFailed", properties);

@@ -47,7 +47,7 @@ namespace PriroNia.Services
             string localIdentifier,
             Size? size = default,
             float? qualityPercentage = default,
-            PhotoDeliveryMode photoDeliveryMode = PhotoDeliveryMode.Sync);
+            PhotoDeliveryMode photoDeliveryMode = PhotoDeliveryMode.Quality);
 
         public async Task<bool> RetrievePhotoForCloudStorage(string localIdentifier, System.Func<Photo, bool> completionHandler)
         {
@@ -81,7 +81,7 @@ namespace PriroNia.Services
                 localIdentifier,
                 ThumbnailSize,
                 ThumbnailQuality,
-                PhotoDeliveryMode.FastFormat);
+                PhotoDeliveryMode.Speed);
         }
 
         public abstract Task<Photo> SavePhotoToAlbum(byte[] imageBytes, string albumName, string folderName);

@@ -19,6 +19,7 @@ using ReactiveUI;
 using PriroNia.DataStorage.Events;
 using System.Reactive.Disposables;
 using PriroNia.Common.Interfaces;
+using PriroNia.Common.Models;
 
 namespace PriroNia.ViewModels
 {
@@ -307,7 +308,7 @@ namespace PriroNia.ViewModels
         {
             FilteringHelperService.ClearFilterPillData();
             FilterBrands();
-            _ = AnalyticsService.TrackEvent(ScreenContext, "brand clear all filters pressed");
+            AnalyticsService.TrackEvent(ScreenContext, "brand clear all filters pressed");
         }
 
         /// <summary>
@@ -322,46 +323,46 @@ namespace PriroNia.ViewModels
             {
                 case "visited":
                     FilteringHelperService.FilteredBrandFilterState = FilteredState.NotSet;
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand visited showroom filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand visited showroom filter removed");
                     break;
                 case "location":
                     FilteringHelperService.SelectedLocations = new LocationFilterSelections();
                     FilteringHelperService.SavedSelectedLocations = new LocationFilterSelections();
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand location filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand location filter removed");
                     break;
                 case "category":
                     FilteringHelperService.SelectedCategories = new CategoryFilterSelections();
                     FilteringHelperService.SavedSelectedCategories = new CategoryFilterSelections();
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand category filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand category filter removed");
                     break;
                 case "style":
                     FilteringHelperService.SelectedStyles = new FilterSelections();
                     FilteringHelperService.SavedSelectedStyles = new FilterSelections();
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand style filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand style filter removed");
                     break;
                 case "showroom details":
                     FilteringHelperService.SelectedShowroomDetails = new FilterSelections();
                     FilteringHelperService.SavedSelectedShowroomDetails = new FilterSelections();
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand showroom details filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand showroom details filter removed");
                     break;
                 case "price point":
                     FilteringHelperService.SelectedPricePoints = new FilterSelections();
                     FilteringHelperService.SavedSelectedPricePoints = new FilterSelections();
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand price point filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand price point filter removed");
                     break;
                 case "product attributes":
                     FilteringHelperService.SelectedProductAttributes = new FilterSelections();
                     FilteringHelperService.SavedSelectedProductAttributes = new FilterSelections();
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand product attributes filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand product attributes filter removed");
                     break;
                 case "textSearch":
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand text filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand text filter removed");
                     break;
                 case "showroom specials":
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand showroom special filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand showroom special filter removed");
                     break;
                 case "new":
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "brand is new filter removed");
+                    AnalyticsService.TrackEvent(ScreenContext, "brand is new filter removed");
                     break;
             }
 
@@ -412,10 +413,10 @@ namespace PriroNia.ViewModels
                 var brand = visitedBrandService.BrandFromVisitedBrand(visitedBrand);
                 if (brand != null)
                 {
-                    await PushPopupPageModel<BrandDetailPopupPageModel>(initData: new BrandSelection() { BuyerMarket = this.BuyerMarket, Brand = brand, VisitedBrand = visitedBrand, MarketPlanStatusHelper = marketPlanStatusHelper }, animate: true);
+                    await PushPopupPageModel<BrandDetailPopupPageModel>(data: new BrandSelection() { BuyerMarket = this.BuyerMarket, Brand = brand, VisitedBrand = visitedBrand, MarketPlanStatusHelper = marketPlanStatusHelper }, animate: true);
                 }
             }
-            _ = AnalyticsService.TrackEvent(ScreenContext, "brand selected");
+            AnalyticsService.TrackEvent(ScreenContext, "brand selected");
         }
 
         /// <summary>
@@ -442,7 +443,7 @@ namespace PriroNia.ViewModels
         public override void Init(object initData)
         {
             base.Init(initData);
-            _ = AnalyticsService.TrackScreenMarketInfo(ScreenContext, BuyerMarket);
+            AnalyticsService.TrackScreenMarketInfo(ScreenContext, BuyerMarket);
 
             FilteringHelperService.ClearFilterPillData();
 
@@ -559,7 +560,7 @@ namespace PriroNia.ViewModels
                 Brands = new ObservableCollection<VisitedBrand>(filtered);
                 await ShowReviewPrompt(ReviewPromptType.SearchUsage);
                 if (!string.IsNullOrWhiteSpace(newSearchString))
-                    _ = AnalyticsService.TrackEvent(ScreenContext, $"quick search queried for: ", "searchstring", newSearchString);
+                    AnalyticsService.TrackEvent(ScreenContext, $"quick search queried for: ", "searchstring", newSearchString);
             }
         }
 
@@ -576,31 +577,31 @@ namespace PriroNia.ViewModels
             {
                 case "visited":
                     await PushPopupPageModel<VisitedFilterBrandPageModel>(this, true);
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "visited filter in brand directory pressed");
+                    AnalyticsService.TrackEvent(ScreenContext, "visited filter in brand directory pressed");
                     break;
                 case "location":
                     await PushPopupPageModel<LocationFilterBrandPageModel>(this, true);
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "location filter in brand directory pressed");
+                    AnalyticsService.TrackEvent(ScreenContext, "location filter in brand directory pressed");
                     break;
                 case "category":
                     await PushPopupPageModel<CategoryFilterBrandPageModel>(this, true);
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "category filter in brand directory pressed");
+                    AnalyticsService.TrackEvent(ScreenContext, "category filter in brand directory pressed");
                     break;
                 case "style":
                     await PushPopupPageModel<StyleFilterBrandPageModel>(this, true);
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "style filter is brand directory pressed");
+                    AnalyticsService.TrackEvent(ScreenContext, "style filter is brand directory pressed");
                     break;
                 case "showroom details":
                     await PushPopupPageModel<ShowroomDetailsFilterBrandPageModel>(this, true);
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "showroom details filter in brand directory pressed");
+                    AnalyticsService.TrackEvent(ScreenContext, "showroom details filter in brand directory pressed");
                     break;
                 case "price point":
                     await PushPopupPageModel<PricePointFilterBrandPageModel>(this, true);
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "price point filter in brand directory pressed");
+                    AnalyticsService.TrackEvent(ScreenContext, "price point filter in brand directory pressed");
                     break;
                 case "product attributes":
                     await PushPopupPageModel<ProductAttributesFilterBrandPageModel>(this, true);
-                    _ = AnalyticsService.TrackEvent(ScreenContext, "price point filter in brand directory pressed");
+                    AnalyticsService.TrackEvent(ScreenContext, "price point filter in brand directory pressed");
                     break;
                 case "new":
 

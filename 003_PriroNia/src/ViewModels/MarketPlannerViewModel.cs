@@ -6,7 +6,6 @@ using System.Diagnostics.Contracts;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using PriroNia.Common.Archived;
 using PriroNia.Common.Interfaces;
 using PriroNia.Common.Models;
 using PriroNia.DataStorage.Events;
@@ -15,13 +14,15 @@ using PriroNia.DataStorage.Models;
 using PriroNia.Interfaces;
 using PriroNia.Models;
 using PriroNia.PageModels;
-using MvvmHelpers.Commands;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace PriroNia.ViewModels
 {
+    // Inside the namespace, so that its Command types win over Xamarin.Forms'.
+    using MvvmHelpers.Commands;
+
     /// <summary>
     /// Keeps the plan items for one buyer market, grouped by scheduled day. AllMarketPlanItems is
     /// the full grouped list and FilteredMarketPlanItems is what the view binds to.
@@ -390,7 +391,7 @@ namespace PriroNia.ViewModels
         protected override async void ViewHasAppeared()
         {
             base.ViewHasAppeared();
-            await ShowTutorial(TutorialType.Planner);
+            await ShowTutorial(TutorialType.MarketPlan);
         }
 
         private void InitializeCustomSortStatus()

@@ -1,5 +1,6 @@
 using PriroNia.Common.Models;
 using System;
+using System.Runtime.CompilerServices;
 
 namespace PriroNia.Common.Interfaces
 { 
@@ -18,7 +19,7 @@ namespace PriroNia.Common.Interfaces
         /// <summary>
         /// Start measuring an event for supplied type + method + args
         /// </summary>
-        TimeProfileEvent Start(Type type, string methodName, params object[] methodArguments);
+        TimeProfileEvent Start(Type type, [CallerMemberName] string methodName = "", params object[] methodArguments);
 
         /// <summary>
         /// End the measuring of an event 

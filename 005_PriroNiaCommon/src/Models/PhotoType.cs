@@ -8,6 +8,7 @@ namespace PriroNia.Common.Models
         Normal,
         Empty,
         RegisteredInstructions,
-        UnregisteredInstructions
+        UnregisteredInstructions,
+        AddButton
     }
 }

@@ -8,6 +8,7 @@ namespace PriroNia.Common.Models
         Camera,
         MarketPlan,
         BrandDirectory,
-        ShowroomDetails
+        ShowroomDetails,
+        Home
     }
 }

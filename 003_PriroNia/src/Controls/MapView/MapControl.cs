@@ -2,13 +2,9 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Windows.Input;
-using PriroNia.Core;
-using PriroNia.Help;
 using PriroNia.Interfaces;
 using PriroNia.Models;
 using PriroNia.PageModels;
-using PriroNia.PageModels.Search;
-using PriroNia.Views;
 
 namespace PriroNia.Controls.MapView
 {

@@ -1,0 +1,13 @@
+namespace PriroNia.Models
+{
+	public enum MarketPlanSortActions
+	{
+		Alphabetical,
+		Building,
+		DateAdded,
+		CustomSort,
+		EditCustomSort,
+		CreatedAt,
+		UpdatedAt
+	}
+}

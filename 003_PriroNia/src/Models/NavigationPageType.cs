@@ -1,0 +1,9 @@
+namespace PriroNia.Models
+{
+	public enum NavigationPageType
+	{
+		CameraPage,
+		ShowroomGalleryPage,
+		MarketHomePage
+	}
+}

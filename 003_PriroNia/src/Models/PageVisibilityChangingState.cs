@@ -1,0 +1,8 @@
+namespace PriroNia.Models
+{
+	public enum PageVisibilityChangingState
+	{
+		Appearing,
+		Disappearing
+	}
+}
