@@ -28,7 +28,7 @@ namespace PriroNia.Pages
                 return;
             }
 
-            if (cameraViewModel.CaptureMode != CameraCaptureModes.Photo)
+            if (cameraViewModel.CaptureMode != PriroNia.Events.CaptureMode.Photo)
             {
                 return;
             }

@@ -1,4 +1,3 @@
-using PriroNia.Common.Model;
 using PriroNia.Controls.Gestures;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using PriroNia.Controls.Gestures;
 using PriroNia.PageModels;
-using PriroNia.Services.Interfaces;
 using MvvmHelpers.Commands;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

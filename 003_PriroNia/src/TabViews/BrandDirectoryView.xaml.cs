@@ -36,5 +36,10 @@ namespace PriroNia.TabViews {
         void On_TextFieldDidClear(object sender, Effects.TextFieldClearedTextEventArgs e) {
             SearchEntry.Text = "";
         }
+
+        void On_ListDidScroll(object sender, ItemsViewScrolledEventArgs e) {
+            // Hands the scroll to the view model, which drops its keyboard flag.
+            (BindingContext as ViewModels.BrandDirectoryViewModel)?.ListDidScroll?.Execute(null);
+        }
     }
 }
