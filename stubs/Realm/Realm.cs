@@ -1,7 +1,8 @@
 // Stand-in for Realm .NET's object store (Realms.Realm and its configuration, write transactions, exceptions,
 // logger). A realm keeps its objects in the file its configuration names (Realms.Native.RealmFile), written at
 // each commit, so a later GetInstance on the same path, in this process or another, finds them. Instances on one
-// path share one store; a write that is disposed without Commit rolls back.
+// path share one store; a write that is disposed without Commit rolls back. A realm of a FlexibleSyncConfiguration
+// is synced with the stand-in server (Sync.cs): its subscriptions and session, its commits sent at once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +12,7 @@ using System.Threading.Tasks;
 using Realms.Exceptions;
 using Realms.Native;
 using Realms.Schema;
+using Realms.Sync;
 
 namespace Realms
 {
@@ -41,7 +43,11 @@ namespace Realms
     {
         private readonly Dictionary<ObjectRow, IRealmObjectBase> objects = new Dictionary<ObjectRow, IRealmObjectBase>();
 
-        private Realm(RealmConfigurationBase config)
+        /// <summary>
+        /// A realm of a FlexibleSyncConfiguration gets its subscriptions and the file's sync session; a new file
+        /// gets its initial subscriptions first. The sync layer's own instances (<paramref name="bySync"/>) get neither.
+        /// </summary>
+        private Realm(RealmConfigurationBase config, bool bySync = false)
         {
             Config = config;
             foreach (var type in (config.Schema ?? RealmSchema.Default).Types)
@@ -50,7 +56,25 @@ namespace Realms
             }
 
             File = RealmFile.Open(config.DatabasePath);
+            if (config is FlexibleSyncConfiguration syncConfig && !bySync)
+            {
+                Subscriptions = new SubscriptionSet(this);
+                SyncSession = Session.Open(this, syncConfig);
+                if (File.IsNew)
+                {
+                    File.IsNew = false;
+                    Subscriptions.Update(() => syncConfig.PopulateInitialSubscriptions?.Invoke(this));
+                }
+            }
         }
+
+        /// <summary>The sync session of the realm's file; null for a realm that is not synced.</summary>
+        public Session SyncSession { get; }
+
+        /// <summary>The flexible sync subscriptions kept in the realm's file; null for a realm that is not synced.</summary>
+        public SubscriptionSet Subscriptions { get; }
+
+        internal static Realm OpenBySync(RealmConfigurationBase config) => new Realm(config, bySync: true);
 
         public RealmConfigurationBase Config { get; }
 
@@ -60,10 +84,25 @@ namespace Realms
 
         public static Realm GetInstance(RealmConfigurationBase config) => new Realm(config);
 
-        public static Task<Realm> GetInstanceAsync(RealmConfigurationBase config, CancellationToken cancellationToken = default)
+        /// <summary>A synced realm is handed out once its subscriptions' data has been downloaded.</summary>
+        public static async Task<Realm> GetInstanceAsync(RealmConfigurationBase config, CancellationToken cancellationToken = default)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            return Task.FromResult(GetInstance(config));
+            var realm = GetInstance(config);
+            if (realm.Subscriptions != null)
+            {
+                try
+                {
+                    await realm.Subscriptions.WaitForSynchronizationAsync(cancellationToken);
+                }
+                catch
+                {
+                    realm.Dispose();
+                    throw;
+                }
+            }
+
+            return realm;
         }
 
         /// <summary>Deletes the realm's file; the realm must not be open.</summary>
@@ -126,7 +165,7 @@ namespace Realms
         public Transaction BeginWrite()
         {
             File.BeginWrite();
-            return new Transaction(File);
+            return new Transaction(File, this);
         }
 
         public void Dispose()
@@ -134,6 +173,7 @@ namespace Realms
             if (!closed)
             {
                 closed = true;
+                SyncSession?.Release();
                 File.Close();
             }
         }
@@ -175,11 +215,17 @@ namespace Realms
 
     public sealed class Transaction : IDisposable
     {
+        private readonly Realm realm;
         private RealmFile file;
 
-        internal Transaction(RealmFile file) => this.file = file;
+        internal Transaction(RealmFile file, Realm realm)
+        {
+            this.file = file;
+            this.realm = realm;
+        }
 
-        public void Commit() => End().Commit();
+        /// <summary>On a synced realm, the changed objects go to the server as the write ends.</summary>
+        public void Commit() => End().Commit(rows => realm.SyncSession?.Upload(realm, rows));
 
         public void Rollback() => End().Rollback();
 
@@ -224,13 +270,5 @@ namespace Realms.Logging
     public static class Logger
     {
         public static LogLevel LogLevel { get; set; } = LogLevel.Info;
-    }
-}
-
-namespace Realms.Sync
-{
-    /// <summary>Keeps the namespace the models import; the sync layer (App, User, sessions, subscriptions) comes later.</summary>
-    internal static class SyncNamespace
-    {
     }
 }

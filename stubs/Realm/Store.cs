@@ -170,7 +170,8 @@ namespace Realms.Native
             write = new Write();
         }
 
-        public void Commit()
+        /// <summary>Writes the file; <paramref name="committed"/> (the sync upload) sees the changed top-level rows before the next write may start.</summary>
+        public void Commit(Action<List<ObjectRow>> committed = null)
         {
             Write done;
             lock (this)
@@ -180,8 +181,33 @@ namespace Realms.Native
                 Save();
             }
 
-            writeLock.Release();
+            try
+            {
+                committed?.Invoke(done.Before.Keys.Concat(done.Created).Select(row => row.Top).Distinct().ToList());
+            }
+            finally
+            {
+                writeLock.Release();
+            }
+
             Notify(done);
+        }
+
+        /// <summary>True when the file did not exist when it was opened, until the sync layer has set it up.</summary>
+        public bool IsNew { get; set; }
+
+        /// <summary>The sync layer's own state (subscriptions, the server synced with), kept in the file.</summary>
+        public BsonDocument SyncState { get; private set; } = new BsonDocument();
+
+        public bool IsOpen
+        {
+            get
+            {
+                lock (OpenFiles)
+                {
+                    return OpenFiles.TryGetValue(path, out var file) && file == this;
+                }
+            }
         }
 
         public void Rollback()
@@ -492,11 +518,13 @@ namespace Realms.Native
         {
             if (!File.Exists(path))
             {
+                IsNew = true;
                 return;
             }
 
             var document = BsonSerializer.Deserialize<BsonDocument>(File.ReadAllBytes(path));
             nextId = document["next"].AsInt64;
+            SyncState = document.GetValue("sync", new BsonDocument()).AsBsonDocument;
             var rows = new Dictionary<long, ObjectRow>();
             var pending = new List<(ObjectRow, BsonDocument)>();
             foreach (var table in document["tables"].AsBsonDocument)
@@ -602,6 +630,7 @@ namespace Realms.Native
             var document = new BsonDocument
             {
                 { "next", nextId },
+                { "sync", SyncState },
                 { "tables", new BsonDocument(tables.Select(t => new BsonElement(t.Key, new BsonArray(t.Value.Select(WriteRow))))) },
             };
             Directory.CreateDirectory(Path.GetDirectoryName(path));

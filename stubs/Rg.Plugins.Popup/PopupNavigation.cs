@@ -2,8 +2,9 @@
 // its Android entry points (Popup.Init, Popup.SendBackPressed, taking object/Action so no Android types are needed):
 // the Rg.Plugins.Popup package is not served here. A popup is shown by pushing it as a modal page on
 // Application.Current.MainPage.Navigation, so it is the top page the platform shows; PopupStack lists the popups
-// shown, oldest first. A popup gets OnAppearing when pushed and OnDisappearing when popped (Forms sends each once,
-// so a platform that sends them as well causes no second call). The calls run on the Forms main thread.
+// shown, oldest first. A popup gets OnAppearing, then OnAppearingAnimationBegin and End, when pushed, and
+// OnDisappearing when popped (Forms sends each once, so a platform that sends them as well causes no second call).
+// The calls run on the Forms main thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,6 +78,7 @@ namespace Rg.Plugins.Popup.Services
                         throw;
                     }
                     ((IPageController)page).SendAppearing();
+                    page.SendAppearingAnimation();
                 });
             }
 

@@ -91,6 +91,22 @@ namespace Rg.Plugins.Popup.Pages
                 await PopupNavigation.Remove(this, true);
         }
 
+        /// <summary>Called after the popup has appeared, as its appearing animation starts (nothing is drawn here).</summary>
+        protected virtual void OnAppearingAnimationBegin()
+        {
+        }
+
+        /// <summary>Called when the popup's appearing animation is over, right after OnAppearingAnimationBegin here.</summary>
+        protected virtual void OnAppearingAnimationEnd()
+        {
+        }
+
+        internal void SendAppearingAnimation()
+        {
+            OnAppearingAnimationBegin();
+            OnAppearingAnimationEnd();
+        }
+
         /// <summary>A popup does not keep the back button: it is closed (return true in an override to keep it).</summary>
         protected override bool OnBackButtonPressed() => false;
     }

@@ -20,6 +20,6 @@ namespace PriroNia.DataStorage.Interfaces
         /// <typeparam name="T">The 1st type parameter.</typeparam>
         IDataSubscription<T> SubscribeForUpdates<T>(IQueryable<T> results,
                                                     DataSourceUpdateNotification<T> callback,
-                                                    object[] parameters = null) where T : IRealmObject;
+                                                    params object[] parameters) where T : IRealmObject;
     }
 }

@@ -45,7 +45,7 @@ namespace PriroNia.DataStorage.Models
         /// <summary>
         /// A missing registration flag counts as required; a null Market counts as not required.
         /// </summary>
-        public bool DoesRequireRegistration => Market != null && (Market.IsAndmoreRegistration ?? true);
+        public bool DoesRequireRegistration => Market != null && (Market.IsSelvelixRegistration ?? true);
 
         public UserRegistration UserRegistration { get; set; }
 

@@ -38,7 +38,7 @@ namespace PriroNia.DataStorage.Services
             // never fires twice for one change.
             if (!activeBrandSubscriptionsByMarketId.ContainsKey(marketId))
             {
-                var subscription = dataSubscriptionProvider.SubscribeForUpdates(brands, OnDataChanged: (DataUpdatedExEventArgs<Brand> e) =>
+                var subscription = dataSubscriptionProvider.SubscribeForUpdates(brands, callback: (DataUpdatedExEventArgs<Brand> e) =>
                 {
                     UpdateBrandsForMarket(e);
                 }, parameters);
@@ -76,7 +76,7 @@ namespace PriroNia.DataStorage.Services
             // Key is "marketId_exhibitorId", e.g. market 12 and exhibitor "A7" give "12_A7".
             if (!activeBrandSubscriptionsByMarketIdAndExhibitor.ContainsKey(key))
             {
-                var subscription = dataSubscriptionProvider.SubscribeForUpdates(brandsByMarketQueryable, OnDataChanged: (DataUpdatedExEventArgs<Brand> e) =>
+                var subscription = dataSubscriptionProvider.SubscribeForUpdates(brandsByMarketQueryable, callback: (DataUpdatedExEventArgs<Brand> e) =>
                 {
                     // The captured exhibitor id and parameters stay fixed for the life of this
                     // subscription.

@@ -83,7 +83,7 @@ namespace PriroNia.DataStorage.Services
             if (!activeFilterSubscriptionsByMarketId.ContainsKey(marketId))
             {
                 var subscription = dataSubscriptionProvider.SubscribeForUpdates(filtersQueryable,
-                    OnDataChanged: (DataUpdatedExEventArgs<ExhibitorFilters> e) =>
+                    callback: (DataUpdatedExEventArgs<ExhibitorFilters> e) =>
                     {
                         UpdateFiltersForMarket(e);
                     }, parameters);

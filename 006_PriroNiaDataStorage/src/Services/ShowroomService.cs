@@ -155,8 +155,8 @@ namespace PriroNia.DataStorage.Services
             // if we aren't subscribed, subscribe
             if (!mostRecentShowroomSubscriptions.ContainsKey(key))
             {
-                var dataSubscription = dataSubscriptionProvider.SubscribeForUpdates<ShowroomVisit>(callingQueryable: mostRecentVisitInfo.ShowroomVisitsQueryable,
-                                                                                       sourceUpdateNotification: (_) =>
+                var dataSubscription = dataSubscriptionProvider.SubscribeForUpdates<ShowroomVisit>(results: mostRecentVisitInfo.ShowroomVisitsQueryable,
+                                                                                       callback: (_) =>
                 {
                     // The handler is checked again when the change arrives. Listeners may have
                     // gone away since the subscription was made.
