@@ -1,0 +1,118 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Input;
+using FreshMvvm;
+using PriroNia.Droid;
+using PriroNia.Exceptions;
+using PriroNia.Interfaces;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Headless;
+using Xunit;
+
+namespace PriroNia.Tests
+{
+    /// <summary>
+    /// Starts the app as Android does when its icon is tapped (MainActivity.OnCreate on the main thread), which stops
+    /// at the Leadtools licence check; then does what OnCreate does after it (the notification service, the screen
+    /// size, LoadApplication(new App())), so a test goes on from the page the app shows. A device is an app-data
+    /// folder; the server is the sync stand-in's folder of documents; flags come from the flags file.
+    /// </summary>
+    public class AppHarness
+    {
+        public string Device { get; private set; }
+        public string Server { get; private set; }
+        public string FlagsFile => Path.Combine(Device, "flags.json");
+        public App App { get; private set; }
+
+        /// <summary>A new device (nothing stored) and an empty server.</summary>
+        public AppHarness()
+        {
+            Device = Directory.CreateTempSubdirectory("prironia-device").FullName;
+            Server = Directory.CreateTempSubdirectory("prironia-server").FullName;
+        }
+
+        public void Serve(string collection, params string[] documents) =>
+            File.WriteAllText(Path.Combine(Server, collection + ".json"), "[" + string.Join(",\n", documents) + "]");
+
+        public void Flags(string json) => File.WriteAllText(FlagsFile, json);
+
+        /// <summary>A signed JWT's shape, with the subject as its user id.</summary>
+        public static string Jwt(string subject, long expires = 4102444800)
+        {
+            static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            return Part("""{"alg":"HS256","typ":"JWT"}""") + "." + Part($$"""{"sub":"{{subject}}","exp":{{expires}}}""") + ".c2lnbmF0dXJl";
+        }
+
+        /// <summary>
+        /// Taps the app icon: a new process of the app on this device (the IoC container, Startup and the screen
+        /// start anew). Returns the licence exception the start ends in.
+        /// </summary>
+        public InvalidLicenseException Start(NetworkAccess network = NetworkAccess.Internet)
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Device);
+            Environment.SetEnvironmentVariable("PRIRONIA_SYNC_SERVER", Server);
+            Environment.SetEnvironmentVariable("PRIRONIA_FLAGS_FILE", FlagsFile);
+            Connectivity.HostReport(network);
+            NewProcess();
+
+            var activity = HeadlessPlatform.Run(() => new MainActivity());
+            var licence = Assert.Throws<InvalidLicenseException>(() => HeadlessPlatform.Run(() => activity.PerformCreate(null)));
+
+            HeadlessPlatform.Run(() =>
+            {
+                FreshIOC.Container.Resolve<INotificationConfigService>().Initialize(FreshIOC.Container.Resolve<Common.Interfaces.IAppSettings>().OneSignalAppId);
+                typeof(MainActivity).GetMethod("SetScreenHeightWidth", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(activity, null);
+                App = new App();
+            });
+            HeadlessPlatform.LoadApplication(App);
+            return licence;
+        }
+
+        /// <summary>What ends with the process: registrations, Startup's flag, open popups, the flag client.</summary>
+        static void NewProcess()
+        {
+            Xamarin.Forms.Forms.Init(new Android.App.Activity(), null);
+            HeadlessPlatform.Run(() =>
+            {
+                if (Application.Current != null)
+                    Application.Current.MainPage = new ContentPage();
+                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                    PopupNavigation.Instance.PopAsync(false);
+            });
+            HeadlessPlatform.WaitIdle();
+            foreach (var field in FreshIOC.Container.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+                (field.GetValue(FreshIOC.Container) as IDictionary)?.Clear();
+            typeof(Startup).GetField("IsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            LaunchDarkly.Xamarin.LdClient.Instance?.Dispose();
+            Screen.Clear();
+        }
+
+        /// <summary>Waits until the screen shows a page of the given page model, and returns that page model.</summary>
+        public static T Shows<T>(int seconds = 30) where T : class
+        {
+            HeadlessPlatform.WaitUntil(() => Screen.CurrentPage?.BindingContext is T, TimeSpan.FromSeconds(seconds));
+            HeadlessPlatform.WaitIdle();
+            return HeadlessPlatform.Run(() => (T)Screen.CurrentPage.BindingContext);
+        }
+
+        /// <summary>A tap: runs the command as the bound control does, then lets the app settle.</summary>
+        public static void Tap(ICommand command, object parameter = null)
+        {
+            HeadlessPlatform.Run(() =>
+            {
+                if (command.CanExecute(parameter))
+                    command.Execute(parameter);
+            });
+            HeadlessPlatform.WaitIdle(300);
+        }
+
+        /// <summary>The alerts shown so far, as "title: message".</summary>
+        public static string[] Alerts() => Screen.Dialogs.Select(d => d.Title + ": " + d.Message).ToArray();
+    }
+}
