@@ -110,6 +110,8 @@ namespace PriroNia.Pages
             };
 
             Content = MainView;
+            // A FlyoutPage refuses a flyout page without a title.
+            Title = "Menu";
         }
 
         /// <summary>
