@@ -76,6 +76,8 @@ namespace PriroNia.Services
 
         public string RefreshFunctionName => this.GetSetting<string>("Settings", "RefreshFunctionName");
 
+        public string AppStoreListingUrl => this.GetSetting<string>("Settings", "AppStoreListingUrl");
+
         public string OneSignalAppId => GetSetting<string>("OneSignal", "AppId");
 
         public string LaunchDarklyMobileKey => GetSetting<string>("LaunchDarkly", "MobileKey");

@@ -36,6 +36,7 @@ namespace PriroNia.Common.Interfaces
         string APIMSubscriptionHeader { get; }
         string APIMSubscriptionKey { get; }
         string RefreshFunctionName { get; }
+        string AppStoreListingUrl { get; }
 
         string OneSignalAppId { get; }
         string LaunchDarklyMobileKey { get; }

@@ -34,7 +34,7 @@ namespace PriroNia.Droid.Services
             new AppVersion(appSettings.AndroidPackageName, Version.Parse(VersionTracking.CurrentVersion), AppStoreListingUrl);
 
         protected override string AppStoreListingUrl =>
-            $"https://play.google.com/store/apps/details?id={appSettings.AndroidPackageName}&hl=en&gl={CountryCode}";
+            $"{appSettings.AppStoreListingUrl}?id={appSettings.AndroidPackageName}&hl=en&gl={CountryCode}";
 
         protected override AppVersion ParseAppInfoFromStoreResponse(string content)
         {
