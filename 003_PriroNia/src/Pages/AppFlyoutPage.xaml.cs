@@ -36,7 +36,6 @@ namespace PriroNia.Pages
         private void InitializeComponent()
         {
             AppFlyout = this;
-            Title = "Menu";
 
             var closeButton = new Button { Text = "Close", HorizontalOptions = LayoutOptions.End };
             closeButton.SetBinding(Button.CommandProperty, nameof(AppFlyoutPageModel.CloseFlyoutCommand));
