@@ -1,6 +1,15 @@
+using System;
+using System.IO;
 using System.Linq;
+using FreshMvvm;
+using PriroNia.Common.Helpers;
+using PriroNia.Common.Interfaces;
+using PriroNia.Interfaces;
 using PriroNia.Models.MarketsPageItems;
 using PriroNia.PageModels;
+using QRCoder;
+using Xamarin.Essentials;
+using Xamarin.Forms;
 using Xamarin.Forms.Headless;
 using Xunit;
 
@@ -9,6 +18,72 @@ namespace PriroNia.Tests
     [Collection("App")]
     public class MarketsJobsTests
     {
+        /// <summary>A guest continues from the landing page to the markets list.</summary>
+        static MarketsPageModel Guest(AppHarness device)
+        {
+            device.Start();
+            AppHarness.Tap(AppHarness.Shows<LandingPageModel>().AnonymousSignInCommand);
+            return AppHarness.Shows<MarketsPageModel>();
+        }
+
+        /// <summary>
+        /// A buyer signed in before: the tokens a sign-in stores (J5) are on the device, and the app restores the session
+        /// at its start (J3, offline path, as the online one asks the token server); then the device is online again.
+        /// </summary>
+        static MarketsPageModel Buyer(AppHarness device, string buyer = MarketData.Buyer)
+        {
+            static string Jwt(string claims) => AppHarness.Jwt("").Split('.')[0] + "." +
+                Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(claims)).TrimEnd('=').Replace('+', '-').Replace('/', '_') + ".c2lnbmF0dXJl";
+            device.Start();
+            AppHarness.Shows<LandingPageModel>();
+            HeadlessPlatform.Run(() =>
+            {
+                var jwts = FreshIOC.Container.Resolve<IJwtManager>();
+                jwts.SetStoredMsalJWT(Jwt("""{"sub":"msal-1","given_name":"Jo","family_name":"Buyer","email":"jo@gifts.example"}""")).Wait();
+                jwts.SetStoredVelvizaJWT(Jwt($$"""{"sub":"{{buyer}}","buyer_id":"{{buyer}}"}""")).Wait();
+                FreshIOC.Container.Resolve<IUserPreferences>().SetFirstSignIn(false);
+            });
+            device.Start(NetworkAccess.None);
+            var markets = AppHarness.Shows<MarketsPageModel>();
+            Connectivity.HostReport(NetworkAccess.Internet);
+            HeadlessPlatform.WaitIdle(300);
+            return markets;
+        }
+
+        static BuyerMarketItem Market(MarketsPageModel markets) => HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().First());
+
+        /// <summary>A tap on a market's row: the list selects it and raises ItemTapped.</summary>
+        static void TapRow(MarketsPageModel markets, BuyerMarketItem item)
+        {
+            HeadlessPlatform.Run(() => markets.SelectedItem = item);
+            AppHarness.Tap(markets.MarketSelectedCommand);
+        }
+
+        static AppFlyoutPageModel OpenFlyout(MarketsPageModel markets)
+        {
+            AppHarness.Tap(markets.HamburgerTappedCommand);
+            var flyout = (FlyoutPage)Screen.ShownChain.First(p => p is FlyoutPage f && f.Flyout.BindingContext is AppFlyoutPageModel);
+            Assert.True(flyout.IsPresented);
+            return (AppFlyoutPageModel)flyout.Flyout.BindingContext;
+        }
+
+        /// <summary>The [device] lines printed while the taps run.</summary>
+        static string[] DeviceCalls(Action taps)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(TextWriter.Synchronized(output));
+            try { taps(); }
+            finally { Console.SetOut(console); }
+            return output.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[device]")).ToArray();
+        }
+
+        static void ServeReplaced(AppHarness device, string collection, string text, string by)
+        {
+            var file = Path.Combine(device.Server, collection + ".json");
+            File.WriteAllText(file, File.ReadAllText(file).Replace(text, by));
+        }
+
         /// <summary>J9: a guest continues from the landing page to the markets list, which shows the active market only.</summary>
         [Fact]
         public void Guest_SeesTheActiveMarketInTheMarketsList()
@@ -22,6 +97,147 @@ namespace PriroNia.Tests
 
             var names = HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Select(i => i.BuyerMarket.Name).ToArray());
             Assert.Equal(new[] { MarketData.MarketName }, names);
+        }
+
+        /// <summary>J10: pulling the list down brings in what changed on the server.</summary>
+        [Fact]
+        public void PullToRefresh_ShowsTheMarketAsTheServerNowHasIt()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = Guest(device);
+            ServeReplaced(device, "Market", MarketData.MarketName, "Spring Home Market");
+
+            AppHarness.Tap(markets.RefreshUserMarketGroupsCommand);
+
+            Assert.Equal("Spring Home Market", Market(markets).BuyerMarket.Name);
+            Assert.False(markets.IsRefreshing);
+        }
+
+        /// <summary>J11: tapping a market syncs its data and opens its home; the tabs show its brand directory, plan and map.</summary>
+        [Fact]
+        public void TappingAMarket_OpensItsHome_WithItsBrandsInTheDirectoryTab()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = Guest(device);
+
+            TapRow(markets, Market(markets));
+            var home = AppHarness.Shows<MarketHomeTabbedPageModel>();
+            var tabs = ((ContentPage)Screen.CurrentPage).FindByName<Sharpnado.Tabs.TabHostView>("TabHost");
+            HeadlessPlatform.Run(() => tabs.SelectedIndex = 1);
+            HeadlessPlatform.WaitIdle(300);
+
+            Assert.Equal(MarketData.MarketId, home.BuyerMarket.MarketId);
+            Assert.Equal(1, home.SelectedViewModelIndex);
+            var brands = HeadlessPlatform.Run(() => home.BrandDirectoryViewModel.Brands.Select(b => b.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { MarketData.AlderHome, MarketData.AlderKids, MarketData.BirchGarden, MarketData.BirchStudio }, brands);
+        }
+
+        /// <summary>J11 offline: a market not yet synced alerts "No internet"; one opened before opens from the device.</summary>
+        [Fact]
+        public void Offline_AMarketNotYetSyncedAlerts_OneSyncedBeforeOpens()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = Guest(device);
+            Connectivity.HostReport(NetworkAccess.None);
+
+            TapRow(markets, Market(markets));
+            Assert.Contains(AppHarness.Alerts(), a => a.StartsWith("No Internet Access"));
+            Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
+
+            Connectivity.HostReport(NetworkAccess.Internet);
+            TapRow(markets, Market(markets));
+            AppHarness.Shows<MarketHomeTabbedPageModel>();
+            Screen.PressBack();
+            AppHarness.Shows<MarketsPageModel>();
+            Connectivity.HostReport(NetworkAccess.None);
+            TapRow(markets, Market(markets));
+            Assert.Equal(MarketData.MarketId, AppHarness.Shows<MarketHomeTabbedPageModel>().BuyerMarket.MarketId);
+        }
+
+        /// <summary>J11: a market tapped while the flyout menu is open is not opened.</summary>
+        [Fact]
+        public void MarketTappedWithTheFlyoutOpen_IsNotOpened()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = Guest(device);
+            OpenFlyout(markets);
+
+            TapRow(markets, Market(markets));
+
+            Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
+        }
+
+        /// <summary>J12: a buyer not registered for the market opens its registration link in the browser.</summary>
+        [Fact]
+        public void UnregisteredBuyer_RegisterOpensTheMarketsRegistrationLink()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = Buyer(device, "buyer-0002");
+            var market = Market(markets);
+            Assert.False(market.BuyerMarket.IsUserRegistered);
+
+            var calls = DeviceCalls(() => AppHarness.Tap(markets.RegisterCommand, market));
+
+            Assert.Equal(new[] { "[device] Browser.Open External https://register.example/" + MarketData.EventCode }, calls);
+        }
+
+        /// <summary>J12: a market with no registration link alerts instead of opening the browser.</summary>
+        [Fact]
+        public void Register_WithoutARegistrationLink_Alerts()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            ServeReplaced(device, "Market", "https://register.example/" + MarketData.EventCode, "");
+            var markets = Buyer(device, "buyer-0002");
+
+            var calls = DeviceCalls(() => AppHarness.Tap(markets.RegisterCommand, Market(markets)));
+
+            Assert.Empty(calls);
+            Assert.Contains("Error: Registration information is not available right now.", AppHarness.Alerts());
+        }
+
+        /// <summary>J13: a registered buyer's registration summary shows the QR code of badge, event, name and account.</summary>
+        [Fact]
+        public void RegisteredBuyer_RegistrationSummaryShowsTheBadgeQrCode()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = Buyer(device);
+
+            AppHarness.Tap(markets.ShowRegistrationSummaryCommand, Market(markets));
+            var summary = AppHarness.Shows<RegistrationSummaryPageModel>();
+
+            var expected = new BitmapByteQRCode(new QRCodeGenerator().CreateQrCode("4711$" + MarketData.EventCode + "$Jo$Buyer$Jo's Gifts", QRCodeGenerator.ECCLevel.Q)).GetGraphic(20);
+            Assert.Equal(expected, summary.QRCodeData);
+        }
+
+        /// <summary>J14: the flyout menu shows the buyer and opens help, feedback and the partner site in the browser, closing after each.</summary>
+        [Fact]
+        public void FlyoutMenu_ShowsTheBuyer_AndOpensHelpFeedbackAndPartnerLinks()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = Buyer(device);
+            var flyout = OpenFlyout(markets);
+            Assert.Equal(("jb", "Jo Buyer", "jo@gifts.example"), (flyout.UserInitials, flyout.UserFullName, flyout.UserEmail));
+
+            var calls = DeviceCalls(() =>
+            {
+                AppHarness.Tap(flyout.HelpAndSupportTappedCommand);
+                OpenFlyout(markets);
+                AppHarness.Tap(flyout.GiveFeedbackTappedCommand);
+                OpenFlyout(markets);
+                AppHarness.Tap(flyout.OblaDorAndMoreTappedCommand);
+            });
+
+            Assert.Equal(new[] { "[device] Browser.Open External https://support.example/hc/en-us/categories/market-app",
+                "[device] Browser.Open External https://mobileapp.example/app-feedback", "[device] Browser.Open External https://www.WHOLESALEPLUS.EXAMPLE" }, calls);
+            Assert.False(FreshIOC.Container.Resolve<IAppStateManager>().FlyoutContainer.IsFlyoutOpen);
         }
     }
 }
