@@ -239,5 +239,111 @@ namespace PriroNia.Tests
                 "[device] Browser.Open External https://mobileapp.example/app-feedback", "[device] Browser.Open External https://www.WHOLESALEPLUS.EXAMPLE" }, calls);
             Assert.False(FreshIOC.Container.Resolve<IAppStateManager>().FlyoutContainer.IsFlyoutOpen);
         }
+
+        /// <summary>J15: the flyout lists the buyer's past market; tapping it opens its activity: the showroom in the buyer's plan.</summary>
+        [Fact]
+        public void PastMarket_OpensItsActivity_WithTheShowroomsOfThePlan()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var flyout = OpenFlyout(Buyer(device));
+            Assert.Equal(new[] { MarketData.PastMarketName }, flyout.MarketActivities.Select(m => m.BuyerMarket.Name));
+
+            AppHarness.Tap(flyout.MarketSelectedCommand, flyout.MarketActivities[0]);
+            var activity = AppHarness.Shows<MarketPastActivityPageModel>();
+
+            Assert.Equal(("1 showroom", "0 photos"), (activity.FormattedVisitedShowrooms, activity.FormattedPhotosInfo));
+            Assert.Equal(new[] { (MarketData.ExhibitorA, MarketData.RoomA) }, activity.VisitedShowrooms.Select(s => (s.ExhibitorCoreBrandId, s.Room)));
+        }
+
+        /// <summary>J15 offline: a past market not yet synced alerts "No Internet Access" and opens nothing.</summary>
+        [Fact]
+        public void PastMarket_OfflineAndNotSynced_Alerts()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var flyout = OpenFlyout(Buyer(device));
+            Connectivity.HostReport(NetworkAccess.None);
+
+            AppHarness.Tap(flyout.MarketSelectedCommand, flyout.MarketActivities[0]);
+
+            Assert.Contains(AppHarness.Alerts(), a => a.StartsWith("No Internet Access"));
+            Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
+        }
+
+        /// <summary>J16: with the beta flag on, a guest's flyout offers seller access, which opens the configured seller link.</summary>
+        [Fact]
+        public void SellerAccess_WithTheBetaFlag_OpensTheSellerLinkForAGuest()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Flags("""{"beta-seller-functionality": true}""");
+            var flyout = OpenFlyout(Guest(device));
+            Assert.True(flyout.ShouldShowSellerAccess);
+
+            AppHarness.Tap(flyout.SellerAccessTappedCommand);
+            var seller = AppHarness.Shows<SellerWebViewPageModel>();
+
+            Assert.Equal((MarketData.SellerLink, "BETA ACCESS"), (seller.URLlink, seller.Title));
+        }
+
+        /// <summary>J16: without the flag seller access is not offered; with no seller link configured the tap opens nothing.</summary>
+        [Fact]
+        public void SellerAccess_HiddenWithoutTheFlag_AndNothingOpensWithoutALink()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Serve("AppConfiguration");
+            Assert.False(OpenFlyout(Guest(device)).ShouldShowSellerAccess);
+
+            device.Flags("""{"beta-seller-functionality": true}""");
+            var flyout = OpenFlyout(Guest(device));
+            AppHarness.Tap(flyout.SellerAccessTappedCommand);
+
+            Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
+        }
+
+        /// <summary>J17: with the menu flag on, the development tools reset review tracking, simulate a client reset (signed out) and crash the app.</summary>
+        [Fact]
+        public void DevelopmentTools_ResetReviewTracking_SimulateClientReset_AndCrash()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Flags("""{"menu-options": true}""");
+            var flyout = OpenFlyout(Guest(device));
+            Assert.True(flyout.ShouldShowDeveloperTools);
+            AppHarness.Tap(flyout.ShowDevelopmentToolsCommand);
+            var tools = AppHarness.Shows<DevelopmentToolsPageModel>();
+            var preferences = FreshIOC.Container.Resolve<IUserPreferences>();
+            preferences.EnjoyingAppCountPerDay = 2;
+            preferences.ReviewPromptCountPerYear = 3;
+
+            AppHarness.Tap(tools.ResetRequestReviewTrackingCommand);
+            Assert.Equal((0, 0), (preferences.EnjoyingAppCountPerDay, preferences.ReviewPromptCountPerYear));
+
+            AppHarness.Tap(tools.SimulateClientResetCommand);
+            AppHarness.Shows<LandingPageModel>();
+            Assert.Contains(AppHarness.Alerts(), a => a.StartsWith("This Will Be Quick!"));
+
+            AppHarness.Tap(tools.CrashApplicationCommand);
+            Assert.True(Platform.CurrentActivity.IsFinishing);
+        }
+
+        /// <summary>J18: the font icons page lists the app font's single-character icons; tapping one opens its page.</summary>
+        [Fact]
+        public void FontIcons_ListsTheFontsIcons_AndOpensOne()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Flags("""{"menu-options": true}""");
+            var flyout = OpenFlyout(Guest(device));
+            AppHarness.Tap(flyout.ShowDevelopmentToolsCommand);
+            AppHarness.Tap(AppHarness.Shows<DevelopmentToolsPageModel>().ShowAvailableFontIconsCommand);
+            var icons = AppHarness.Shows<FontIconsPageModel>();
+
+            Assert.Equal(VelvizaFontHelper.GetAllValues().Where(v => v.value.Length == 1).Select(v => v.name), icons.AllFontIcons.Select(i => i.FontIconNameString));
+            AppHarness.Tap(icons.ItemTappedCommand, icons.AllFontIcons[3]);
+            Assert.Same(icons.AllFontIcons[3], AppHarness.Shows<FontIconPageModel>().FontIconDisplay);
+        }
     }
 }
