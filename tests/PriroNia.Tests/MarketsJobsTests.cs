@@ -99,6 +99,25 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.MarketName }, names);
         }
 
+        /// <summary>J9: a buyer's list puts the markets the buyer is registered for first, then the others, each by start date.</summary>
+        [Fact]
+        public void Buyer_SeesRegisteredMarketsFirst()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            static string Date(int days) => $"[{DateTime.UtcNow.Date.AddDays(days).Ticks}, 0]";
+            var file = Path.Combine(device.Server, "Market.json");
+            File.WriteAllText(file, File.ReadAllText(file).TrimEnd(']') + $$"""
+                , {"_id": {"$oid": "6650000000000000000a0302"}, "marketId": 302, "name": "Early Home Market", "eventCode": "EHM25",
+                 "cycleFromDate": {{Date(-3)}}, "cycleToDate": {{Date(5)}}, "fromDate": {{Date(-2)}}, "toDate": {{Date(4)}}}]
+                """);
+
+            var markets = Buyer(device);
+
+            var names = HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Select(i => i.BuyerMarket.Name).ToArray());
+            Assert.Equal(new[] { MarketData.MarketName, "Early Home Market" }, names);
+        }
+
         /// <summary>J10: pulling the list down brings in what changed on the server.</summary>
         [Fact]
         public void PullToRefresh_ShowsTheMarketAsTheServerNowHasIt()
