@@ -43,6 +43,10 @@ namespace FreshMvvm
 
         protected virtual Page CreateContainerPage(Page page) => new FreshNavigationContainer(page);
 
+        /// <summary>The page a modal push shows: the page itself when it is a container, else CreateContainerPage's.</summary>
+        internal Page CreateContainerPageSafe(Page page) =>
+            page is NavigationPage || page is MasterDetailPage || page is FlyoutPage || page is TabbedPage ? page : CreateContainerPage(page);
+
         /// <summary>Default menu: the titles of the added pages; choosing one shows it as Detail.</summary>
         protected virtual void CreateMenuPage(string menuPageTitle, string menuIcon = null)
         {

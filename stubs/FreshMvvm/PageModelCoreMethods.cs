@@ -5,7 +5,8 @@
 //   is or holds a NavigationPage, else Application.Current.MainPage, looking through MasterDetail/Flyout details
 //   and the current tab;
 // - modal pushes and pops go through Application.Current.MainPage.Navigation; a modal page is wrapped in its own
-//   FreshNavigationContainer, so pushes from it stay in it;
+//   FreshNavigationContainer (under a master-detail root, in the page the root's CreateContainerPage makes, as
+//   FreshMvvm's FreshMasterDetailNavigationContainer.PushPage does), so pushes from it stay in it;
 // - alerts are shown through the page model's page (Page.DisplayAlert), so the platform answers them.
 using System;
 using System.Collections.Generic;
@@ -49,7 +50,9 @@ namespace FreshMvvm
             {
                 var container = page is NavigationPage || page is MasterDetailPage || page is FlyoutPage || page is TabbedPage
                     ? page
-                    : new FreshNavigationContainer(page);
+                    : Application.Current?.MainPage is FreshMasterDetailNavigationContainer root
+                        ? root.CreateContainerPageSafe(page)
+                        : new FreshNavigationContainer(page);
                 await AppNavigation().PushModalAsync(container, animate);
             }
             else

@@ -74,7 +74,7 @@ namespace PriroNia.Tests
             return licence;
         }
 
-        /// <summary>What ends with the process: registrations, Startup's flag, open popups, the flag client.</summary>
+        /// <summary>What ends with the process: registrations, Startup's flag, open popups, the flag client, the push SDK's handlers, the sync sessions.</summary>
         static void NewProcess()
         {
             Xamarin.Forms.Forms.Init(new Android.App.Activity(), null);
@@ -90,6 +90,9 @@ namespace PriroNia.Tests
                 (field.GetValue(FreshIOC.Container) as IDictionary)?.Clear();
             typeof(Startup).GetField("IsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             LaunchDarkly.Xamarin.LdClient.Instance?.Dispose();
+            typeof(OneSignalSDK.Xamarin.OneSignal).GetField("notificationOpened", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(OneSignalSDK.Xamarin.OneSignal.Default, null);
+            var sessions = typeof(Realms.Sync.Session).GetField("Sessions", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            sessions.GetType().GetMethod("Clear").Invoke(sessions, null);
             Screen.Clear();
         }
 

@@ -1,0 +1,290 @@
+using System;
+using System.Linq;
+using FreshMvvm;
+using Leadtools;
+using OneSignalSDK.Xamarin;
+using Plugin.StoreReview;
+using PriroNia.DataStorage.Interfaces;
+using PriroNia.DataStorage.Models;
+using PriroNia.Events;
+using PriroNia.Interfaces;
+using PriroNia.Models.MarketsPageItems;
+using PriroNia.PageModels;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Headless;
+using Xunit;
+
+namespace PriroNia.Tests
+{
+    [Collection("App")]
+    public class CameraJobsTests
+    {
+        /// <summary>A 1×1 PNG, as the camera hands over a picture.</summary>
+        static readonly byte[] Picture = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
+
+        static IShowroomService Showrooms() => FreshIOC.Container.Resolve<IDataService>().GetShowroomService();
+
+        /// <summary>Taps the market in the markets list; the market home shows.</summary>
+        static MarketHomeTabbedPageModel OpenMarket()
+        {
+            var markets = AppHarness.Shows<MarketsPageModel>();
+            var item = HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().First(i => i.BuyerMarket.MarketId == MarketData.MarketId));
+            AppHarness.Tap(markets.SelectMarketCommand, item);
+            return AppHarness.Shows<MarketHomeTabbedPageModel>();
+        }
+
+        /// <summary>A guest (landing: continue as guest) at the market's home.</summary>
+        static MarketHomeTabbedPageModel GuestAtMarket()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Start();
+            AppHarness.Tap(AppHarness.Shows<LandingPageModel>().AnonymousSignInCommand);
+            return OpenMarket();
+        }
+
+        /// <summary>
+        /// The buyer's session restored (J3, offline path): a previous start stored the tokens and ended its first sign-in
+        /// as a sign-in does (JwtManager, UserPreferences); the app is started without network, then the network returns.
+        /// </summary>
+        static void BuyerAtMarkets()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Start();
+            AppHarness.Shows<LandingPageModel>();
+            var parts = AppHarness.Jwt(MarketData.Buyer).Split('.');
+            var jwt = parts[0] + "." + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(
+                $$"""{"sub":"{{MarketData.Buyer}}","buyer_id":"{{MarketData.Buyer}}","exp":4102444800}""")).TrimEnd('=') + "." + parts[2];
+            HeadlessPlatform.RunAsync(async () =>
+            {
+                await FreshIOC.Container.Resolve<IJwtManager>().SetStoredMsalJWT(jwt);
+                await FreshIOC.Container.Resolve<IJwtManager>().SetStoredVelvizaJWT(jwt);
+                FreshIOC.Container.Resolve<Common.Interfaces.IUserPreferences>().SetFirstSignIn(false);
+            }).Wait();
+            device.Start(NetworkAccess.None);
+            AppHarness.Shows<MarketsPageModel>();
+            Connectivity.HostReport(NetworkAccess.Internet);
+            HeadlessPlatform.WaitIdle(500);
+        }
+
+        /// <summary>
+        /// Behind the licence check: the camera page can't be made (its CameraView needs Leadtools), so its page model is
+        /// resolved from the app's container and bound as FreshPageModelResolver binds it, to a plain page in the camera
+        /// page's place, with the init data the app's ScanAndSnapNavigationHelper passes.
+        /// </summary>
+        static CameraPageModel Camera(CameraMode mode, BuyerMarket market) => HeadlessPlatform.Run(() =>
+        {
+            var model = FreshIOC.Container.Resolve<CameraPageModel>();
+            var page = new ContentPage();
+            typeof(FreshBasePageModel).GetProperty(nameof(model.CurrentPage)).SetValue(model, page);
+            typeof(FreshBasePageModel).GetProperty(nameof(model.CoreMethods)).SetValue(model, new PageModelCoreMethods(page, model));
+            model.Init(new object[] { mode, market, null });
+            page.BindingContext = model;
+            return model;
+        });
+
+        /// <summary>The camera push the app makes ends in the Leadtools licence error (a crash on a device); the page stays.</summary>
+        static void AssertCameraStoppedAtLicence(int errorsBefore)
+        {
+            var error = Assert.IsType<RasterException>(HeadlessPlatform.Errors.Skip(errorsBefore).Single());
+            Assert.Equal(RasterExceptionCode.NotInitialized, error.Code);
+            Assert.Contains("CameraPage..ctor", error.StackTrace);
+            Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
+        }
+
+        /// <summary>J38: the scan button can't open the camera without a licence; behind it, code A checks the buyer in to showroom A.</summary>
+        [Fact]
+        public void J38_ScanShowroomCode_StopsAtLicence_BehindIt_ChecksInAndShowsScanComplete()
+        {
+            var home = GuestAtMarket();
+            var errors = HeadlessPlatform.Errors.Count;
+            AppHarness.Tap(home.MarketHomeViewModel.ScanTappedCommand);
+            AssertCameraStoppedAtLicence(errors);
+
+            var camera = Camera(CameraMode.Scan, home.MarketHomeViewModel.BuyerMarket);
+            AppHarness.Tap(camera.DetectedBarcodeCommand, new DetectedBarcodeEventArgs { Text = MarketData.ScanCodeA });
+
+            var popup = AppHarness.Shows<ScanCompletePopupPageModel>();
+            Assert.Equal((MarketData.ExhibitorA, MarketData.AlderHome, MarketData.FloorMapA), (popup.CoreBrandId, popup.ScannedLocationName, popup.ScannedLocation));
+            Assert.Equal(MarketData.ExhibitorA, HeadlessPlatform.Run(() => Showrooms().GetCheckedInShowroom(MarketData.MarketId).ExhibitorCoreBrandId));
+        }
+
+        /// <summary>J38 checks: a code of another site, and one of an exhibitor not in the market, say "Something went wrong".</summary>
+        [Fact]
+        public void J38_ForeignOrUnknownCode_SaysSomethingWentWrong_AndChecksNothingIn()
+        {
+            var home = GuestAtMarket();
+            var camera = Camera(CameraMode.Scan, home.MarketHomeViewModel.BuyerMarket);
+
+            foreach (var code in new[] { "https://elsewhere.example/" + MarketData.ExhibitorA, "https://mobileapp.example/CORE-Z" })
+            {
+                AppHarness.Tap(camera.DetectedBarcodeCommand, new DetectedBarcodeEventArgs { Text = code });
+                var message = AppHarness.Shows<MessagePopupPageModel>();
+                Assert.Equal("Something went wrong", message.Title);
+                AppHarness.Tap(message.OptionStartButtonCommand); // Try Again
+                Assert.True(camera.IsScanning);
+            }
+            Assert.False(HeadlessPlatform.Run(() => Showrooms().GetCheckedInShowroom(MarketData.MarketId).IsValidShowroom));
+        }
+
+        /// <summary>J39: after a scan of showroom A, "add snaps" and a picture: the photo is in the album and in A's visit.</summary>
+        [Fact]
+        public void J39_SnapAfterScan_SavesPhotoToAlbumAndShowroomVisit()
+        {
+            var home = GuestAtMarket();
+            var camera = Camera(CameraMode.Scan, home.MarketHomeViewModel.BuyerMarket);
+            AppHarness.Tap(camera.DetectedBarcodeCommand, new DetectedBarcodeEventArgs { Text = MarketData.ScanCodeA });
+            AppHarness.Tap(AppHarness.Shows<ScanCompletePopupPageModel>().AddSnapsCommand);
+            AppHarness.Tap(camera.CameraModeChangedCommand, new CameraModeChangedEventArgs { OldValue = CameraMode.Scan, NewValue = camera.CameraMode });
+
+            AppHarness.Tap(camera.PhotoCapturedCommand, new PhotoCapturedEventArgs { ImageData = Picture });
+            HeadlessPlatform.WaitIdle(500);
+
+            Assert.Equal(CaptureMode.Photo, camera.CaptureMode);
+            var identifier = camera.ThumbnailPhoto.Identifier;
+            Assert.StartsWith("Gift Spring " + DateTime.UtcNow.Year + "/" + MarketData.AlderHome + " - " + MarketData.MarketName + "/", identifier);
+            Assert.True(FreshIOC.Container.Resolve<Common.Interfaces.IPhotoAlbumService>().ImageExists(identifier));
+            var saved = HeadlessPlatform.Run(() => Showrooms().GetShowroomPhotos(camera.Brand).Select(p => (p.PhotoUri, p.ShowroomVisit.ExhibitorCoreBrandId)).ToArray());
+            Assert.Equal(new[] { (identifier, MarketData.ExhibitorA) }, saved);
+            Assert.Empty(AppHarness.Alerts());
+        }
+
+        /// <summary>J40: snap with no showroom checked in: the picker's search finds the Birch showrooms; choosing one goes on to the camera.</summary>
+        [Fact]
+        public void J40_SnapWithoutShowroom_SearchAndSelectShowroom_GoesOnToCamera()
+        {
+            var home = GuestAtMarket();
+            AppHarness.Tap(home.MarketHomeViewModel.ScanAndSnapTappedCommand);
+            var picker = AppHarness.Shows<SelectShowroomPageModel>();
+
+            AppHarness.Tap(picker.SearchTextDidChange, new TextChangedEventArgs("", "birch"));
+            HeadlessPlatform.WaitUntil(() => picker.Brands.Count == 2);
+            Assert.Equal(new[] { MarketData.BirchGarden, MarketData.BirchStudio }, HeadlessPlatform.Run(() => picker.Brands.Select(b => b.Name).OrderBy(n => n).ToArray()));
+
+            var errors = HeadlessPlatform.Errors.Count;
+            AppHarness.Tap(picker.ShowroomSelectedCommand, HeadlessPlatform.Run(() => picker.Brands.First(b => b.Name == MarketData.BirchStudio)));
+            AssertCameraStoppedAtLicence(errors);
+        }
+
+        /// <summary>J40 check: a search shorter than two letters lists every showroom.</summary>
+        [Fact]
+        public void J40_OneLetterSearch_ListsAllShowrooms()
+        {
+            var home = GuestAtMarket();
+            AppHarness.Tap(home.MarketHomeViewModel.ScanAndSnapTappedCommand);
+            var picker = AppHarness.Shows<SelectShowroomPageModel>();
+
+            AppHarness.Tap(picker.SearchTextDidChange, new TextChangedEventArgs("", "b"));
+            HeadlessPlatform.WaitIdle(600);
+
+            Assert.Equal(4, HeadlessPlatform.Run(() => picker.Brands.Count));
+        }
+
+        /// <summary>J41: a registered buyer sees the home tutorial once; after "reset tutorials" in the flyout, again.</summary>
+        [Fact]
+        public void J41_HomeTutorial_ShownOnce_AndAgainAfterReset()
+        {
+            BuyerAtMarkets();
+            OpenMarket();
+            AppHarness.Tap(AppHarness.Shows<TutorialPopupPageModel>().GotItTappedCommand);
+            AppHarness.Shows<MarketHomeTabbedPageModel>();
+
+            Screen.PressBack();
+            OpenMarket();
+            HeadlessPlatform.WaitIdle(1500);
+            Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
+
+            var flyout = HeadlessPlatform.Run(() => Screen.ShownChain.OfType<FlyoutPage>().Select(f => f.Flyout.BindingContext).OfType<AppFlyoutPageModel>().Single());
+            AppHarness.Tap(flyout.ResetTutorialsCommand);
+            Screen.PressBack();
+            OpenMarket();
+            AppHarness.Shows<TutorialPopupPageModel>();
+        }
+
+        /// <summary>Types searches in the brand directory, each left to settle past the 0.4 s throttle.</summary>
+        static void Search(MarketHomeTabbedPageModel home, params string[] texts)
+        {
+            foreach (var text in texts)
+            {
+                AppHarness.Tap(home.BrandDirectoryViewModel.SearchTextDidChangeCommand, new TextChangedEventArgs("", text));
+                HeadlessPlatform.WaitIdle(600);
+            }
+        }
+
+        static MarketHomeTabbedPageModel GuestAtBrandDirectory()
+        {
+            var home = GuestAtMarket();
+            HeadlessPlatform.Run(() => home.SelectedTabHostIndex = 1);
+            HeadlessPlatform.WaitIdle();
+            return home;
+        }
+
+        /// <summary>J42: the fifth search asks for a review; "yes" asks the store for one.</summary>
+        [Fact]
+        public void J42_FifthSearch_PromptsForReview_YesRequestsStoreReview()
+        {
+            var home = GuestAtBrandDirectory();
+            var store = (StoreReviewStandIn)CrossStoreReview.Current;
+            var requests = store.RequestCount;
+
+            Search(home, "al", "alder", "bi", "birch");
+            Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
+            Search(home, "home");
+
+            AppHarness.Tap(AppHarness.Shows<ReviewPopupPageModel>().ReviewCommand);
+            Assert.Equal(requests + 1, store.RequestCount);
+            Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
+        }
+
+        /// <summary>J42 checks: "no" requests nothing, and no second prompt comes within 24 hours (the tenth search).</summary>
+        [Fact]
+        public void J42_ReviewPromptAnsweredNo_RequestsNothing_AndNoSecondPromptThatDay()
+        {
+            var home = GuestAtBrandDirectory();
+            var store = (StoreReviewStandIn)CrossStoreReview.Current;
+            var requests = store.RequestCount;
+
+            Search(home, "al", "alder", "bi", "birch", "home");
+            AppHarness.Tap(AppHarness.Shows<ReviewPopupPageModel>().CloseButtonTappedCommand);
+            Search(home, "ki", "kids", "ga", "garden", "studio");
+
+            Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
+            Assert.Equal(requests, store.RequestCount);
+        }
+
+        /// <summary>J43: a notification opened on the landing page with a link to showroom A reaches A's showroom details.</summary>
+        [Fact]
+        public void J43_NotificationWithShowroomLink_OpensShowroomDetails()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Start();
+            AppHarness.Shows<LandingPageModel>();
+
+            HeadlessPlatform.Run(() => OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{MarketData.ExhibitorA}"));
+
+            var details = AppHarness.Shows<ShowroomDetailsPageModel>(60);
+            Assert.Equal(MarketData.AlderHome, details.Brand.Name);
+        }
+
+        /// <summary>J43 check: malformed links (a market id that isn't a number, a wrong host) say "Invalid Deep Link" and go nowhere.</summary>
+        [Fact]
+        public void J43_InvalidLink_SaysInvalidDeepLink()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Start();
+            AppHarness.Shows<LandingPageModel>();
+
+            foreach (var link in new[] { "oblador://mobileapp.example/markets/spring", $"oblador://elsewhere.example/markets/{MarketData.MarketId}" })
+                HeadlessPlatform.Run(() => OneSignal.Default.SimulateNotificationOpened(link));
+            HeadlessPlatform.WaitIdle(500);
+
+            Assert.Equal(2, AppHarness.Alerts().Count(a => a.StartsWith("Invalid Deep Link: ")));
+            Assert.IsType<LandingPageModel>(Screen.CurrentPage.BindingContext);
+        }
+    }
+}
