@@ -1,7 +1,8 @@
 // Stand-in for FreshMvvm's IoC container (FreshIOC / IFreshIOC / IRegisterOptions): the FreshMvvm package is not
 // served here. Constructor injection: the greediest public constructor whose parameters can all be filled is used;
-// registrations make a new object on each Resolve unless AsSingleton() is called; an instance registration always
-// hands back that instance; concrete classes that were never registered are built the same way, each time anew.
+// as in TinyIoC, a registration of an interface or abstract class keeps one object (AsMultiInstance() makes a new one
+// on each Resolve), one of a concrete class makes a new one unless AsSingleton() is called; an instance registration
+// always hands back that instance; concrete classes that were never registered are built the same way, each time anew.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,7 +74,11 @@ namespace FreshMvvm
             where RegisterType : class
             where RegisterImplementation : class, RegisterType
         {
-            var registration = new Registration { Implementation = typeof(RegisterImplementation) };
+            var registration = new Registration
+            {
+                Implementation = typeof(RegisterImplementation),
+                Singleton = typeof(RegisterType).IsInterface || typeof(RegisterType).IsAbstract
+            };
             lock (registrations)
                 registrations[typeof(RegisterType)] = registration;
             return registration;

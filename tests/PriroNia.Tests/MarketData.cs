@@ -39,7 +39,7 @@ namespace PriroNia.Tests
              "channelName": "Gift", "channelShortName": "{{Site}}", "siteCode": "{{Site}}", "isSELVELIXRegistration": true,
              "registrationLink": "https://register.example/{{eventCode}}", "categories": ["Gift", "Home"],
              "cycleFromDate": {{Date(from - 1)}}, "cycleToDate": {{Date(to + 1)}}, "fromDate": {{Date(from)}}, "toDate": {{Date(to)}},
-             "marketInformation": [{"sortOrder": 1, "text": "Market hours", "textUrl": "https://market.example/hours"}]}
+             "marketInformation": [{"sortOrder": 1, "text": "Market hours", "textUrl": "https://market.example/hours"}, {"sortOrder": 2, "text": "Parking"}]}
             """;
 
         static string Brand(string id, int marketId, string name, string exhibitorId, int velvizaId, string category, bool isNew) => $$"""

@@ -50,6 +50,8 @@ namespace PriroNia.PageModels
 
             this.ActionCommand = new AsyncCommand(this.OnActionCommandAsync);
             this.DeSelectFilterPillCommand = new AsyncCommand(this.DeselectFilterPill);
+            // A filter popup opens busy: the toggle in its Init clears this and loads the filters.
+            this.IsBusy = true;
         }
 
         #region Lifecycle Methods

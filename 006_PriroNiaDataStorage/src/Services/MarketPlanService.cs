@@ -166,7 +166,7 @@ namespace PriroNia.DataStorage.Services
                     // index, rather than having the existing instance changed in place.
                     foreach (var modifiedItem in args.Changes.NewModifiedIndices)
                     {
-                        var model = new MarketPlanModel(args.UpdatedItems[modifiedItem]);
+                        var model = ConstructMarketPlanModel(args.UpdatedItems[modifiedItem]);
                         AddBrandsBeingShown(model);
                         models[modifiedItem] = model;
 
