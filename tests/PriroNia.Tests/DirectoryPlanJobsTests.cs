@@ -155,6 +155,29 @@ namespace PriroNia.Tests
             Assert.Equal(All, Names(directory));
         }
 
+        /// <summary>J21: the visited pill lists the brands of the showrooms the buyer visited, or of those not visited.</summary>
+        [Fact]
+        public void J21_Buyer_VisitedPill_FiltersByVisit()
+        {
+            var market = OpenMarketAsBuyer();
+            var planner = AddToPlan(market, MarketData.BirchStudio);
+            AppHarness.Tap(planner.MarkAsVisitedTappedCommand, PlanItem(planner, MarketData.BirchStudio));
+            ShowTab(BrandsTab);
+            var directory = market.BrandDirectoryViewModel;
+
+            AppHarness.Tap(directory.FilterPillTappedCommand, Pill("visited"));
+            var visited = AppHarness.Shows<VisitedFilterBrandPageModel>();
+            AppHarness.Tap(visited.VisitedCommand);
+            AppHarness.Tap(visited.ApplySelectionsCommand);
+            Assert.Equal("Birch Garden, Birch Studio", Names(directory));
+
+            AppHarness.Tap(directory.FilterPillTappedCommand, Pill("visited"));
+            visited = AppHarness.Shows<VisitedFilterBrandPageModel>();
+            AppHarness.Tap(visited.NotVisitedCommand);
+            AppHarness.Tap(visited.ApplySelectionsCommand);
+            Assert.Equal("Alder Home, Alder Kids", Names(directory));
+        }
+
         /// <summary>J21: "view results" with nothing chosen is ignored: the popup stays open and the list unfiltered.</summary>
         [Fact]
         public void J21_ApplyWithNothingChosen_IsIgnored()

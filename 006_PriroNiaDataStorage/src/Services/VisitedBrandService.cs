@@ -108,8 +108,8 @@ namespace PriroNia.DataStorage.Services
         }
 
         /// <summary>
-        /// Only entries that already hold a plan are refreshed; entries without one keep a null
-        /// plan after the visit.
+        /// Only entries that already hold a plan are refreshed (visited date and plan); entries
+        /// without one keep a null plan after the visit.
         /// </summary>
         void ShowroomService_ShowroomVisitCreated(object sender, DataUpdatedEventArgs<ShowroomVisit> args)
         {
@@ -120,6 +120,7 @@ namespace PriroNia.DataStorage.Services
                 if (visitedBrand.MarketPlan == null) { continue; }
                 if (visitedBrand.ExhibitorCoreBrandId != args.DataUpdated.ExhibitorCoreBrandId) { continue; }
 
+                visitedBrand.VisitedDate = args.DataUpdated.Timestamp.DateTime;
                 visitedBrand.MarketPlan = marketPlanService.GetMarketPlan(visitedBrand.MarketId, visitedBrand.ExhibitorCoreBrandId);
             }
         }
