@@ -286,7 +286,7 @@ namespace Xamarin.Essentials
     {
         public string Subject { get; set; }
         public string Body { get; set; }
-        public List<string> To { get; set; }
+        public List<string> To { get; set; } = new List<string>();
     }
 
     public static class Email

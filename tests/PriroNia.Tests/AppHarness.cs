@@ -74,12 +74,14 @@ namespace PriroNia.Tests
             return licence;
         }
 
-        /// <summary>What ends with the process: registrations, Startup's flag, open popups, the flag client.</summary>
+        /// <summary>What ends with the process: the app sleeps first; registrations, Startup's flag, open popups, the flag client.</summary>
         static void NewProcess()
         {
             Xamarin.Forms.Forms.Init(new Android.App.Activity(), null);
             HeadlessPlatform.Run(() =>
             {
+                // The app went to the background before its process ended: its sync session stops (App.OnSleep).
+                Application.Current?.SendSleep();
                 if (Application.Current != null)
                     Application.Current.MainPage = new ContentPage();
                 while (PopupNavigation.Instance.PopupStack.Count > 0)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using FreshMvvm;
 using PriroNia.Common.Interfaces;
+using PriroNia.Common.Models;
 using PriroNia.Controls.MapView;
 using PriroNia.Interfaces;
 using PriroNia.Models;
@@ -32,7 +33,7 @@ namespace PriroNia.Tests
         /// <summary>
         /// Starts the app on a device with the shared market on the server and opens that market: as a guest (Landing → continue as
         /// guest), or as the buyer whose earlier sign-in the app restores (J3, offline path: the tokens its JwtManager stored and the
-        /// first sign-in done; the device then comes online).
+        /// first sign-in done, the tutorials dismissed; the device then comes online).
         /// </summary>
         static MarketHomeTabbedPageModel OpenMarket(bool buyer = false, Action<AppHarness> serve = null)
         {
@@ -41,24 +42,36 @@ namespace PriroNia.Tests
             serve?.Invoke(device);
             device.Start();
             var landing = AppHarness.Shows<LandingPageModel>();
-            if (buyer)
-            {
-                HeadlessPlatform.Run(() =>
-                {
-                    var jwts = FreshIOC.Container.Resolve<IJwtManager>();
-                    jwts.SetStoredMsalJWT(Jwt($"\"sub\":\"{MarketData.Buyer}\",\"given_name\":\"Jo\",\"family_name\":\"Buyer\"")).Wait();
-                    jwts.SetStoredVelvizaJWT(Jwt($"\"sub\":\"{MarketData.Buyer}\",\"buyer_id\":\"{MarketData.Buyer}\"")).Wait();
-                    FreshIOC.Container.Resolve<IUserPreferences>().SetFirstSignIn(false);
-                });
-                device.Start(NetworkAccess.None);
-                AppHarness.Shows<MarketsPageModel>();
-                Connectivity.HostReport(NetworkAccess.Internet);
-            }
-            else
+            if (!buyer)
             {
                 AppHarness.Tap(landing.AnonymousSignInCommand);
+                return OpenTheMarket();
             }
 
+            HeadlessPlatform.Run(() =>
+            {
+                var jwts = FreshIOC.Container.Resolve<IJwtManager>();
+                jwts.SetStoredMsalJWT(Jwt($"\"sub\":\"{MarketData.Buyer}\",\"given_name\":\"Jo\",\"family_name\":\"Buyer\"")).Wait();
+                jwts.SetStoredVelvizaJWT(Jwt($"\"sub\":\"{MarketData.Buyer}\",\"buyer_id\":\"{MarketData.Buyer}\"")).Wait();
+                var preferences = FreshIOC.Container.Resolve<IUserPreferences>();
+                preferences.SetFirstSignIn(false);
+                foreach (TutorialType tutorial in Enum.GetValues(typeof(TutorialType)))
+                    preferences.DismissTutorial(tutorial);
+            });
+            return Restart(device);
+        }
+
+        /// <summary>A new process of the app on the device, which restores the buyer's session offline, then comes online and opens the market.</summary>
+        static MarketHomeTabbedPageModel Restart(AppHarness device)
+        {
+            device.Start(NetworkAccess.None);
+            AppHarness.Shows<MarketsPageModel>();
+            Connectivity.HostReport(NetworkAccess.Internet);
+            return OpenTheMarket();
+        }
+
+        static MarketHomeTabbedPageModel OpenTheMarket()
+        {
             var markets = AppHarness.Shows<MarketsPageModel>();
             HeadlessPlatform.WaitUntil(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Any(), TimeSpan.FromSeconds(10));
             AppHarness.Tap(markets.SelectMarketCommand, HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Single()));
@@ -196,6 +209,94 @@ namespace PriroNia.Tests
             AppHarness.Tap(showroom.DirectionsTappedCommand);
 
             Assert.IsType<ShowroomDetailsPage>(Screen.CurrentPage);
+        }
+    
+        [Fact]
+        public void J31_ShowroomDetailsFromTheDirectory_ShowTheShowroom()
+        {
+            OpenMarket();
+
+            var showroom = OpenShowroom(MarketData.AlderKids);
+
+            Assert.Equal((MarketData.AlderHome, MarketData.FloorMapA, "login to add notes to this showroom"), (showroom.Title, showroom.Location, showroom.FormattedShowroomNotes));
+            Assert.True(showroom.ShouldShowDirections && showroom.ShouldShowAllBrands && showroom.ShouldShowNotify);
+        }
+
+        [Fact]
+        public void J31_ShowroomDetailsFromThePlan_ShowThePlannedShowroom()
+        {
+            OpenMarket(buyer: true);
+            Tab(1);
+            var directory = HeadlessPlatform.Run(() => ((MarketHomeTabbedPageModel)Screen.CurrentPage.BindingContext).BrandDirectoryViewModel);
+            AppHarness.Tap(directory.TogglePlanForBrandCommand, HeadlessPlatform.Run(() => directory.Brands.Single(b => b.Name == MarketData.BirchGarden)));
+
+            Tab(2);
+            var planner = HeadlessPlatform.Run(() => ((MarketHomeTabbedPageModel)Screen.CurrentPage.BindingContext).MarketPlannerViewModel);
+            AppHarness.Tap(planner.PlanItemTappedCommand, HeadlessPlatform.Run(() => planner.FilteredMarketPlanItems.SelectMany(g => g).Single()));
+
+            var showroom = AppHarness.Shows<ShowroomDetailsPageModel>();
+            Assert.Equal((MarketData.BirchStudio, "on plan"), (showroom.Title, showroom.FormattedPlanStatus));
+        }
+
+        [Fact]
+        public void J31_ShowroomDetailsFromADeepLink_ShowTheLinkedShowroom()
+        {
+            OpenMarket();
+            Back();
+            AppHarness.Shows<MarketsPageModel>();
+
+            HeadlessPlatform.Run(() => OneSignalSDK.Xamarin.OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{MarketData.ExhibitorB}"));
+
+            Assert.Equal(MarketData.BirchStudio, AppHarness.Shows<ShowroomDetailsPageModel>().Title);
+        }
+
+        [Fact]
+        public void J32_ContactInfo_CallsMailsCopiesAndOpensTheSocialLink()
+        {
+            OpenMarket();
+            AppHarness.Tap(OpenShowroom(MarketData.BirchGarden).ContactInformationTappedCommand);
+            var contact = AppHarness.Shows<ContactInfoPopupPageModel>();
+
+            var printed = Printed(() =>
+            {
+                AppHarness.Tap(contact.CallTappedCommand, contact.ContactPhone);
+                AppHarness.Tap(contact.EmailTappedCommand, contact.ContactEmail);
+                AppHarness.Tap(contact.LabelTappedCommand, contact.ContactName);
+                AppHarness.Tap(contact.ShareSelectedCommand, contact.ShareOptions.Single());
+            });
+
+            Assert.Contains("[device] PhoneDialer.Open 555-0100", printed);
+            Assert.Contains($"[device] Email.Compose to {MarketData.ExhibitorB}@showroom.example: {MarketData.BirchStudio}", printed);
+            Assert.Contains("[device] Clipboard.SetText Sam Lee", printed);
+            Assert.Contains($"[device] Browser.Open SystemPreferred https://instagram.example/{MarketData.ExhibitorB}", printed);
+        }
+
+        [Fact]
+        public void J33_Notify_ComposesTheBuyersTextToTheShowroom()
+        {
+            OpenMarket(buyer: true);
+            var showroom = OpenShowroom(MarketData.AlderHome);
+
+            var printed = Printed(() => AppHarness.Tap(showroom.NotifyTappedCommand));
+
+            Assert.Contains($"[device] Sms.Compose to 5550101: Hi, {MarketData.AlderHome}, I am Jo Buyer (Buyer Badge#: 4711) from Jo's Gifts (from 31201 in GA), I am in the showroom", printed);
+        }
+
+        [Fact]
+        public void J34_ShowroomBrands_ListTheOtherBrandsItShows_AndShopOpensTheShops()
+        {
+            OpenMarket();
+            var showroom = OpenShowroom(MarketData.AlderHome);
+
+            var printed = Printed(() => AppHarness.Tap(showroom.ShopOnVelvizaMarketTappedCommand));
+            AppHarness.Tap(showroom.AllShowroomBrandsTappedCommand);
+            var brands = AppHarness.Shows<ShowroomBrandsPageModel>();
+            var shown = HeadlessPlatform.Run(() => brands.BrandsShownByExhibitor.Single());
+            Assert.Equal(MarketData.AlderKids, shown.Name);
+            printed += Printed(() => AppHarness.Tap(brands.ShopTappedCommand, shown));
+
+            Assert.Contains("[device] Browser.Open External https://shop.example/brands/5001", printed);
+            Assert.Contains("[device] Browser.Open External https://shop.example/brands/5002", printed);
         }
     }
 }
