@@ -74,7 +74,7 @@ namespace PriroNia.Tests
             return licence;
         }
 
-        /// <summary>What ends with the process: the app sleeps first; registrations, Startup's flag, open popups, the flag client.</summary>
+        /// <summary>What ends with the process: the app sleeps first; registrations, Startup's flag, the map's set-up venue, open popups, the flag client.</summary>
         static void NewProcess()
         {
             Xamarin.Forms.Forms.Init(new Android.App.Activity(), null);
@@ -91,6 +91,8 @@ namespace PriroNia.Tests
             foreach (var field in FreshIOC.Container.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
                 (field.GetValue(FreshIOC.Container) as IDictionary)?.Clear();
             typeof(Startup).GetField("IsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            foreach (var name in new[] { "configuredLocation", "isMeridianConfigured" })
+                typeof(Models.BaseMapPresentationModel).GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, name == "configuredLocation" ? null : false);
             LaunchDarkly.Xamarin.LdClient.Instance?.Dispose();
             Screen.Clear();
         }

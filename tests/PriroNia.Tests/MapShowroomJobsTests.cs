@@ -35,9 +35,9 @@ namespace PriroNia.Tests
         /// guest), or as the buyer whose earlier sign-in the app restores (J3, offline path: the tokens its JwtManager stored and the
         /// first sign-in done, the tutorials dismissed; the device then comes online).
         /// </summary>
-        static MarketHomeTabbedPageModel OpenMarket(bool buyer = false, Action<AppHarness> serve = null)
+        static MarketHomeTabbedPageModel OpenMarket(bool buyer = false, Action<AppHarness> serve = null, AppHarness device = null)
         {
-            var device = new AppHarness();
+            device ??= new AppHarness();
             device.ServeMarket();
             serve?.Invoke(device);
             device.Start();
@@ -128,16 +128,18 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J28_MapTab_ShowsTheMarketsSiteOnItsDefaultFloor()
+        public void J28_MapTab_ShowsTheMarketsSiteOnItsDefaultFloor_WithTheSimulatedLocationChosen()
         {
-            var home = OpenMarket();
+            var home = OpenMarket(serve: d => d.Flags("""{"menu-options": true}"""));
+            Screen.QueueAnswer("SIMULATE");
 
             Tab(3);
 
             var map = HeadlessPlatform.Run(() => home.MapViewModel);
             Assert.Equal(("Showroom Map", "LOCAL-VENUE", "B1-F1", null), (home.PageTitle, map.MeridianLocationID, map.MeridianFloorID, map.MeridianShowRoom));
             Assert.True(map.IsMapViewEnabled);
-            Assert.Empty(AppHarness.Alerts());
+            Assert.Equal(new[] { "Use Simulated Location if Meridan Maps has one?: You must restart application to undo this." }, AppHarness.Alerts());
+            Assert.True(HeadlessPlatform.Run(() => FreshIOC.Container.Resolve<IMeridianHelper>().IsOnsite(MarketData.Site)));
         }
 
         [Fact]
@@ -211,6 +213,19 @@ namespace PriroNia.Tests
             Assert.IsType<ShowroomDetailsPage>(Screen.CurrentPage);
         }
     
+        [Fact]
+        public void J30_MapOpenedWithoutInternet_ShowsNoInternet()
+        {
+            OpenMarket();
+            var showroom = OpenShowroom(MarketData.BirchGarden);
+            Connectivity.HostReport(NetworkAccess.None);
+
+            AppHarness.Tap(showroom.LocationTappedCommand);
+
+            Assert.False(AppHarness.Shows<MapPageModel>().IsMapViewEnabled);
+            HeadlessPlatform.WaitUntil(() => AppHarness.Alerts().Contains("No Internet Access: Make sure you're connected to wifi or cellular data and try again."), TimeSpan.FromSeconds(5));
+        }
+
         [Fact]
         public void J31_ShowroomDetailsFromTheDirectory_ShowTheShowroom()
         {
@@ -297,6 +312,199 @@ namespace PriroNia.Tests
 
             Assert.Contains("[device] Browser.Open External https://shop.example/brands/5001", printed);
             Assert.Contains("[device] Browser.Open External https://shop.example/brands/5002", printed);
+        }
+
+        [Fact]
+        public void J32_ContactWithoutPhoneOrEmail_CallsAndMailsNothing()
+        {
+            OpenMarket(serve: d => Edit(d, "ExhibitorInfo", $"\"telephone\": \"555-0100\", \"smsNumber\": \"555-0101\", \"email\": \"{MarketData.ExhibitorB}@showroom.example\"",
+                "\"telephone\": \" \", \"smsNumber\": \"555-0101\", \"email\": \"\""));
+            AppHarness.Tap(OpenShowroom(MarketData.BirchGarden).ContactInformationTappedCommand);
+            var contact = AppHarness.Shows<ContactInfoPopupPageModel>();
+
+            var printed = Printed(() =>
+            {
+                AppHarness.Tap(contact.CallTappedCommand, contact.ContactPhone);
+                AppHarness.Tap(contact.EmailTappedCommand, contact.ContactEmail);
+            });
+
+            Assert.DoesNotContain("[device]", printed);
+            Assert.Empty(AppHarness.Alerts());
+        }
+
+        [Fact]
+        public void J33_SmsNumberWithoutDigits_ComposesNoText()
+        {
+            OpenMarket(serve: d => Edit(d, "ExhibitorInfo", "\"smsNumber\": \"555-0101\"", "\"smsNumber\": \"ask at desk\""));
+            var showroom = OpenShowroom(MarketData.AlderHome);
+            Assert.True(showroom.ShouldShowNotify);
+
+            Assert.DoesNotContain("Sms.Compose", Printed(() => AppHarness.Tap(showroom.NotifyTappedCommand)));
+        }
+
+        [Fact]
+        public void J34_BrandWithoutShopLink_ShowsNoUriAvailable()
+        {
+            OpenMarket(serve: d => Edit(d, "Brand", "\"velvizaUri\": \"https://shop.example/brands/5001\"", "\"velvizaUri\": \"\""));
+            var showroom = OpenShowroom(MarketData.AlderHome);
+
+            var printed = Printed(() => AppHarness.Tap(showroom.ShopOnVelvizaMarketTappedCommand));
+
+            Assert.DoesNotContain("Browser.Open", printed);
+            Assert.Contains("error: no URI available", AppHarness.Alerts());
+        }
+
+        /// <summary>Opens the note editor from the showroom details, types the text and taps Done.</summary>
+        static void WriteNote(ShowroomDetailsPageModel showroom, string text)
+        {
+            AppHarness.Tap(showroom.ShowroomNotesTappedCommand);
+            var editor = AppHarness.Shows<ShowroomNoteEditorPageModel>();
+            HeadlessPlatform.WaitUntil(() => editor.OriginalShowroomNotes == showroom.ShowroomNotes, TimeSpan.FromSeconds(5));
+            HeadlessPlatform.Run(() => Screen.CurrentPage.FindByName<Editor>("NotesEditor").Text = text);
+            AppHarness.Tap(editor.EditNotesDoneCommand);
+        }
+
+        [Fact]
+        public void J35_ShowroomNote_IsSavedAndReadBackAfterARestart()
+        {
+            var device = new AppHarness();
+            OpenMarket(buyer: true, device: device);
+            var showroom = OpenShowroom(MarketData.BirchStudio);
+            Assert.Equal("enter a note about this showroom", showroom.FormattedShowroomNotes);
+
+            WriteNote(showroom, "Bring the spring samples");
+            Assert.Equal("Bring the spring samples", AppHarness.Shows<ShowroomDetailsPageModel>().FormattedShowroomNotes);
+
+            Restart(device);
+            Assert.Equal("Bring the spring samples", OpenShowroom(MarketData.BirchGarden).FormattedShowroomNotes);
+        }
+
+        [Fact]
+        public void J35_NoteClearedAndDone_IsSavedEmpty_ButDoneWithoutAChangeSavesNothing()
+        {
+            OpenMarket(buyer: true);
+            var showroom = OpenShowroom(MarketData.BirchStudio);
+            WriteNote(showroom, "Call back Tuesday");
+
+            AppHarness.Tap(showroom.ShowroomNotesTappedCommand);
+            var editor = AppHarness.Shows<ShowroomNoteEditorPageModel>();
+            HeadlessPlatform.WaitUntil(() => editor.EditedShowroomNotes == "Call back Tuesday", TimeSpan.FromSeconds(5));
+            AppHarness.Tap(editor.EditNotesDoneCommand);
+            Assert.Same(editor, AppHarness.Shows<ShowroomNoteEditorPageModel>());
+            AppHarness.Tap(editor.DeleteNotesCommand);
+            AppHarness.Tap(editor.EditNotesDoneCommand);
+
+            Assert.Equal("enter a note about this showroom", AppHarness.Shows<ShowroomDetailsPageModel>().FormattedShowroomNotes);
+        }
+
+        [Fact]
+        public void J35_GuestTappingNotesInARegistrationMarket_IsSignedOutToLogIn()
+        {
+            OpenMarket();
+            var showroom = OpenShowroom(MarketData.BirchStudio);
+
+            AppHarness.Tap(showroom.ShowroomNotesTappedCommand);
+
+            AppHarness.Shows<LandingPageModel>();
+        }
+
+        /// <summary>A tiny PNG, as the camera hands over its picture.</summary>
+        static readonly byte[] Picture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
+
+        /// <summary>
+        /// Snaps a photo in a showroom as J39 saves it. The camera page can't open without a Leadtools licence, so the camera page
+        /// model is resolved from the app's container and initialised as the navigation helper pushes it ([Snap, market, exhibitor]),
+        /// and the shutter's PhotoCapturedCommand runs with the picture.
+        /// </summary>
+        static void Snap(ShowroomDetailsPageModel showroom)
+        {
+            var camera = HeadlessPlatform.Run(() =>
+            {
+                var model = FreshIOC.Container.Resolve<CameraPageModel>();
+                model.Init(new object[] { PriroNia.Events.CameraMode.Snap, showroom.BuyerMarket, showroom.Brand });
+                return model;
+            });
+            AppHarness.Tap(camera.PhotoCapturedCommand, new PriroNia.Events.PhotoCapturedEventArgs { ImageData = Picture });
+            HeadlessPlatform.WaitUntil(() => showroom.PhotoOne != null, TimeSpan.FromSeconds(10));
+        }
+
+        /// <summary>Details → photo strip → gallery.</summary>
+        static ShowroomGalleryPageModel OpenGallery(ShowroomDetailsPageModel showroom)
+        {
+            AppHarness.Tap(showroom.PhotoControlTappedCommand, showroom.PhotoOne);
+            var gallery = AppHarness.Shows<ShowroomGalleryPageModel>();
+            HeadlessPlatform.WaitIdle(500);
+            return gallery;
+        }
+
+        static Photo[] Photos(ShowroomGalleryPageModel gallery) => HeadlessPlatform.Run(() => gallery.ThumbnailPhotos.Where(p => p.Type == PhotoType.Normal).ToArray());
+
+        [Fact]
+        public void J36_Gallery_ShowsThePhotoSnappedInTheShowroom()
+        {
+            OpenMarket(buyer: true);
+            var showroom = OpenShowroom(MarketData.AlderHome);
+
+            Snap(showroom);
+            Assert.Equal(1, showroom.PhotoCount);
+            var gallery = OpenGallery(showroom);
+
+            var photo = Assert.Single(Photos(gallery));
+            Assert.Equal(showroom.PhotoOne.Identifier, photo.Identifier);
+            Assert.NotEmpty(photo.ImageBytes);
+        }
+
+        [Fact]
+        public void J36_GalleryOfAShowroomNotVisited_IsEmpty()
+        {
+            OpenMarket(buyer: true);
+
+            var gallery = OpenGallery(OpenShowroom(MarketData.AlderHome));
+
+            Assert.Empty(Photos(gallery));
+        }
+
+        [Fact]
+        public void J37_PhotoViewer_SavesTheNote_SharesThePhoto_AndDeletesItWhenConfirmed()
+        {
+            OpenMarket(buyer: true);
+            var showroom = OpenShowroom(MarketData.AlderHome);
+            Snap(showroom);
+            var gallery = OpenGallery(showroom);
+            AppHarness.Tap(gallery.PhotoTappedCommand, Photos(gallery).Single());
+            var viewer = AppHarness.Shows<PhotoPopupPageModel>();
+
+            AppHarness.Tap(viewer.BeginEditingNotesCommand);
+            HeadlessPlatform.Run(() => viewer.EditedPhotoNotes = "Blue candle set, 12 units");
+            AppHarness.Tap(viewer.EditNotesDoneCommand);
+            var printed = Printed(() => AppHarness.Tap(viewer.SharePhotoCommand));
+            Screen.QueueAnswer("Yes");
+            AppHarness.Tap(viewer.DeletePhotoCommand);
+
+            Assert.Matches(@"\[device\] Share.Request Sharing a Photo: .+", printed);
+            Assert.Same(gallery, AppHarness.Shows<ShowroomGalleryPageModel>());
+            Assert.Empty(Photos(gallery));
+        }
+
+        [Fact]
+        public void J37_DeleteCancelled_KeepsThePhotoAndItsNote()
+        {
+            OpenMarket(buyer: true);
+            var showroom = OpenShowroom(MarketData.AlderHome);
+            Snap(showroom);
+            var gallery = OpenGallery(showroom);
+            AppHarness.Tap(gallery.PhotoTappedCommand, Photos(gallery).Single());
+            var viewer = AppHarness.Shows<PhotoPopupPageModel>();
+            AppHarness.Tap(viewer.BeginEditingNotesCommand);
+            HeadlessPlatform.Run(() => viewer.EditedPhotoNotes = "Blue candle set");
+            AppHarness.Tap(viewer.EditNotesDoneCommand);
+
+            AppHarness.Tap(viewer.DeletePhotoCommand);
+
+            Assert.Contains(": Are you sure you want to permanently remove this photo from @Market app? This cannot be undone.", AppHarness.Alerts());
+            Assert.Same(viewer, AppHarness.Shows<PhotoPopupPageModel>());
+            AppHarness.Tap(viewer.CloseButtonTappedCommand);
+            Assert.Equal("Blue candle set", Assert.Single(Photos(AppHarness.Shows<ShowroomGalleryPageModel>())).Notes);
         }
     }
 }

@@ -12,9 +12,10 @@ namespace PriroNia.Droid.Services
     {
         private readonly IAppSettings appSettings;
 
-        private string editorToken;
+        // The SDK's set-up is one per process (callers set it up once, BaseMapPresentationModel), whichever page's helper asks.
+        private static string editorToken;
 
-        private bool useSimulatedLocation;
+        private static bool useSimulatedLocation;
 
         public MeridianHelperService(IAppSettings appSettings)
         {
@@ -23,8 +24,8 @@ namespace PriroNia.Droid.Services
 
         public void SetupMeridian(string editorToken, bool useSimulatedLocation = false)
         {
-            this.editorToken = editorToken;
-            this.useSimulatedLocation = useSimulatedLocation;
+            MeridianHelperService.editorToken = editorToken;
+            MeridianHelperService.useSimulatedLocation = useSimulatedLocation;
         }
 
         public void UpdateMeridian(string editorToken, bool useSimulatedLocation = false)
