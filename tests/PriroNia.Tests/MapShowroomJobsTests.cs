@@ -93,7 +93,7 @@ namespace PriroNia.Tests
         }
 
         /// <summary>Brand directory tab → the brand → its popup's showroom details.</summary>
-        static ShowroomDetailsPageModel OpenShowroom(string brand = MarketData.AlderKids)
+        static ShowroomDetailsPageModel OpenShowroom(string brand)
         {
             Tab(1);
             var directory = HeadlessPlatform.Run(() => ((MarketHomeTabbedPageModel)Screen.CurrentPage.BindingContext).BrandDirectoryViewModel);

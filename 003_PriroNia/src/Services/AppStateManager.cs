@@ -209,7 +209,8 @@ namespace PriroNia.Services
         private INavigationPage NavigationPage => (INavigationPage)Application.Current.MainPage;
 
         // A page pushed modally (as a deep link's showroom is) sits over the navigation stack, in a container of its own.
-        public IBasePage CurrentTopPage => (Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() as NavigationPage)?.CurrentPage as IBasePage ?? NavigationPage.CurrentPage;
+        public IBasePage CurrentTopPage =>
+            (Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() as NavigationPage)?.CurrentPage as IBasePage ?? NavigationPage.CurrentPage;
 
         /// <summary>
         /// Without NavCoreMethods the link is dropped, not stored. When there is no main page or
