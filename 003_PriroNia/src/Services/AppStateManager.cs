@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -208,9 +207,7 @@ namespace PriroNia.Services
         /// </summary>
         private INavigationPage NavigationPage => (INavigationPage)Application.Current.MainPage;
 
-        // A page pushed modally (as a deep link's showroom is) sits over the navigation stack, in a container of its own.
-        public IBasePage CurrentTopPage =>
-            (Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() as NavigationPage)?.CurrentPage as IBasePage ?? NavigationPage.CurrentPage;
+        public IBasePage CurrentTopPage => NavigationPage.CurrentPage;
 
         /// <summary>
         /// Without NavCoreMethods the link is dropped, not stored. When there is no main page or
