@@ -32,13 +32,6 @@ namespace PriroNia.Tests
         static string Market(int id, string name) =>
             $$"""{"_id": {"$oid": "66500000000000000000000{{id}}"}, "marketId": {{id}}, "name": "{{name}}", "cycleFromDate": [{{DateTime.UtcNow.AddDays(-1).Ticks}}, 0], "cycleToDate": [{{DateTime.UtcNow.AddDays(1).Ticks}}, 0]}""";
 
-        /// <summary>The token the app's token endpoint hands out: its buyer_id claim is the app user id.</summary>
-        static string VelvizaJwt(string buyer)
-        {
-            static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            return Part("""{"alg":"HS256","typ":"JWT"}""") + "." + Part($$"""{"sub":"{{buyer}}","buyer_id":"{{buyer}}","exp":4102444800}""") + ".c2lnbmF0dXJl";
-        }
-
         /// <summary>The lines the stand-ins print ("[device] ...", "[onesignal] ...") while the action runs.</summary>
         static string Printed(Action action)
         {
@@ -201,26 +194,11 @@ namespace PriroNia.Tests
             Assert.Empty(AppHarness.Alerts());
         }
 
-        /// <summary>A previous sign-in's tokens, stored with the app's JwtManager on this device (after a first start).</summary>
-        void StoreTokens(string msalJwt, string velvizaJwt)
-        {
-            device.Start();
-            AppHarness.Shows<LandingPageModel>();
-            HeadlessPlatform.RunAsync(async () =>
-            {
-                var jwtManager = FreshIOC.Container.Resolve<IJwtManager>();
-                await jwtManager.SetStoredMsalJWT(msalJwt);
-                if (velvizaJwt != null)
-                    await jwtManager.SetStoredVelvizaJWT(velvizaJwt);
-                FreshIOC.Container.Resolve<IUserPreferences>().SetFirstSignIn(false);
-            }).GetAwaiter().GetResult();
-        }
-
         // J3: auto sign-in without internet access: the stored Velviza token signs in its buyer.
         [Fact]
         public void J3_StoredTokens_NoInternet_SignsInOffline_ToMarkets()
         {
-            StoreTokens(AppHarness.Jwt("msal-user"), VelvizaJwt("buyer-7"));
+            device.SignedInBefore(AppHarness.Jwt("msal-user"), AppHarness.VelvizaJwt("buyer-7"));
 
             device.Start(NetworkAccess.None);
 
@@ -237,7 +215,7 @@ namespace PriroNia.Tests
         [Fact]
         public void J3_StoredTokens_Online_TokenEndpointUnreachable_FallsBackOffline_ToMarkets()
         {
-            StoreTokens(AppHarness.Jwt("msal-user"), VelvizaJwt("buyer-8"));
+            device.SignedInBefore(AppHarness.Jwt("msal-user"), AppHarness.VelvizaJwt("buyer-8"));
 
             device.Start();
 
@@ -248,7 +226,7 @@ namespace PriroNia.Tests
         [Fact]
         public void J3_OfflineSignInFails_TokensCleared_Landing()
         {
-            StoreTokens(AppHarness.Jwt("msal-user"), null);
+            device.SignedInBefore(AppHarness.Jwt("msal-user"), null);
 
             device.Start(NetworkAccess.None);
 

@@ -8,7 +8,10 @@ using System.Windows.Input;
 using FreshMvvm;
 using PriroNia.Droid;
 using PriroNia.Exceptions;
+using PriroNia.Common.Interfaces;
+using PriroNia.Common.Models;
 using PriroNia.Interfaces;
+using PriroNia.PageModels;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -42,11 +45,57 @@ namespace PriroNia.Tests
 
         public void Flags(string json) => File.WriteAllText(FlagsFile, json);
 
-        /// <summary>A signed JWT's shape, with the subject as its user id.</summary>
-        public static string Jwt(string subject, long expires = 4102444800)
+        /// <summary>A signed JWT's shape with the given claims (JSON members); the signature is not checked here.</summary>
+        public static string Token(string claims)
         {
             static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            return Part("""{"alg":"HS256","typ":"JWT"}""") + "." + Part($$"""{"sub":"{{subject}}","exp":{{expires}}}""") + ".c2lnbmF0dXJl";
+            return Part("""{"alg":"HS256","typ":"JWT"}""") + "." + Part("{" + claims + "}") + ".c2lnbmF0dXJl";
+        }
+
+        /// <summary>A JWT with the subject as its user id.</summary>
+        public static string Jwt(string subject, long expires = 4102444800) => Token($"\"sub\":\"{subject}\",\"exp\":{expires}");
+
+        /// <summary>The token the app's token service hands out: its buyer_id claim is the buyer.</summary>
+        public static string VelvizaJwt(string buyer) => Token($"\"sub\":\"{buyer}\",\"buyer_id\":\"{buyer}\",\"exp\":4102444800");
+
+        /// <summary>The identity provider's token of Jo Buyer.</summary>
+        public static string MsalJwt(string subject = "msal-1") =>
+            Token($"\"sub\":\"{subject}\",\"given_name\":\"Jo\",\"family_name\":\"Buyer\",\"email\":\"jo@gifts.example\",\"exp\":4102444800");
+
+        /// <summary>
+        /// What a previous sign-in (J5) left on this device, after a first start: its tokens, stored with the app's
+        /// JwtManager, its first sign-in done, and, when asked, its tutorials seen.
+        /// </summary>
+        public void SignedInBefore(string msalJwt, string velvizaJwt, bool tutorialsSeen = false)
+        {
+            Start();
+            Shows<LandingPageModel>();
+            HeadlessPlatform.RunAsync(async () =>
+            {
+                var jwtManager = FreshIOC.Container.Resolve<IJwtManager>();
+                await jwtManager.SetStoredMsalJWT(msalJwt);
+                if (velvizaJwt != null)
+                    await jwtManager.SetStoredVelvizaJWT(velvizaJwt);
+                var preferences = FreshIOC.Container.Resolve<IUserPreferences>();
+                preferences.SetFirstSignIn(false);
+                foreach (TutorialType tutorial in Enum.GetValues(typeof(TutorialType)))
+                    if (tutorialsSeen)
+                        preferences.DismissTutorial(tutorial);
+            }).GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// A buyer who signed in before: the app restores the session at its start (J3, offline path, as the online one
+        /// asks the token service), then the device is online again.
+        /// </summary>
+        public MarketsPageModel BuyerAtMarkets(string buyer = MarketData.Buyer, bool tutorialsSeen = true)
+        {
+            SignedInBefore(MsalJwt(), VelvizaJwt(buyer), tutorialsSeen);
+            Start(NetworkAccess.None);
+            var markets = Shows<MarketsPageModel>();
+            Connectivity.HostReport(NetworkAccess.Internet);
+            HeadlessPlatform.WaitIdle(300);
+            return markets;
         }
 
         /// <summary>

@@ -45,29 +45,11 @@ namespace PriroNia.Tests
             return OpenMarket();
         }
 
-        /// <summary>
-        /// The buyer's session restored (J3, offline path): a previous start stored the tokens and ended its first sign-in
-        /// as a sign-in does (JwtManager, UserPreferences); the app is started without network, then the network returns.
-        /// </summary>
         static void BuyerAtMarkets()
         {
             var device = new AppHarness();
             device.ServeMarket();
-            device.Start();
-            AppHarness.Shows<LandingPageModel>();
-            var parts = AppHarness.Jwt(MarketData.Buyer).Split('.');
-            var jwt = parts[0] + "." + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(
-                $$"""{"sub":"{{MarketData.Buyer}}","buyer_id":"{{MarketData.Buyer}}","exp":4102444800}""")).TrimEnd('=') + "." + parts[2];
-            HeadlessPlatform.RunAsync(async () =>
-            {
-                await FreshIOC.Container.Resolve<IJwtManager>().SetStoredMsalJWT(jwt);
-                await FreshIOC.Container.Resolve<IJwtManager>().SetStoredVelvizaJWT(jwt);
-                FreshIOC.Container.Resolve<Common.Interfaces.IUserPreferences>().SetFirstSignIn(false);
-            }).Wait();
-            device.Start(NetworkAccess.None);
-            AppHarness.Shows<MarketsPageModel>();
-            Connectivity.HostReport(NetworkAccess.Internet);
-            HeadlessPlatform.WaitIdle(500);
+            device.BuyerAtMarkets(tutorialsSeen: false);
         }
 
         /// <summary>

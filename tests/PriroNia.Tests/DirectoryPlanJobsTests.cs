@@ -401,29 +401,8 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            device.Start();
-            AppHarness.Shows<LandingPageModel>();
-            HeadlessPlatform.Run(() =>
-            {
-                var jwtManager = FreshIOC.Container.Resolve<IJwtManager>();
-                jwtManager.SetStoredMsalJWT(AppHarness.Jwt(MarketData.Buyer)).Wait();
-                jwtManager.SetStoredVelvizaJWT(VelvizaJwt(MarketData.Buyer)).Wait();
-                var preferences = FreshIOC.Container.Resolve<IUserPreferences>();
-                preferences.SetFirstSignIn(false);
-                foreach (TutorialType tutorial in Enum.GetValues(typeof(TutorialType)))
-                    preferences.DismissTutorial(tutorial);
-            });
-            device.Start(NetworkAccess.None);
-            var markets = AppHarness.Shows<MarketsPageModel>();
-            Connectivity.HostReport(NetworkAccess.Internet);
+            var markets = device.BuyerAtMarkets();
             return OpenMarket(markets);
-        }
-
-        /// <summary>The token the Velviza token service hands out: the buyer id is its buyer_id claim.</summary>
-        static string VelvizaJwt(string buyerId)
-        {
-            static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            return Part("""{"alg":"HS256","typ":"JWT"}""") + "." + Part($$"""{"sub":"{{buyerId}}","buyer_id":"{{buyerId}}","exp":4102444800}""") + ".c2lnbmF0dXJl";
         }
 
         static MarketHomeTabbedPageModel OpenMarket(MarketsPageModel markets)

@@ -23,13 +23,6 @@ namespace PriroNia.Tests
     [Collection("App")]
     public class MapShowroomJobsTests
     {
-        /// <summary>A JWT with the given claims (JSON members), as the token server and B2C hand them out.</summary>
-        static string Jwt(string claims)
-        {
-            static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            return Part("""{"alg":"HS256","typ":"JWT"}""") + "." + Part("{" + claims + "}") + ".c2lnbmF0dXJl";
-        }
-
         /// <summary>
         /// Starts the app on a device with the shared market on the server and opens that market: as a guest (Landing → continue as
         /// guest), or as the buyer whose earlier sign-in the app restores (J3, offline path: the tokens its JwtManager stored and the
@@ -40,24 +33,14 @@ namespace PriroNia.Tests
             device ??= new AppHarness();
             device.ServeMarket();
             serve?.Invoke(device);
-            device.Start();
-            var landing = AppHarness.Shows<LandingPageModel>();
             if (!buyer)
             {
-                AppHarness.Tap(landing.AnonymousSignInCommand);
+                device.Start();
+                AppHarness.Tap(AppHarness.Shows<LandingPageModel>().AnonymousSignInCommand);
                 return OpenTheMarket();
             }
 
-            HeadlessPlatform.Run(() =>
-            {
-                var jwts = FreshIOC.Container.Resolve<IJwtManager>();
-                jwts.SetStoredMsalJWT(Jwt($"\"sub\":\"{MarketData.Buyer}\",\"given_name\":\"Jo\",\"family_name\":\"Buyer\"")).Wait();
-                jwts.SetStoredVelvizaJWT(Jwt($"\"sub\":\"{MarketData.Buyer}\",\"buyer_id\":\"{MarketData.Buyer}\"")).Wait();
-                var preferences = FreshIOC.Container.Resolve<IUserPreferences>();
-                preferences.SetFirstSignIn(false);
-                foreach (TutorialType tutorial in Enum.GetValues(typeof(TutorialType)))
-                    preferences.DismissTutorial(tutorial);
-            });
+            device.SignedInBefore(AppHarness.MsalJwt(MarketData.Buyer), AppHarness.VelvizaJwt(MarketData.Buyer), tutorialsSeen: true);
             return Restart(device);
         }
 

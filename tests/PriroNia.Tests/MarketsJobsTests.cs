@@ -26,30 +26,6 @@ namespace PriroNia.Tests
             return AppHarness.Shows<MarketsPageModel>();
         }
 
-        /// <summary>
-        /// A buyer signed in before: the tokens a sign-in stores (J5) are on the device, and the app restores the session
-        /// at its start (J3, offline path, as the online one asks the token server); then the device is online again.
-        /// </summary>
-        static MarketsPageModel Buyer(AppHarness device, string buyer = MarketData.Buyer)
-        {
-            static string Jwt(string claims) => AppHarness.Jwt("").Split('.')[0] + "." +
-                Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(claims)).TrimEnd('=').Replace('+', '-').Replace('/', '_') + ".c2lnbmF0dXJl";
-            device.Start();
-            AppHarness.Shows<LandingPageModel>();
-            HeadlessPlatform.Run(() =>
-            {
-                var jwts = FreshIOC.Container.Resolve<IJwtManager>();
-                jwts.SetStoredMsalJWT(Jwt("""{"sub":"msal-1","given_name":"Jo","family_name":"Buyer","email":"jo@gifts.example"}""")).Wait();
-                jwts.SetStoredVelvizaJWT(Jwt($$"""{"sub":"{{buyer}}","buyer_id":"{{buyer}}"}""")).Wait();
-                FreshIOC.Container.Resolve<IUserPreferences>().SetFirstSignIn(false);
-            });
-            device.Start(NetworkAccess.None);
-            var markets = AppHarness.Shows<MarketsPageModel>();
-            Connectivity.HostReport(NetworkAccess.Internet);
-            HeadlessPlatform.WaitIdle(300);
-            return markets;
-        }
-
         static BuyerMarketItem Market(MarketsPageModel markets) => HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().First());
 
         /// <summary>A tap on a market's row: the list selects it and raises ItemTapped.</summary>
@@ -112,7 +88,7 @@ namespace PriroNia.Tests
                  "cycleFromDate": {{Date(-3)}}, "cycleToDate": {{Date(5)}}, "fromDate": {{Date(-2)}}, "toDate": {{Date(4)}}}]
                 """);
 
-            var markets = Buyer(device);
+            var markets = device.BuyerAtMarkets();
 
             var names = HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Select(i => i.BuyerMarket.Name).ToArray());
             Assert.Equal(new[] { MarketData.MarketName, "Early Home Market" }, names);
@@ -196,7 +172,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = Buyer(device, "buyer-0002");
+            var markets = device.BuyerAtMarkets("buyer-0002");
             var market = Market(markets);
             Assert.False(market.BuyerMarket.IsUserRegistered);
 
@@ -212,7 +188,7 @@ namespace PriroNia.Tests
             var device = new AppHarness();
             device.ServeMarket();
             ServeReplaced(device, "Market", "https://register.example/" + MarketData.EventCode, "");
-            var markets = Buyer(device, "buyer-0002");
+            var markets = device.BuyerAtMarkets("buyer-0002");
 
             var calls = DeviceCalls(() => AppHarness.Tap(markets.RegisterCommand, Market(markets)));
 
@@ -226,7 +202,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = Buyer(device);
+            var markets = device.BuyerAtMarkets();
 
             AppHarness.Tap(markets.ShowRegistrationSummaryCommand, Market(markets));
             var summary = AppHarness.Shows<RegistrationSummaryPageModel>();
@@ -241,7 +217,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = Buyer(device);
+            var markets = device.BuyerAtMarkets();
             var flyout = OpenFlyout(markets);
             Assert.Equal(("jb", "Jo Buyer", "jo@gifts.example"), (flyout.UserInitials, flyout.UserFullName, flyout.UserEmail));
 
@@ -265,7 +241,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var flyout = OpenFlyout(Buyer(device));
+            var flyout = OpenFlyout(device.BuyerAtMarkets());
             Assert.Equal(new[] { MarketData.PastMarketName }, flyout.MarketActivities.Select(m => m.BuyerMarket.Name));
 
             AppHarness.Tap(flyout.MarketSelectedCommand, flyout.MarketActivities[0]);
@@ -281,7 +257,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var flyout = OpenFlyout(Buyer(device));
+            var flyout = OpenFlyout(device.BuyerAtMarkets());
             Connectivity.HostReport(NetworkAccess.None);
 
             AppHarness.Tap(flyout.MarketSelectedCommand, flyout.MarketActivities[0]);

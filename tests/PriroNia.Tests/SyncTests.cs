@@ -66,12 +66,6 @@ namespace PriroNia.Tests
 
         BsonArray Served(string collection) => BsonSerializer.Deserialize<BsonArray>(File.ReadAllText(Path.Combine(server, collection + ".json")));
 
-        static string Jwt(string subject)
-        {
-            static string Part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            return Part("""{"alg":"HS256","typ":"JWT"}""") + "." + Part($$"""{"sub":"{{subject}}","exp":4102444800}""") + ".c2lnbmF0dXJl";
-        }
-
         /// <summary>A start of the app's data layer, as Startup builds it; the secure storage is the device's, kept across starts.</summary>
         RealmDataService Start(string app = null, Dictionary<string, object> storage = null)
         {
@@ -140,7 +134,7 @@ namespace PriroNia.Tests
         public Task BrandAddedToTheMarketPlan_ReachesTheServer() => HeadlessPlatform.RunAsync(async () =>
         {
             ServeMarket7();
-            var data = await SignInAsync(Jwt(buyer));
+            var data = await SignInAsync(AppHarness.Jwt(buyer));
             Assert.False(data.IsUserSignedInAsGuest());
             await data.SynchronizeMarketDataOnMainThreadAsync(7, true, CancellationToken.None);
 
@@ -177,14 +171,14 @@ namespace PriroNia.Tests
         public Task ShowroomNote_SavedOnOneDevice_IsReadBackThereAndOnAnother() => HeadlessPlatform.RunAsync(async () =>
         {
             ServeMarket7();
-            var data = await SignInAsync(Jwt(buyer));
+            var data = await SignInAsync(AppHarness.Jwt(buyer));
             await data.SynchronizeMarketDataOnMainThreadAsync(7, true, CancellationToken.None);
             var showrooms = data.GetShowroomService();
 
             Assert.True(showrooms.SaveShowroomNote(buyer, data.GetBrandService().GetBrands(7).Single(), "Bring the spring samples"));
             Assert.Equal("Bring the spring samples", showrooms.GetShowroomNote(data.GetBrandService().GetBrands(7).Single()));
 
-            var other = await SignInAsync(Jwt(buyer), "other-" + appId, new Dictionary<string, object>());
+            var other = await SignInAsync(AppHarness.Jwt(buyer), "other-" + appId, new Dictionary<string, object>());
             await other.SynchronizeMarketDataOnMainThreadAsync(7, true, CancellationToken.None);
             Assert.Equal("Bring the spring samples", other.GetShowroomService().GetShowroomNote(other.GetBrandService().GetBrands(7).Single()));
         });
@@ -193,7 +187,7 @@ namespace PriroNia.Tests
         public Task SecondStartWithoutInternet_ReopensTheLocalRealmAndTheSignedInUser() => HeadlessPlatform.RunAsync(async () =>
         {
             ServeMarket7();
-            var first = await SignInAsync(Jwt(buyer));
+            var first = await SignInAsync(AppHarness.Jwt(buyer));
             await first.SynchronizeMarketDataOnMainThreadAsync(7, true, CancellationToken.None);
             // The process ends: its realm closes. The server can't be reached at the next start.
             ((IDisposable)typeof(RealmDataService).GetField("dataSourceForMainThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(first)).Dispose();
