@@ -450,16 +450,7 @@ namespace PriroNia.Tests
         [Fact]
         public void J37_PhotoViewer_SavesTheNote_SharesThePhoto_AndDeletesItWhenConfirmed()
         {
-            OpenMarket(buyer: true);
-            var showroom = OpenShowroom(MarketData.AlderHome);
-            Snap(showroom);
-            var gallery = OpenGallery(showroom);
-            AppHarness.Tap(gallery.PhotoTappedCommand, Photos(gallery).Single());
-            var viewer = AppHarness.Shows<PhotoPopupPageModel>();
-
-            AppHarness.Tap(viewer.BeginEditingNotesCommand);
-            HeadlessPlatform.Run(() => viewer.EditedPhotoNotes = "Blue candle set, 12 units");
-            AppHarness.Tap(viewer.EditNotesDoneCommand);
+            var (gallery, viewer) = PhotoWithNote("Blue candle set, 12 units");
             var printed = Printed(() => AppHarness.Tap(viewer.SharePhotoCommand));
             Screen.QueueAnswer("Yes");
             AppHarness.Tap(viewer.DeletePhotoCommand);
@@ -472,15 +463,7 @@ namespace PriroNia.Tests
         [Fact]
         public void J37_DeleteCancelled_KeepsThePhotoAndItsNote()
         {
-            OpenMarket(buyer: true);
-            var showroom = OpenShowroom(MarketData.AlderHome);
-            Snap(showroom);
-            var gallery = OpenGallery(showroom);
-            AppHarness.Tap(gallery.PhotoTappedCommand, Photos(gallery).Single());
-            var viewer = AppHarness.Shows<PhotoPopupPageModel>();
-            AppHarness.Tap(viewer.BeginEditingNotesCommand);
-            HeadlessPlatform.Run(() => viewer.EditedPhotoNotes = "Blue candle set");
-            AppHarness.Tap(viewer.EditNotesDoneCommand);
+            var (_, viewer) = PhotoWithNote("Blue candle set");
 
             AppHarness.Tap(viewer.DeletePhotoCommand);
 
@@ -488,6 +471,21 @@ namespace PriroNia.Tests
             Assert.Same(viewer, AppHarness.Shows<PhotoPopupPageModel>());
             AppHarness.Tap(viewer.CloseButtonTappedCommand);
             Assert.Equal("Blue candle set", Assert.Single(Photos(AppHarness.Shows<ShowroomGalleryPageModel>())).Notes);
+        }
+
+        /// <summary>The buyer snaps a photo of Alder Home's showroom, opens it from the gallery and writes its note.</summary>
+        static (ShowroomGalleryPageModel, PhotoPopupPageModel) PhotoWithNote(string note)
+        {
+            OpenMarket(buyer: true);
+            var showroom = OpenShowroom(MarketData.AlderHome);
+            Snap(showroom);
+            var gallery = OpenGallery(showroom);
+            AppHarness.Tap(gallery.PhotoTappedCommand, Photos(gallery).Single());
+            var viewer = AppHarness.Shows<PhotoPopupPageModel>();
+            AppHarness.Tap(viewer.BeginEditingNotesCommand);
+            HeadlessPlatform.Run(() => viewer.EditedPhotoNotes = note);
+            AppHarness.Tap(viewer.EditNotesDoneCommand);
+            return (gallery, viewer);
         }
     }
 }
