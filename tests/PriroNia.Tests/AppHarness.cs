@@ -84,6 +84,23 @@ namespace PriroNia.Tests
             }).GetAwaiter().GetResult();
         }
 
+        /// <summary>A guest: the app starts, the landing page's continue as guest, the markets list.</summary>
+        public MarketsPageModel GuestAtMarkets()
+        {
+            Start();
+            Tap(Shows<LandingPageModel>().AnonymousSignInCommand);
+            return Shows<MarketsPageModel>();
+        }
+
+        /// <summary>Taps the shared market (MarketData) in the markets list; the market's home shows.</summary>
+        public static MarketHomeTabbedPageModel OpenMarket(MarketsPageModel markets)
+        {
+            HeadlessPlatform.WaitUntil(() => markets.BuyerMarketItems.OfType<Models.MarketsPageItems.BuyerMarketItem>().Any());
+            Tap(markets.SelectMarketCommand, HeadlessPlatform.Run(() =>
+                markets.BuyerMarketItems.OfType<Models.MarketsPageItems.BuyerMarketItem>().First(i => i.BuyerMarket.MarketId == MarketData.MarketId)));
+            return Shows<MarketHomeTabbedPageModel>();
+        }
+
         /// <summary>
         /// A buyer who signed in before: the app restores the session at its start (J3, offline path, as the online one
         /// asks the token service), then the device is online again.

@@ -27,22 +27,14 @@ namespace PriroNia.Tests
         static IShowroomService Showrooms() => FreshIOC.Container.Resolve<IDataService>().GetShowroomService();
 
         /// <summary>Taps the market in the markets list; the market home shows.</summary>
-        static MarketHomeTabbedPageModel OpenMarket()
-        {
-            var markets = AppHarness.Shows<MarketsPageModel>();
-            var item = HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().First(i => i.BuyerMarket.MarketId == MarketData.MarketId));
-            AppHarness.Tap(markets.SelectMarketCommand, item);
-            return AppHarness.Shows<MarketHomeTabbedPageModel>();
-        }
+        static MarketHomeTabbedPageModel OpenMarket() => AppHarness.OpenMarket(AppHarness.Shows<MarketsPageModel>());
 
         /// <summary>A guest (landing: continue as guest) at the market's home.</summary>
         static MarketHomeTabbedPageModel GuestAtMarket()
         {
             var device = new AppHarness();
             device.ServeMarket();
-            device.Start();
-            AppHarness.Tap(AppHarness.Shows<LandingPageModel>().AnonymousSignInCommand);
-            return OpenMarket();
+            return AppHarness.OpenMarket(device.GuestAtMarkets());
         }
 
         static void BuyerAtMarkets()

@@ -380,9 +380,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            device.Start();
-            AppHarness.Tap(AppHarness.Shows<LandingPageModel>().AnonymousSignInCommand);
-            return OpenMarket(AppHarness.Shows<MarketsPageModel>());
+            return AppHarness.OpenMarket(device.GuestAtMarkets());
         }
 
         static BrandDirectoryViewModel OpenDirectoryAsGuest()
@@ -401,15 +399,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = device.BuyerAtMarkets();
-            return OpenMarket(markets);
-        }
-
-        static MarketHomeTabbedPageModel OpenMarket(MarketsPageModel markets)
-        {
-            HeadlessPlatform.WaitUntil(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Any());
-            AppHarness.Tap(markets.SelectMarketCommand, HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().First()));
-            return AppHarness.Shows<MarketHomeTabbedPageModel>();
+            return AppHarness.OpenMarket(device.BuyerAtMarkets());
         }
 
         /// <summary>Taps a tab of the market home's tab bar.</summary>

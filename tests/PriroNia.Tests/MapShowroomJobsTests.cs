@@ -35,9 +35,7 @@ namespace PriroNia.Tests
             serve?.Invoke(device);
             if (!buyer)
             {
-                device.Start();
-                AppHarness.Tap(AppHarness.Shows<LandingPageModel>().AnonymousSignInCommand);
-                return OpenTheMarket();
+                return AppHarness.OpenMarket(device.GuestAtMarkets());
             }
 
             device.SignedInBefore(AppHarness.MsalJwt(MarketData.Buyer), AppHarness.VelvizaJwt(MarketData.Buyer), tutorialsSeen: true);
@@ -53,13 +51,7 @@ namespace PriroNia.Tests
             return OpenTheMarket();
         }
 
-        static MarketHomeTabbedPageModel OpenTheMarket()
-        {
-            var markets = AppHarness.Shows<MarketsPageModel>();
-            HeadlessPlatform.WaitUntil(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Any(), TimeSpan.FromSeconds(10));
-            AppHarness.Tap(markets.SelectMarketCommand, HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().Single()));
-            return AppHarness.Shows<MarketHomeTabbedPageModel>();
-        }
+        static MarketHomeTabbedPageModel OpenTheMarket() => AppHarness.OpenMarket(AppHarness.Shows<MarketsPageModel>());
 
         /// <summary>Changes what the server holds in a collection of the shared market.</summary>
         static void Edit(AppHarness device, string collection, string text, string replacement)

@@ -18,14 +18,6 @@ namespace PriroNia.Tests
     [Collection("App")]
     public class MarketsJobsTests
     {
-        /// <summary>A guest continues from the landing page to the markets list.</summary>
-        static MarketsPageModel Guest(AppHarness device)
-        {
-            device.Start();
-            AppHarness.Tap(AppHarness.Shows<LandingPageModel>().AnonymousSignInCommand);
-            return AppHarness.Shows<MarketsPageModel>();
-        }
-
         static BuyerMarketItem Market(MarketsPageModel markets) => HeadlessPlatform.Run(() => markets.BuyerMarketItems.OfType<BuyerMarketItem>().First());
 
         /// <summary>A tap on a market's row: the list selects it and raises ItemTapped.</summary>
@@ -100,7 +92,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = Guest(device);
+            var markets = device.GuestAtMarkets();
             ServeReplaced(device, "Market", MarketData.MarketName, "Spring Home Market");
 
             AppHarness.Tap(markets.RefreshUserMarketGroupsCommand);
@@ -115,7 +107,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = Guest(device);
+            var markets = device.GuestAtMarkets();
 
             TapRow(markets, Market(markets));
             var home = AppHarness.Shows<MarketHomeTabbedPageModel>();
@@ -135,7 +127,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = Guest(device);
+            var markets = device.GuestAtMarkets();
             Connectivity.HostReport(NetworkAccess.None);
 
             TapRow(markets, Market(markets));
@@ -158,7 +150,7 @@ namespace PriroNia.Tests
         {
             var device = new AppHarness();
             device.ServeMarket();
-            var markets = Guest(device);
+            var markets = device.GuestAtMarkets();
             OpenFlyout(markets);
 
             TapRow(markets, Market(markets));
@@ -273,7 +265,7 @@ namespace PriroNia.Tests
             var device = new AppHarness();
             device.ServeMarket();
             device.Flags("""{"beta-seller-functionality": true}""");
-            var flyout = OpenFlyout(Guest(device));
+            var flyout = OpenFlyout(device.GuestAtMarkets());
             Assert.True(flyout.ShouldShowSellerAccess);
 
             AppHarness.Tap(flyout.SellerAccessTappedCommand);
@@ -289,10 +281,10 @@ namespace PriroNia.Tests
             var device = new AppHarness();
             device.ServeMarket();
             device.Serve("AppConfiguration");
-            Assert.False(OpenFlyout(Guest(device)).ShouldShowSellerAccess);
+            Assert.False(OpenFlyout(device.GuestAtMarkets()).ShouldShowSellerAccess);
 
             device.Flags("""{"beta-seller-functionality": true}""");
-            var flyout = OpenFlyout(Guest(device));
+            var flyout = OpenFlyout(device.GuestAtMarkets());
             AppHarness.Tap(flyout.SellerAccessTappedCommand);
 
             Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
@@ -305,7 +297,7 @@ namespace PriroNia.Tests
             var device = new AppHarness();
             device.ServeMarket();
             device.Flags("""{"menu-options": true}""");
-            var flyout = OpenFlyout(Guest(device));
+            var flyout = OpenFlyout(device.GuestAtMarkets());
             Assert.True(flyout.ShouldShowDeveloperTools);
             AppHarness.Tap(flyout.ShowDevelopmentToolsCommand);
             var tools = AppHarness.Shows<DevelopmentToolsPageModel>();
@@ -331,7 +323,7 @@ namespace PriroNia.Tests
             var device = new AppHarness();
             device.ServeMarket();
             device.Flags("""{"menu-options": true}""");
-            var flyout = OpenFlyout(Guest(device));
+            var flyout = OpenFlyout(device.GuestAtMarkets());
             AppHarness.Tap(flyout.ShowDevelopmentToolsCommand);
             AppHarness.Tap(AppHarness.Shows<DevelopmentToolsPageModel>().ShowAvailableFontIconsCommand);
             var icons = AppHarness.Shows<FontIconsPageModel>();
