@@ -101,6 +101,13 @@ namespace PriroNia.Tests
             return Shows<MarketHomeTabbedPageModel>();
         }
 
+        /// <summary>A notification opened with a link to the showroom of the exhibitor; its details show.</summary>
+        public static ShowroomDetailsPageModel OpenShowroomNotification(string exhibitor)
+        {
+            HeadlessPlatform.Run(() => OneSignalSDK.Xamarin.OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{exhibitor}"));
+            return Shows<ShowroomDetailsPageModel>(60);
+        }
+
         /// <summary>
         /// A buyer who signed in before: the app restores the session at its start (J3, offline path, as the online one
         /// asks the token service), then the device is online again.

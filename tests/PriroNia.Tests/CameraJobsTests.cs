@@ -229,19 +229,23 @@ namespace PriroNia.Tests
             Assert.Equal(requests, store.RequestCount);
         }
 
-        /// <summary>J43: a notification opened on the landing page with a link to showroom A reaches A's showroom details.</summary>
+        /// <summary>
+        /// J43: a notification opened on the landing page with a link to showroom A reaches A's showroom details; back at
+        /// the market home, a second one reaches B's.
+        /// </summary>
         [Fact]
-        public void J43_NotificationWithShowroomLink_OpensShowroomDetails()
+        public void J43_NotificationsWithShowroomLinks_OpenShowroomDetails_OneAfterTheOther()
         {
             var device = new AppHarness();
             device.ServeMarket();
             device.Start();
             AppHarness.Shows<LandingPageModel>();
 
-            HeadlessPlatform.Run(() => OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{MarketData.ExhibitorA}"));
+            Assert.Equal(MarketData.AlderHome, AppHarness.OpenShowroomNotification(MarketData.ExhibitorA).Brand.Name);
+            Screen.PressBack();
+            AppHarness.Shows<MarketHomeTabbedPageModel>();
 
-            var details = AppHarness.Shows<ShowroomDetailsPageModel>(60);
-            Assert.Equal(MarketData.AlderHome, details.Brand.Name);
+            Assert.Equal(MarketData.BirchStudio, AppHarness.OpenShowroomNotification(MarketData.ExhibitorB).Brand.Name);
         }
 
         /// <summary>J43 check: malformed links (a market id that isn't a number, a wrong host) say "Invalid Deep Link" and go nowhere.</summary>

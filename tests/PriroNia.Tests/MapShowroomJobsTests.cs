@@ -235,9 +235,7 @@ namespace PriroNia.Tests
             Back();
             AppHarness.Shows<MarketsPageModel>();
 
-            HeadlessPlatform.Run(() => OneSignalSDK.Xamarin.OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{MarketData.ExhibitorB}"));
-
-            Assert.Equal(MarketData.BirchStudio, AppHarness.Shows<ShowroomDetailsPageModel>().Title);
+            Assert.Equal(MarketData.BirchStudio, AppHarness.OpenShowroomNotification(MarketData.ExhibitorB).Title);
         }
 
         [Fact]

@@ -227,6 +227,23 @@ namespace PriroNia.Tests
             Assert.False(FreshIOC.Container.Resolve<IAppStateManager>().FlyoutContainer.IsFlyoutOpen);
         }
 
+        /// <summary>J14: after a modal page (a deep-linked showroom) was shown and closed, the hamburger on the markets page opens the menu.</summary>
+        [Fact]
+        public void FlyoutMenu_OpensOnMarkets_AfterAModalPageWasShownAndClosed()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            var markets = device.GuestAtMarkets();
+            AppHarness.OpenShowroomNotification(MarketData.ExhibitorA);
+            Screen.PressBack();
+            AppHarness.Shows<MarketHomeTabbedPageModel>();
+            Screen.PressBack();
+            Assert.Same(markets, AppHarness.Shows<MarketsPageModel>());
+
+            OpenFlyout(markets);
+            Assert.True(FreshIOC.Container.Resolve<IAppStateManager>().FlyoutContainer.IsFlyoutOpen);
+        }
+
         /// <summary>J15: the flyout lists the buyer's past market; tapping it opens its activity: the showroom in the buyer's plan.</summary>
         [Fact]
         public void PastMarket_OpensItsActivity_WithTheShowroomsOfThePlan()

@@ -1,3 +1,4 @@
+using System.Linq;
 using FreshMvvm;
 using PriroNia.Controls;
 using PriroNia.DataStorage.Interfaces;
@@ -14,7 +15,8 @@ namespace PriroNia.PageModels
     /// </summary>
     public class MarketMasterDetailNavigationContainer : FreshMasterDetailNavigationContainer, IFlyoutContainer, INavigationPage
     {
-        private FlyoutPage flyoutPage;
+        /// <summary>The flyout page on screen: the top modal one, else the root's (Detail).</summary>
+        private FlyoutPage flyoutPage => Navigation.ModalStack.OfType<FlyoutPage>().LastOrDefault() ?? Detail as FlyoutPage;
 
         public IBasePage CurrentPage => ((INavigationPage)flyoutPage.Detail).CurrentPage;
 
@@ -23,7 +25,7 @@ namespace PriroNia.PageModels
             // Registered before the pages are built, so anything that runs while they are built
             // can already find the container.
             SetFlyoutContainer();
-            flyoutPage = new FlyoutPage();
+            var flyoutPage = new FlyoutPage();
             flyoutPage.Detail = new BasicNavigationContainer(page);
             flyoutPage.Flyout = FreshPageModelResolver.ResolvePageModel<AppFlyoutPageModel>();
             // Stack changes on the detail page decide whether the swipe gesture can open the
