@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using FreshMvvm;
 using Leadtools;
 using OneSignalSDK.Xamarin;
@@ -45,20 +47,28 @@ namespace PriroNia.Tests
         }
 
         /// <summary>
-        /// Behind the licence check: the camera page can't be made (its CameraView needs Leadtools), so its page model is
-        /// resolved from the app's container and bound as FreshPageModelResolver binds it, to a plain page in the camera
-        /// page's place, with the init data the app's ScanAndSnapNavigationHelper passes.
+        /// Behind the licence check: the camera page can't be made (its CameraView needs Leadtools), so a plain page takes
+        /// CameraPage's place in the app's container, where FreshPageModelResolver builds the page of CameraPageModel.
         /// </summary>
-        static CameraPageModel Camera(CameraMode mode, BuyerMarket market) => HeadlessPlatform.Run(() =>
+        static void PlainPageForCameraPage()
         {
-            var model = FreshIOC.Container.Resolve<CameraPageModel>();
-            var page = new ContentPage();
-            typeof(FreshBasePageModel).GetProperty(nameof(model.CurrentPage)).SetValue(model, page);
-            typeof(FreshBasePageModel).GetProperty(nameof(model.CoreMethods)).SetValue(model, new PageModelCoreMethods(page, model));
-            model.Init(new object[] { mode, market, null });
-            page.BindingContext = model;
-            return model;
-        });
+            var container = FreshIOC.Container;
+            var registration = Activator.CreateInstance(container.GetType().GetNestedType("Registration", BindingFlags.NonPublic));
+            registration.GetType().GetField("Implementation").SetValue(registration, typeof(ContentPage));
+            var registrations = (IDictionary)container.GetType().GetField("registrations", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(container);
+            registrations[typeof(PriroNia.Pages.CameraPage)] = registration;
+        }
+
+        /// <summary>The scan button of the market home, behind the licence check: the camera shows, scanning.</summary>
+        static CameraPageModel Scan(MarketHomeTabbedPageModel home)
+        {
+            PlainPageForCameraPage();
+            AppHarness.Tap(home.MarketHomeViewModel.ScanTappedCommand);
+            return AppHarness.Shows<CameraPageModel>();
+        }
+
+        /// <summary>No camera page is left on screen: no modal page is shown.</summary>
+        static void AssertCameraGone() => Assert.Empty(HeadlessPlatform.Run(() => Application.Current.MainPage.Navigation.ModalStack));
 
         /// <summary>The camera push the app makes ends in the Leadtools licence error (a crash on a device); the page stays.</summary>
         static void AssertCameraStoppedAtLicence(int errorsBefore)
@@ -69,21 +79,33 @@ namespace PriroNia.Tests
             Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
         }
 
-        /// <summary>J38: the scan button can't open the camera without a licence; behind it, code A checks the buyer in to showroom A.</summary>
+        /// <summary>J38: the scan button can't open the camera without a licence.</summary>
         [Fact]
-        public void J38_ScanShowroomCode_StopsAtLicence_BehindIt_ChecksInAndShowsScanComplete()
+        public void J38_ScanButton_StopsAtLicence()
         {
             var home = GuestAtMarket();
             var errors = HeadlessPlatform.Errors.Count;
             AppHarness.Tap(home.MarketHomeViewModel.ScanTappedCommand);
             AssertCameraStoppedAtLicence(errors);
+        }
 
-            var camera = Camera(CameraMode.Scan, home.MarketHomeViewModel.BuyerMarket);
+        /// <summary>
+        /// J38 behind the licence: code A checks the buyer in to showroom A, and the scan-complete popup's "Showroom details"
+        /// closes the camera and shows A's details.
+        /// </summary>
+        [Fact]
+        public void J38_ScanShowroomCode_ChecksIn_AndOpensTheShowroomDetails()
+        {
+            var camera = Scan(GuestAtMarket());
             AppHarness.Tap(camera.DetectedBarcodeCommand, new DetectedBarcodeEventArgs { Text = MarketData.ScanCodeA });
 
             var popup = AppHarness.Shows<ScanCompletePopupPageModel>();
             Assert.Equal((MarketData.ExhibitorA, MarketData.AlderHome, MarketData.FloorMapA), (popup.CoreBrandId, popup.ScannedLocationName, popup.ScannedLocation));
             Assert.Equal(MarketData.ExhibitorA, HeadlessPlatform.Run(() => Showrooms().GetCheckedInShowroom(MarketData.MarketId).ExhibitorCoreBrandId));
+
+            AppHarness.Tap(popup.ShowroomDetailsCommand);
+            Assert.Equal(MarketData.AlderHome, AppHarness.Shows<ShowroomDetailsPageModel>().Brand.Name);
+            AssertCameraGone();
         }
 
         /// <summary>J38 checks: a code of another site, and one of an exhibitor not in the market, say "Something went wrong".</summary>
@@ -91,7 +113,7 @@ namespace PriroNia.Tests
         public void J38_ForeignOrUnknownCode_SaysSomethingWentWrong_AndChecksNothingIn()
         {
             var home = GuestAtMarket();
-            var camera = Camera(CameraMode.Scan, home.MarketHomeViewModel.BuyerMarket);
+            var camera = Scan(home);
 
             foreach (var code in new[] { "https://elsewhere.example/" + MarketData.ExhibitorA, "https://mobileapp.example/CORE-Z" })
             {
@@ -109,7 +131,7 @@ namespace PriroNia.Tests
         public void J39_SnapAfterScan_SavesPhotoToAlbumAndShowroomVisit()
         {
             var home = GuestAtMarket();
-            var camera = Camera(CameraMode.Scan, home.MarketHomeViewModel.BuyerMarket);
+            var camera = Scan(home);
             AppHarness.Tap(camera.DetectedBarcodeCommand, new DetectedBarcodeEventArgs { Text = MarketData.ScanCodeA });
             AppHarness.Tap(AppHarness.Shows<ScanCompletePopupPageModel>().AddSnapsCommand);
             AppHarness.Tap(camera.CameraModeChangedCommand, new CameraModeChangedEventArgs { OldValue = CameraMode.Scan, NewValue = camera.CameraMode });
@@ -126,11 +148,15 @@ namespace PriroNia.Tests
             Assert.Empty(AppHarness.Alerts());
         }
 
-        /// <summary>J40: snap with no showroom checked in: the picker's search finds the Birch showrooms; choosing one goes on to the camera.</summary>
+        /// <summary>
+        /// J40: snap with no showroom checked in: the picker's search finds the Birch showrooms; choosing one opens the camera on
+        /// it; the camera's change showroom goes back to the picker, and another choice opens the camera on that one.
+        /// </summary>
         [Fact]
-        public void J40_SnapWithoutShowroom_SearchAndSelectShowroom_GoesOnToCamera()
+        public void J40_SnapWithoutShowroom_SearchAndSelectShowroom_GoesOnToCamera_AndChangeShowroomPicksAnother()
         {
             var home = GuestAtMarket();
+            PlainPageForCameraPage();
             AppHarness.Tap(home.MarketHomeViewModel.ScanAndSnapTappedCommand);
             var picker = AppHarness.Shows<SelectShowroomPageModel>();
 
@@ -138,9 +164,30 @@ namespace PriroNia.Tests
             HeadlessPlatform.WaitUntil(() => picker.Brands.Count == 2);
             Assert.Equal(new[] { MarketData.BirchGarden, MarketData.BirchStudio }, HeadlessPlatform.Run(() => picker.Brands.Select(b => b.Name).OrderBy(n => n).ToArray()));
 
-            var errors = HeadlessPlatform.Errors.Count;
             AppHarness.Tap(picker.ShowroomSelectedCommand, HeadlessPlatform.Run(() => picker.Brands.First(b => b.Name == MarketData.BirchStudio)));
-            AssertCameraStoppedAtLicence(errors);
+            var camera = AppHarness.Shows<CameraPageModel>();
+            Assert.Equal((CameraMode.Snap, MarketData.BirchStudio), (camera.CameraMode, camera.Brand.Name));
+
+            AppHarness.Tap(camera.ChangeShowroomTappedCommand);
+            picker = AppHarness.Shows<SelectShowroomPageModel>();
+            AppHarness.Tap(picker.SearchTextDidChange, new TextChangedEventArgs("", "alder"));
+            HeadlessPlatform.WaitUntil(() => picker.Brands.Count == 2);
+            AppHarness.Tap(picker.ShowroomSelectedCommand, HeadlessPlatform.Run(() => picker.Brands.First(b => b.Name == MarketData.AlderHome)));
+
+            Assert.Equal(MarketData.AlderHome, AppHarness.Shows<CameraPageModel>().Brand.Name);
+            Assert.Single(HeadlessPlatform.Run(() => Application.Current.MainPage.Navigation.ModalStack));
+        }
+
+        /// <summary>J40 check: the camera switched from scan to snap with no showroom closes and opens the picker.</summary>
+        [Fact]
+        public void J40_ScanSwitchedToSnapWithoutShowroom_OpensThePicker()
+        {
+            var camera = Scan(GuestAtMarket());
+
+            AppHarness.Tap(camera.CameraModeChangedCommand, new CameraModeChangedEventArgs { OldValue = CameraMode.Scan, NewValue = CameraMode.Snap });
+
+            AppHarness.Shows<SelectShowroomPageModel>();
+            Assert.IsType<PriroNia.Pages.SelectShowroomPage>(Assert.Single(HeadlessPlatform.Run(() => Application.Current.MainPage.Navigation.ModalStack)));
         }
 
         /// <summary>J40 check: a search shorter than two letters lists every showroom.</summary>

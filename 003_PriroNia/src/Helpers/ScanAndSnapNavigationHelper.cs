@@ -118,7 +118,7 @@ namespace PriroNia.Helpers
             else
             {
                 await appStateManager.NavCoreMethods.PushPageModel<CameraPageModel>(new object[]
-                    {cameraMode, buyerMarket, exhibitorForSnap});
+                    {cameraMode, buyerMarket, exhibitorForSnap}, true);
                 
                 // The event is tracked only when the camera page opens, not for the showroom
                 // picker.
