@@ -10,6 +10,7 @@ using PriroNia.Interfaces;
 using PriroNia.Models;
 using PriroNia.Models.MarketsPageItems;
 using PriroNia.PageModels;
+using PriroNia.TokenService;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Headless;
@@ -221,6 +222,31 @@ namespace PriroNia.Tests
 
             AppHarness.Shows<MarketsPageModel>();
             Assert.Equal("buyer-8", FreshIOC.Container.Resolve<IAppStateManager>().CurrentSignedInUser.AppUserId);
+        }
+
+        /// <summary>
+        /// Online, the token service (its stand-in, at OblaDorBaseUrl) exchanges the stored identity token for a new
+        /// token of the identity token's subject, which is stored and signs that buyer in.
+        /// </summary>
+        [Fact]
+        public void J3_StoredTokens_Online_TokenServiceExchangesToken_ToMarkets()
+        {
+            var oldToken = AppHarness.VelvizaJwt("buyer-8");
+            device.SignedInBefore(AppHarness.Jwt("msal-user"), oldToken);
+
+            var printed = Printed(() =>
+            {
+                using var tokenService = TokenServer.Start(FreshIOC.Container.Resolve<Common.Interfaces.IAppSettings>().OblaDorBaseUrl);
+                device.Start();
+                AppHarness.Shows<MarketsPageModel>();
+            });
+
+            Assert.Contains("[token service] POST /token: 200 for msal-user", printed);
+            var jwtManager = FreshIOC.Container.Resolve<IJwtManager>();
+            var token = HeadlessPlatform.RunAsync(() => jwtManager.GetStoredVelvizaJWT()).GetAwaiter().GetResult();
+            Assert.NotEqual(oldToken, token);
+            Assert.Equal("msal-user", jwtManager.GetVelvizaJwtMetadata(token).BuyerId);
+            Assert.Equal("msal-user", FreshIOC.Container.Resolve<IAppStateManager>().CurrentSignedInUser.AppUserId);
         }
 
         [Fact]
