@@ -67,8 +67,8 @@ namespace PriroNia.Tests
             return AppHarness.Shows<CameraPageModel>();
         }
 
-        /// <summary>No camera page is left on screen: no modal page is shown.</summary>
-        static void AssertCameraGone() => Assert.Empty(HeadlessPlatform.Run(() => Application.Current.MainPage.Navigation.ModalStack));
+        /// <summary>The modal pages shown (the camera's container, popups), oldest first.</summary>
+        static Page[] ModalPages() => HeadlessPlatform.Run(() => Application.Current.MainPage.Navigation.ModalStack.ToArray());
 
         /// <summary>The camera push the app makes ends in the Leadtools licence error (a crash on a device); the page stays.</summary>
         static void AssertCameraStoppedAtLicence(int errorsBefore)
@@ -105,7 +105,7 @@ namespace PriroNia.Tests
 
             AppHarness.Tap(popup.ShowroomDetailsCommand);
             Assert.Equal(MarketData.AlderHome, AppHarness.Shows<ShowroomDetailsPageModel>().Brand.Name);
-            AssertCameraGone();
+            Assert.Empty(ModalPages());
         }
 
         /// <summary>J38 checks: a code of another site, and one of an exhibitor not in the market, say "Something went wrong".</summary>
@@ -175,7 +175,7 @@ namespace PriroNia.Tests
             AppHarness.Tap(picker.ShowroomSelectedCommand, HeadlessPlatform.Run(() => picker.Brands.First(b => b.Name == MarketData.AlderHome)));
 
             Assert.Equal(MarketData.AlderHome, AppHarness.Shows<CameraPageModel>().Brand.Name);
-            Assert.Single(HeadlessPlatform.Run(() => Application.Current.MainPage.Navigation.ModalStack));
+            Assert.Single(ModalPages());
         }
 
         /// <summary>J40 check: the camera switched from scan to snap with no showroom closes and opens the picker.</summary>
@@ -187,7 +187,7 @@ namespace PriroNia.Tests
             AppHarness.Tap(camera.CameraModeChangedCommand, new CameraModeChangedEventArgs { OldValue = CameraMode.Scan, NewValue = CameraMode.Snap });
 
             AppHarness.Shows<SelectShowroomPageModel>();
-            Assert.IsType<PriroNia.Pages.SelectShowroomPage>(Assert.Single(HeadlessPlatform.Run(() => Application.Current.MainPage.Navigation.ModalStack)));
+            Assert.IsType<PriroNia.Pages.SelectShowroomPage>(Assert.Single(ModalPages()));
         }
 
         /// <summary>J40 check: a search shorter than two letters lists every showroom.</summary>
