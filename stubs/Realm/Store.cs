@@ -361,8 +361,9 @@ namespace Realms.Native
         }
 
         /// <summary>
-        /// Calls back with a null change set first, then with a ChangeSet after each commit that changes the
-        /// results (rows in or out, or a change to a row in them or to its embedded objects).
+        /// Calls back with a null change set first, then, where it is delivered, with a ChangeSet for the commits
+        /// since the last delivery that changed the results (rows in or out, or a change to a row in them or to its
+        /// embedded objects).
         /// </summary>
         public IDisposable Subscribe(Func<List<ObjectRow>> evaluate, Action<ChangeSet> callback)
         {
@@ -372,7 +373,7 @@ namespace Realms.Native
                 notifiers.Add(notifier);
             }
 
-            notifier.Dispatcher.Post(() => notifier.Deliver(null));
+            notifier.Dispatcher.Post(notifier.Deliver);
             return notifier;
         }
 
@@ -655,6 +656,7 @@ namespace Realms.Native
             private readonly Func<List<ObjectRow>> evaluate;
             private readonly Action<ChangeSet> callback;
             private List<ObjectRow> last;
+            private HashSet<ObjectRow> pending;
             private bool disposed;
 
             public Notifier(RealmFile file, Func<List<ObjectRow>> evaluate, Action<ChangeSet> callback)
@@ -662,15 +664,53 @@ namespace Realms.Native
                 this.file = file;
                 this.evaluate = evaluate;
                 this.callback = callback;
-                last = evaluate();
             }
 
             public Dispatcher Dispatcher { get; } = Dispatcher.Current();
 
+            /// <summary>Keeps the rows a commit changed; one delivery is posted for all the commits before it runs.</summary>
             public void Check(HashSet<ObjectRow> changed)
             {
+                lock (this)
+                {
+                    if (pending != null)
+                    {
+                        pending.UnionWith(changed);
+                        return;
+                    }
+
+                    pending = new HashSet<ObjectRow>(changed);
+                }
+
+                Dispatcher.Post(Deliver);
+            }
+
+            /// <summary>
+            /// Hands the subscriber the changes from the results it was last handed to the results now, with the rows
+            /// changed since; the first delivery has a null change set.
+            /// </summary>
+            public void Deliver()
+            {
+                HashSet<ObjectRow> changed;
+                lock (this)
+                {
+                    changed = pending ?? new HashSet<ObjectRow>();
+                    pending = null;
+                }
+
+                if (disposed)
+                {
+                    return;
+                }
+
                 var before = last;
                 var now = last = evaluate();
+                if (before == null)
+                {
+                    callback(null);
+                    return;
+                }
+
                 var beforeSet = before.ToHashSet();
                 var nowSet = now.ToHashSet();
                 int[] Indices(List<ObjectRow> rows, Func<ObjectRow, bool> test) => rows.Select((row, i) => test(row) ? i : -1).Where(i => i >= 0).ToArray();
@@ -680,14 +720,6 @@ namespace Realms.Native
                     newModified: Indices(now, row => beforeSet.Contains(row) && changed.Contains(row)),
                     deleted: Indices(before, row => !nowSet.Contains(row)));
                 if (changes.InsertedIndices.Length + changes.ModifiedIndices.Length + changes.DeletedIndices.Length > 0)
-                {
-                    Dispatcher.Post(() => Deliver(changes));
-                }
-            }
-
-            public void Deliver(ChangeSet changes)
-            {
-                if (!disposed)
                 {
                     callback(changes);
                 }

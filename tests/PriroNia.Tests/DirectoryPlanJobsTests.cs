@@ -373,6 +373,30 @@ namespace PriroNia.Tests
             Assert.Equal("Unscheduled: Alder Home", Plan(planner));
         }
 
+        /// <summary>
+        /// J23/J27: one plan item is scheduled and another taken off in one main-thread turn; the plan service's
+        /// subscription gets both commits at once, and the planner shows the scheduled item under its day.
+        /// </summary>
+        [Fact]
+        public void J27_ScheduleAndRemoveInOneTurn_PlannerShowsBoth()
+        {
+            var market = OpenMarketAsBuyer();
+            var planner = AddToPlan(market, MarketData.BirchStudio, MarketData.AlderHome);
+            var day = market.BuyerMarket.Market.FromDate.Value.Date.AddDays(1);
+            var errors = HeadlessPlatform.Errors.Count;
+
+            HeadlessPlatform.Run(() =>
+            {
+                var plans = FreshIOC.Container.Resolve<DataStorage.Interfaces.IDataService>().GetMarketPlanService();
+                plans.SaveScheduleForPlan(PlanItem(planner, MarketData.AlderHome).MarketPlan, day);
+                plans.RemoveMarketPlanItem(PlanItem(planner, MarketData.BirchStudio));
+            });
+            HeadlessPlatform.WaitIdle(300);
+
+            Assert.Empty(HeadlessPlatform.Errors.Skip(errors));
+            Assert.Equal(day.ToString("dddd, MMM d") + ": Alder Home", Plan(planner));
+        }
+
         // ---- the way there, as a user goes ----
 
         /// <summary>A new device: the landing page, continue as a guest, tap the market.</summary>
