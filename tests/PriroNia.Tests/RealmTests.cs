@@ -8,6 +8,7 @@ using MongoDB.Bson.Serialization;
 using Realms;
 using Velviza.Extensions.Realms;
 using Velviza.Extensions.Realms.Extensions;
+using Xamarin.Forms.Headless;
 using Xunit;
 
 namespace PriroNia.Tests
@@ -80,7 +81,9 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { "b1:First" }, joined.AsLiveCollection().Select(r => r.Brand + ":" + r.Exhibitor).ToArray());
 
             var changed = new TaskCompletionSource<ILiveCollection<BrandOfExhibitor>>();
-            using var subscription = joined.SubscribeForNotifications((collection, error) => changed.TrySetResult(collection));
+            // Subscribed on the main loop, whose first deliveries (which the join skips) run before the commit.
+            using var subscription = HeadlessPlatform.Run(() => joined.SubscribeForNotifications((collection, error) => changed.TrySetResult(collection)));
+            HeadlessPlatform.WaitIdle();
             using (var transaction = realm.BeginWrite())
             {
                 realm.Add(new JoinExhibitor { Id = "e2", Name = "Second" });
