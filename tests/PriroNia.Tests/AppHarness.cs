@@ -101,6 +101,19 @@ namespace PriroNia.Tests
             return Shows<MarketHomeTabbedPageModel>();
         }
 
+        /// <summary>
+        /// Behind the licence check: the camera page can't be made (its CameraView needs Leadtools), so a plain page takes
+        /// CameraPage's place in the app's container, where FreshPageModelResolver builds the page of CameraPageModel.
+        /// </summary>
+        public static void PlainPageForCameraPage()
+        {
+            var container = FreshIOC.Container;
+            var registration = Activator.CreateInstance(container.GetType().GetNestedType("Registration", BindingFlags.NonPublic));
+            registration.GetType().GetField("Implementation").SetValue(registration, typeof(ContentPage));
+            var registrations = (IDictionary)container.GetType().GetField("registrations", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(container);
+            registrations[typeof(PriroNia.Pages.CameraPage)] = registration;
+        }
+
         /// <summary>A notification opened with a link to the showroom of the exhibitor; its details show.</summary>
         public static ShowroomDetailsPageModel OpenShowroomNotification(string exhibitor)
         {

@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using FreshMvvm;
 using Leadtools;
 using OneSignalSDK.Xamarin;
@@ -46,23 +44,10 @@ namespace PriroNia.Tests
             device.BuyerAtMarkets(tutorialsSeen: false);
         }
 
-        /// <summary>
-        /// Behind the licence check: the camera page can't be made (its CameraView needs Leadtools), so a plain page takes
-        /// CameraPage's place in the app's container, where FreshPageModelResolver builds the page of CameraPageModel.
-        /// </summary>
-        static void PlainPageForCameraPage()
-        {
-            var container = FreshIOC.Container;
-            var registration = Activator.CreateInstance(container.GetType().GetNestedType("Registration", BindingFlags.NonPublic));
-            registration.GetType().GetField("Implementation").SetValue(registration, typeof(ContentPage));
-            var registrations = (IDictionary)container.GetType().GetField("registrations", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(container);
-            registrations[typeof(PriroNia.Pages.CameraPage)] = registration;
-        }
-
         /// <summary>The scan button of the market home, behind the licence check: the camera shows, scanning.</summary>
         static CameraPageModel Scan(MarketHomeTabbedPageModel home)
         {
-            PlainPageForCameraPage();
+            AppHarness.PlainPageForCameraPage();
             AppHarness.Tap(home.MarketHomeViewModel.ScanTappedCommand);
             return AppHarness.Shows<CameraPageModel>();
         }
@@ -156,7 +141,7 @@ namespace PriroNia.Tests
         public void J40_SnapWithoutShowroom_SearchAndSelectShowroom_GoesOnToCamera_AndChangeShowroomPicksAnother()
         {
             var home = GuestAtMarket();
-            PlainPageForCameraPage();
+            AppHarness.PlainPageForCameraPage();
             AppHarness.Tap(home.MarketHomeViewModel.ScanAndSnapTappedCommand);
             var picker = AppHarness.Shows<SelectShowroomPageModel>();
 

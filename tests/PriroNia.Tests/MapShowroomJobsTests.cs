@@ -385,19 +385,18 @@ namespace PriroNia.Tests
         static readonly byte[] Picture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
 
         /// <summary>
-        /// Snaps a photo in a showroom as J39 saves it. The camera page can't open without a Leadtools licence, so the camera page
-        /// model is resolved from the app's container and initialised as the navigation helper pushes it ([Snap, market, exhibitor]),
-        /// and the shutter's PhotoCapturedCommand runs with the picture.
+        /// Snaps a photo in a showroom as J39 saves it: the showroom's scan and snap button opens the camera on it (a plain page in
+        /// the camera page's place, behind the licence check), the shutter's PhotoCapturedCommand runs with the picture, and back
+        /// closes the camera.
         /// </summary>
         static void Snap(ShowroomDetailsPageModel showroom)
         {
-            var camera = HeadlessPlatform.Run(() =>
-            {
-                var model = FreshIOC.Container.Resolve<CameraPageModel>();
-                model.Init(new object[] { PriroNia.Events.CameraMode.Snap, showroom.BuyerMarket, showroom.Brand });
-                return model;
-            });
+            AppHarness.PlainPageForCameraPage();
+            AppHarness.Tap(showroom.ScanAndSnapTappedCommand);
+            var camera = AppHarness.Shows<CameraPageModel>();
             AppHarness.Tap(camera.PhotoCapturedCommand, new PriroNia.Events.PhotoCapturedEventArgs { ImageData = Picture });
+            Screen.PressBack();
+            AppHarness.Shows<ShowroomDetailsPageModel>();
             HeadlessPlatform.WaitUntil(() => showroom.PhotoOne != null, TimeSpan.FromSeconds(10));
         }
 
