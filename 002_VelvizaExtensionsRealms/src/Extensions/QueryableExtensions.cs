@@ -80,19 +80,17 @@ namespace Velviza.Extensions.Realms.Extensions
 
             ParameterExpression parameterExpression = Expression.Parameter(type);
             MemberExpression propertyExpression = Expression.Property(parameterExpression, propertyName);
-            // The constant is typed by the runtime value; Expression.Equal throws when that type
-            // differs from the property type.
-            ConstantExpression constantExpression = Expression.Constant(value);
+            // The constant is typed by the property type, so Expression.Equal compares like types.
+            ConstantExpression constantExpression = Expression.Constant(value, propertyExpression.Type);
             BinaryExpression binaryExpression = Expression.Equal(propertyExpression, constantExpression);
             return binaryExpression;
         }
 
         private static Expression<Func<TSource, bool>> AsLambdaExpression<TSource>(this BinaryExpression expression)
         {
-            var typeinfo = typeof(TSource);
-            // This parameter is new and distinct from the one inside the filter body, so the
-            // lambda does not bind the property access to its own argument.
-            var parameter = Expression.Parameter(typeinfo);
+            // This parameter is the one inside the filter body, so the lambda binds the
+            // property access to its own argument.
+            var parameter = (ParameterExpression)((MemberExpression)expression.Left).Expression;
 
             var lamdaWithCompare = Expression.Lambda<Func<TSource, bool>>(expression, parameter);
             return lamdaWithCompare;
