@@ -146,9 +146,9 @@ namespace PriroNia.Components
             var brandImage = (BrandImage)bindable;
             var newUri = (string)newValue;
             
-            // Android returns before the blank check, so a null or empty logo on Android still
-            // shows the URL image and never the default icon.
-            if (Device.RuntimePlatform == Device.Android)
+            // A non-blank logo on Android returns here and shows the URL image; a null or empty
+            // logo falls through to the default icon.
+            if (Device.RuntimePlatform == Device.Android && !string.IsNullOrWhiteSpace(newUri))
             {
                 // URI works for Android
                 brandImage.ShouldShowUrlLogo = true;
