@@ -13,12 +13,12 @@ namespace PriroNia.Components
     public partial class GroupedBrandsList
     {
         public ICommand SelectBrandCommand { get; set; }
-        public object TogglePlanForBrandCommand { get; set; }
+        public object TogglePlanForBrandCommand { get => GetValue(TogglePlanForBrandCommandProperty); set => SetValue(TogglePlanForBrandCommandProperty, value); }
         public ObservableCollection<Brand> ItemSource { get; set; }
         public ObservableCollection<ObservableGroupCollection<char, VisitedBrand>> GroupedItems { get; set; }
         public string SearchString { get; set; }
         public string ResultsText { get; set; }
-        public bool ShowFooter { get; set; }
+        public bool ShowFooter { get => (bool)GetValue(ShowFooterProperty); set => SetValue(ShowFooterProperty, value); }
         public bool EnableFooter { get; set; }
 
     }
