@@ -245,6 +245,10 @@ namespace PriroNia.Components
                         // index. For example, with an item height of 14, Y = 100 gives 100 / 14.7
                         // = 6.8, so group 6.
                         double idx = (args.Location.Y / (JumpListItemHeight + 0.7));
+                        int groupCount = GroupedItems?.Count ?? 0;
+                        if (groupCount == 0)
+                            break;
+                        idx = Math.Max(0, Math.Min(idx, groupCount - 1));
                         lastIndex = (int)idx;
 
                         // This jumps to the first item of that group without animation, so
@@ -260,6 +264,10 @@ namespace PriroNia.Components
                     if (isBeingDragged && (touchId == args.Id))
                     {
                         double idx = (args.Location.Y / (JumpListItemHeight + 0.7));
+                        int groupCount = GroupedItems?.Count ?? 0;
+                        if (groupCount == 0)
+                            break;
+                        idx = Math.Max(0, Math.Min(idx, groupCount - 1));
                         // If this is a new selection
                         if ((int)idx != lastIndex)
                         {
