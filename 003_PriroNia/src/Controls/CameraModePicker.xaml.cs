@@ -145,7 +145,7 @@ namespace PriroNia.Controls
         {
             var value = direction == SwipeDirection.Left ? XCoordinateLeft : XCoordinateRight;
             var animateDuration = (uint) (direction == SwipeDirection.Left ? AnimateDurationLeft : AnimateDurationRight);
-            await this.TranslateTo(value, this.Y, animateDuration);
+            await this.TranslateTo(value, this.TranslationY, animateDuration);
         }
     }
 }
