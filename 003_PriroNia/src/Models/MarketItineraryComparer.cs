@@ -51,9 +51,8 @@ namespace PriroNia.Models
 
         private int SortByDateAddede(MarketPlanModel x, MarketPlanModel y)
         {
-            // Dates are compared as their text form, so the order follows the current culture's
-            // formatting rather than the actual time.
-            return x.DateAdded.ToString().CompareTo(y.DateAdded.ToString());
+            // Dates are compared by their actual value, so the order follows the time.
+            return Nullable.Compare(x.DateAdded, y.DateAdded);
         }
 
         private int ApplySortDirection(int result)
