@@ -203,7 +203,7 @@ namespace PriroNia.PageModels
             // The storage check comes before any state change, so a refusal leaves the item's
             // loading indicator untouched.
             bool canNavigateToMarket = await this.CheckIfStorageSpaceSufficientAndAlertAsync(StorageDemandType.NavigateToMarket);
-            if (!canNavigateToMarket)
+            if (!canNavigateToMarket || this.cancellationTokenSourceForLoadingMarketData is not null)
             {
                 return;
             }
