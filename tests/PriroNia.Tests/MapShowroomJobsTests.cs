@@ -238,6 +238,23 @@ namespace PriroNia.Tests
             Assert.Equal(MarketData.BirchStudio, AppHarness.OpenShowroomNotification(MarketData.ExhibitorB).Title);
         }
 
+        /// <summary>A link opened on the landing page while offline: continuing as guest fails once with the no-internet alert, and the link is not retried.</summary>
+        [Fact]
+        public void J31_DeepLinkOnTheLandingPageOffline_AlertsOnce()
+        {
+            var device = new AppHarness();
+            device.ServeMarket();
+            device.Start();
+            AppHarness.Shows<LandingPageModel>();
+            Connectivity.HostReport(NetworkAccess.None);
+
+            HeadlessPlatform.Run(() => OneSignalSDK.Xamarin.OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{MarketData.ExhibitorB}"));
+            HeadlessPlatform.WaitIdle(300);
+
+            Assert.Single(AppHarness.Alerts());
+            Assert.IsType<LandingPageModel>(Screen.CurrentPage.BindingContext);
+        }
+
         [Fact]
         public void J32_ContactInfo_CallsMailsCopiesAndOpensTheSocialLink()
         {

@@ -139,8 +139,7 @@ namespace PriroNia.PageModels
         protected BasePageModel(IAppStateManager appStateManager, IConnectivity connectivityService, IExternalLoggingService externalLoggingService, IAppServices appServices, IAnalyticsService analyticsService, IDataService dataService, IUserPreferences userPreferences, IInAppReviewService reviewService, IStorageManager storageManager)
         {
             AppStateManager = appStateManager;
-            // Subscribed here and never unsubscribed in the shown code, so the manager keeps this
-            // page model alive.
+            // Subscribed here and removed again in HandlePageWasPopped once the page is popped.
             AppStateManager.UserDeauthenticatingAsync += AppStateManager_UserDeauthenticatingAsync;
 
             ConnectivityService = connectivityService;
@@ -249,6 +248,7 @@ namespace PriroNia.PageModels
             // Unsubscribes first so a second pop signal, or the direct calls from popup close
             // commands, runs OnPagePopped only once.
             PageWasPopped -= HandlePageWasPopped;
+            AppStateManager.UserDeauthenticatingAsync -= AppStateManager_UserDeauthenticatingAsync;
             OnPagePopped(sender, e);
         }
 
@@ -516,16 +516,26 @@ namespace PriroNia.PageModels
                 //Next try going forward in our navigation path
                 var navigationResult = await TryNavigateForwardToDeepLinkAsync(deepLinkNavigationTarget);
 
-                // Null means an error, so no back navigation is attempted, but the top page is
-                // still asked to continue.
-                if (navigationResult.HasValue && !navigationResult.Value)
+                // Null means an error, so no back navigation is attempted and processing stops.
+                if (!navigationResult.HasValue)
+                {
+                    return;
+                }
+
+                if (!navigationResult.Value)
                 {
                     //Moving forward failed, so try navigating back
                     await CoreMethods.PopPageModel(false, true);
                 }
 
                 //After the navigation (forward or backward having happend we can again try to process the DeepLinkNavigationModel
-                await AppStateManager.CurrentTopPage.BasePageModel.TryDeepLinkNavigationAsync(deepLinkNavigationTarget);
+                var topPageModel = AppStateManager.CurrentTopPage.BasePageModel;
+                if (topPageModel == this)
+                {
+                    // Nothing moved, so asking the same page again would not progress.
+                    return;
+                }
+                await topPageModel.TryDeepLinkNavigationAsync(deepLinkNavigationTarget);
             }
         }
 
