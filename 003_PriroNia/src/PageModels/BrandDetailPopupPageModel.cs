@@ -648,12 +648,11 @@ namespace PriroNia.PageModels
 
         /// <summary>
         /// Uses the showroom with the lowest RoomId, giving a stable pick among several showrooms.
-        /// Nothing happens when there is no brand, no market or no showroom; Brand.ShownBy itself
-        /// is dereferenced without a null check.
+        /// Nothing happens when there is no brand, no shown-by exhibitor, no market or no showroom.
         /// </summary>
         private async Task ShowMap(MapRequestAction action)
         {
-            if (Brand != null && Brand.ShownBy.Showrooms != null && BuyerMarket != null && Brand.ShownBy.Showrooms.Count > 0)
+            if (Brand != null && Brand.ShownBy != null && Brand.ShownBy.Showrooms != null && BuyerMarket != null && Brand.ShownBy.Showrooms.Count > 0)
             {
                 // The rooms are sorted into a new list, leaving Brand.ShownBy.Showrooms unchanged.
                 var showrooms = Brand.ShownBy.Showrooms.OrderBy(x => x.RoomId).ToList();
@@ -674,6 +673,7 @@ namespace PriroNia.PageModels
             SnappedPhotoCount = 0;
             ScannedProductCount = 0;
             ShouldShowShownBySection = false;
+            ShouldShowBrandBeingShownSection = false;
             ShouldShowProductsScannedSection = false;
             shouldEverShowProductsScannedSection = false;
 
@@ -698,9 +698,8 @@ namespace PriroNia.PageModels
                     IsBrandLogoAvailable = !string.IsNullOrWhiteSpace(Brand.Logo);
 
                     this.recentShowroomVisit = showroomService.GetMostRecentShowroomVisit(Brand);
-                    // This reads Brand.ShownBy before the null test on the next line, so a brand
-                    // with no ShownBy fails here.
-                    this.MarketPlan = marketPlanService.GetMarketPlan(BuyerMarket.MarketId, Brand.ShownBy.ExhibitorCoreBrandId);
+                    // A brand with no ShownBy has no market plan here.
+                    this.MarketPlan = Brand.ShownBy != null ? marketPlanService.GetMarketPlan(BuyerMarket.MarketId, Brand.ShownBy.ExhibitorCoreBrandId) : null;
 
                     IsBrandShownBy = Brand.ShownBy != null;
 
