@@ -398,10 +398,16 @@ namespace PriroNia.PageModels
                 // running, a market load already in flight (the token source is non-null only
                 // while loading), or the flyout menu shown over the list.
                 if (SelectedItem == null ||
-                    isRefreshInProgress ||
-                    cancellationTokenSourceForLoadingMarketData != null ||
+                    cancellationTokenSourceForLoadingMarketData != null)
+                {
+                    return;
+                }
+                // A refresh or the flyout clears the selection so it does not block the other
+                // commands.
+                if (isRefreshInProgress ||
                     ((CurrentPage.Parent?.Parent as FlyoutPage)?.IsPresented ?? false))
                 {
+                    SelectedItem = null;
                     return;
                 }
                 // Only real market rows open a market; any other row kind just clears the
@@ -415,7 +421,7 @@ namespace PriroNia.PageModels
                 // keeps the screen usable.
                 bool canNavigateToMarket =
                     await CheckIfStorageSpaceSufficientAndAlertAsync(StorageDemandType.NavigateToMarket);
-                if (!canNavigateToMarket)
+                if (!canNavigateToMarket || cancellationTokenSourceForLoadingMarketData != null)
                 {
                     SelectedItem = null;
                     return;
@@ -489,11 +495,12 @@ namespace PriroNia.PageModels
                         cancellationTokenSourceForLoadingMarketData.Dispose();
                         cancellationTokenSourceForLoadingMarketData = null;
                         SelectedItem = null;
+                        buyerMarketItem.IsLoading = false;
                     }
                 }
                 // The loading indicator is cleared on the main thread on every path that reached
-                // this point, including the online and no-access branches, which do not reset it
-                // in their own finally blocks.
+                // this point, including the no-access branch, which has no finally block to
+                // reset it.
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     buyerMarketItem.IsLoading = false;
