@@ -204,7 +204,23 @@ namespace PriroNia.PageModels
             double detailWidth = this.ScreenWidth * 3 / 2.0;
             double detailHeight = this.ScreenWidth;
 
-            Photo retrievedPhoto = await this.photoAlbumService.RetrieveDetailPhoto(emptyPhoto.Identifier, detailWidth, detailHeight);
+            Photo retrievedPhoto;
+            try
+            {
+                retrievedPhoto = await this.photoAlbumService.RetrieveDetailPhoto(emptyPhoto.Identifier, detailWidth, detailHeight);
+            }
+            catch (Exception ex)
+            {
+                this.RecordHandleException(ex);
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                {
+                    lock (this.photoRetrieversLockObject)
+                    {
+                        this.photoRetrieversByIdentifier.Remove(emptyPhoto.Identifier);
+                    }
+                });
+                return;
+            }
             // Replacing an item in the ObservableCollection raises a collection change, so the
             // swap is marshalled to the main thread where bindings run.
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
@@ -216,8 +232,8 @@ namespace PriroNia.PageModels
                 retrievedPhoto.Notes = emptyPhoto.Notes;
                 this.Photos[emptyPhoto.Column] = retrievedPhoto;
 
-                // The entry is removed only after a successful load. If RetrieveDetailPhoto
-                // throws, the entry stays, and later calls to LoadPhoto will not ask for that
+                // The entry is removed after a successful load. If RetrieveDetailPhoto throws,
+                // the entry is removed above, so later calls to LoadPhoto can ask for that
                 // photo again.
                 lock (this.photoRetrieversLockObject)
                 {
@@ -550,8 +566,12 @@ namespace PriroNia.PageModels
                 if (success)
                 {
                     // The popup closes only when the service reports success. If it fails, IsBusy
-                    // stays set.
+                    // is cleared and the popup stays open.
                     await CloseButtonTappedCommand.ExecuteAsync();
+                }
+                else
+                {
+                    this.IsBusy = false;
                 }
             }
         }
