@@ -30,7 +30,7 @@ namespace PriroNia.PageModels
         /// <summary>
         /// FilterPill details
         /// </summary>
-        public override string FilterPillName => "location";
+        public override string FilterPillName => "product attributes";
 
         /// <summary>
         /// Screen Context
