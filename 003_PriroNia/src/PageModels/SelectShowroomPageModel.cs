@@ -318,6 +318,12 @@ namespace PriroNia.PageModels
 
             brandsChangedSubscriptionToken?.Dispose();
             brandsChangedSubscriptionToken = null;
+
+            IVisitedBrandService visitedBrandService = dataService?.GetVisitedBrandService();
+            if (visitedBrandService != null)
+            {
+                visitedBrandService.VisitedBrandsUpdated -= VisitedBrandService_Updated;
+            }
         }
     }
 }
