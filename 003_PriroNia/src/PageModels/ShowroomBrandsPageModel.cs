@@ -176,9 +176,16 @@ namespace PriroNia.PageModels
             // event arriving.
             HandleItemsChanged();
 
-            // Each call to Init adds another handler, so a repeated Init makes updates rebuild the
-            // list more than once.
+            // The handler is removed first, so a repeated Init keeps a single subscription.
+            visitedBrandService.VisitedBrandsUpdated -= VisitedBrandService_Updated;
             visitedBrandService.VisitedBrandsUpdated += VisitedBrandService_Updated;
+        }
+
+        protected override void OnPagePopped(object sender, EventArgs e)
+        {
+            base.OnPagePopped(sender, e);
+
+            dataService.GetVisitedBrandService()?.VisitedBrandsUpdated -= VisitedBrandService_Updated;
         }
 
         void VisitedBrandService_Updated(object sender, DataUpdatedEventArgs<IList<VisitedBrand>> args)
