@@ -177,6 +177,15 @@ namespace PriroNia.PageModels
 
         protected virtual void Dispose(bool disposing)
         {
+            showroomService.ShowroomPhotoNoteUpdated -= ShowroomService_ShowroomPhotoNoteUpdated;
+            showroomService.ShowroomPhotosChanged -= ShowroomService_ShowroomPhotosChanged;
+            DataService.BackgroundServiceCreated -= DataService_BackgroundServiceCreated;
+            if (backgroundShowroomService != null)
+            {
+                backgroundShowroomService.ShowroomPhotosChanged -= BackgroundShowroomService_ShowroomPhotosAdded;
+                backgroundShowroomService = null;
+            }
+
             semaphoreSlim.Dispose();
         }
 
