@@ -305,7 +305,7 @@ namespace PriroNia.PageModels
                         await CoreMethods.DisplayAlert(title, message, "OK");
                     }
                 }
-            } while (!success);
+            } while (!success && !(StartupResult?.StoreAppVersion is null));
         }
 
         #endregion
