@@ -43,9 +43,12 @@ namespace PriroNia.Pages
                     } }
                 });
 
-                // The banner is always shown; no condition controls it here.
-                DemoBanner.IsVisible = true;
-                DemoBannerText.Text = "Data is for demonstration purposes only";                 
+                // The banner is shown whenever the layout provides it.
+                if (DemoBanner != null && DemoBannerText != null)
+                {
+                    DemoBanner.IsVisible = true;
+                    DemoBannerText.Text = "Data is for demonstration purposes only";                 
+                }
             }
             catch( Exception exc )
             {
