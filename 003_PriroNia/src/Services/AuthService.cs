@@ -111,6 +111,12 @@ namespace PriroNia.Services
 
         private async Task DataService_ClientResetInitiatedAsync(object sender, bool e)
         {
+            if (appStateManager.CurrentSignedInUser == null)
+            {
+                await LogOutOfAccounts(null);
+                return;
+            }
+
             await SignOutAsync(null);
         }
 
