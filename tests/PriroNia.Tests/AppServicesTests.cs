@@ -105,7 +105,9 @@ namespace PriroNia.Tests
         [Fact]
         public void Filtering_Locations_WholeBuildingOrTickedFloors()
         {
-            var filtering = Filtering(Brand("B1 floor 1"), Brand("B1 floor 3", floor: "3"), Brand("B2 floor 1", building: "B2"));
+            var twoBuildings = Brand("B1 floor 1, B2 floor 3");
+            twoBuildings.Showrooms.Add(new ShowroomLocation { BuildingId = "B2", Floor = "3" });
+            var filtering = Filtering(Brand("B1 floor 1"), Brand("B1 floor 3", floor: "3"), Brand("B2 floor 1", building: "B2"), twoBuildings);
             ObservableGroupCollection<string, SelectableLocationItem> Building(string id, SelectionState state, params (string floor, bool ticked)[] floors) =>
                 new ObservableGroupCollection<string, SelectableLocationItem>(floors
                     .Select(f => new SelectableLocationItem { Building = id, FloorInformation = new Floor { Number = f.floor }, IsSelected = f.ticked })
@@ -115,7 +117,7 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { "B1 floor 3" }, Names(filtering.FilterBrands(7)));
 
             filtering.SelectedLocations.Markets[0].SelectedState = SelectionState.AllSelected;
-            Assert.Equal(new[] { "B1 floor 1", "B1 floor 3" }, Names(filtering.FilterBrands(7)));
+            Assert.Equal(new[] { "B1 floor 1", "B1 floor 1, B2 floor 3", "B1 floor 3" }, Names(filtering.FilterBrands(7)));
         }
 
         [Fact]

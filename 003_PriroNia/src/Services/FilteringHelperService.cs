@@ -424,6 +424,7 @@ namespace PriroNia.Services
         public IList<VisitedBrand> FilterBrands(int marketId)
         {
             var shopService = dataService.GetVisitedBrandService();
+            filteredBrands = Enumerable.Empty<VisitedBrand>();
             if (shopService != null) 
             {
                 IList<VisitedBrand> brands =  shopService.GetVisitedBrands(marketId);
@@ -463,8 +464,7 @@ namespace PriroNia.Services
             // Each filter step narrows the previous result, so different dimensions combine with
             // AND, while choices inside one dimension combine with OR. Copying into a new list
             // runs the deferred Where chains once, against the current selections. If no visited
-            // brand service is available, filteredBrands keeps whatever the last run left; if it
-            // was never set, the constructor throws on null.
+            // brand service is available, the result is empty.
             return new List<VisitedBrand>(filteredBrands);
         }
 
@@ -606,12 +606,9 @@ namespace PriroNia.Services
                         {
                             if (item.IsSelected)
                             {
-                                // The floor test reuses locationMatches, so the floor must belong
-                                // to a showroom in the same building. It is not required to be the
-                                // same showroom that matched the building, though: a brand with a
-                                // showroom in this building on floor 1 and one elsewhere on floor
-                                // 3 still matches floor 3 of this building.
-                                var floorMatch = locationMatches.Where(z => z.Showrooms.Any(q => q.Floor == item.FloorInformation.Number));
+                                // The floor test requires a single showroom that is both in this
+                                // building and on the selected floor.
+                                var floorMatch = locationMatches.Where(z => z.Showrooms.Any(q => q.BuildingId == group.Key && q.Floor == item.FloorInformation.Number));
                                 floorMatches.AddRange(floorMatch);
                             }
                         }
