@@ -211,6 +211,7 @@ namespace PriroNia.ViewModels
         {
             // Marked busy while hidden so commands cannot run; appearing again clears the flag.
             IsBusy = true;
+            ViewState = PageViewState.HasDisappeared;
             BasePageModel.PageVisibilityChanging -= PageModel_PageVisibilityChanging;
         }
         protected virtual void ViewIsFirstAppearing() { }
