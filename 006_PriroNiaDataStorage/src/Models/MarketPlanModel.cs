@@ -304,14 +304,14 @@ namespace PriroNia.DataStorage.Models
             set
             {
                 // Reformats a parseable date, for example "2024-03-05" becomes "Tuesday, <short
-                // month> 5"; text that does not parse is kept verbatim. No reformat happens while
-                // the current value is "Unscheduled".
-                if (!string.IsNullOrEmpty(value) && scheduledDate != "Unscheduled" && value != "Unscheduled")
+                // month> 5"; text that does not parse is kept verbatim. The text "Unscheduled"
+                // itself is not reformatted.
+                if (!string.IsNullOrEmpty(value) && value != "Unscheduled")
                 {
                     scheduledDate = DateTime.TryParse(value, out var date) ? $"{date.DayOfWeek.ToString()}, {date.ToShortMonthName()} {date.Day}" : value;
                 }
                 // Clearing also drops ScheduleDateTime, so both stay unscheduled together.
-                if (string.IsNullOrEmpty(value) || scheduledDate == "Unscheduled")
+                if (string.IsNullOrEmpty(value) || value == "Unscheduled")
                 {
                     scheduledDate = "Unscheduled";
                     this.ScheduleDateTime = null;
