@@ -704,6 +704,7 @@ namespace PriroNia.DataStorage.RealmData.Services
             filteringService = null;
             locationService = null;
             channelService = null;
+            appConfigurationService = null;
 
             dataSourceForMainThread?.Dispose();
             dataSourceForMainThread = null;
