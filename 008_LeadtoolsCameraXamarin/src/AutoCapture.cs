@@ -120,8 +120,7 @@ namespace Leadtools.Camera.Xamarin
         /// <param name="rasterImage">A <see cref="RasterImage"/> object which contains information about the source image.</param>
         public void CheckStability(RasterImage rasterImage)
         {
-            // Kept so the previous reference can be disposed only after detection has run on a
-            // frame that passed the threshold.
+            // Kept so the previous reference can be disposed once the correlation has used it.
             var oldRefImage = _referenceImage;
             // A size change, such as after rotation, cannot be correlated, so the frame becomes
             // the new reference and counting waits for the next frame.
@@ -135,6 +134,8 @@ namespace Leadtools.Camera.Xamarin
                 // The clone replaces the reference before the rate is tested, so the next frame is
                 // always compared with this one.
                 _referenceImage = rasterImage.Clone();
+                oldRefImage.Dispose();
+                oldRefImage = null;
 
                 if (comparator.Rate2 > 0.9)
                 {
@@ -276,9 +277,6 @@ namespace Leadtools.Camera.Xamarin
                         _stabilityCount = 0;
                     }
                 }
-                // The old reference is disposed only on this path; early returns above leave it
-                // undisposed.
-                oldRefImage?.Dispose();
             }
         }
     }
