@@ -66,9 +66,9 @@ namespace App.ImageCapture
             // Rewinding reads the plane from position zero even if it was read before.
             buffer.Rewind();
 
-            // Capacity can exceed the JPEG's real length; the decoder stops at the end of the
+            // Only the bytes up to the buffer's limit are read; the decoder stops at the end of the
             // JPEG.
-            byte[] data = new byte[buffer.Capacity()];
+            byte[] data = new byte[buffer.Remaining()];
 
             buffer.Get(data);
 
