@@ -565,9 +565,9 @@ namespace CameraXPreview
             UpdateCamera();
          }
          bool flashMode = e.PropertyName == CameraOptions.FlashModeProperty.PropertyName;
-         if (flashMode)
+         if (flashMode && _imageCapture != null)
          {
-            // Assumes image capture is already built when the flash option changes.
+            // Applies only once image capture is built.
             _imageCapture.FlashMode = GetFlashMode();
          }
       }
@@ -1006,6 +1006,7 @@ namespace CameraXPreview
          }
 
          this._camera = _cameraProvider.BindToLifecycle((ILifecycleOwner)ActivityContext, this._cameraSelector, this._useCaseGroup.Build());
+         _scaleGestureDetector = null;
          Log.Debug(TAG, "UseCases Bound");
       }
 
@@ -1062,6 +1063,7 @@ namespace CameraXPreview
          else
          {
             Log.Debug(TAG, "Adding Image Capture");
+            _imageCaptureBuilder.SetFlashMode(GetFlashMode());
          }
          _imageCapture = _imageCaptureBuilder.Build();
          _useCaseGroup.AddUseCase(_imageCapture);
@@ -1180,6 +1182,8 @@ namespace CameraXPreview
        */
       private void UpdateCamera()
       {
+         if (_cameraProvider == null)
+            return;
          AndroidX.Camera.Core.CameraSelector newCameraSelector = GetCameraSelection();
          bool hasCamera = _cameraProvider.HasCamera(newCameraSelector);
          if (!hasCamera)
@@ -1430,7 +1434,7 @@ namespace CameraXPreview
          // cases.
          var message = "An error occurred during recording. \n" + throwable?.ToString() + " - " + throwable.Message;
          Log.Debug(TAG, message);
-         StopRecording();
+         ContextCompat.GetMainExecutor(ActivityContext).Execute(new Java.Lang.Runnable(() => StopRecording()));
       }
 
       private void videoStateChangedCallback(object recordingObject)
@@ -1669,6 +1673,9 @@ namespace CameraXPreview
       {
          Stop();
          Log.Debug(TAG, "Disposing...");
+         _uiCameraView.PropertyChanged -= _uiCameraView_PropertyChanged;
+         _uiCameraView.CameraOptions.PropertyChanged -= _uiCameraView_PropertyChanged;
+         _codecs.Dispose();
          base.Dispose();
          _cameraExecutor.Shutdown();
          SetCamera(null);
