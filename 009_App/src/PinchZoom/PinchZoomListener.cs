@@ -31,7 +31,8 @@ namespace PinchZoom
             float currentScale = _prevScale;
 
             // Calculate the new zoom ratio
-            var zoomRatio = currentScale * detector.ScaleFactor;
+            var zoomState = (global::AndroidX.Camera.Core.IZoomState)(_camera.CameraInfo.ZoomState.Value);
+            var zoomRatio = System.Math.Max(zoomState.MinZoomRatio, System.Math.Min(zoomState.MaxZoomRatio, currentScale * detector.ScaleFactor));
 
             // Update prevous scale
             _prevScale = zoomRatio;
