@@ -23,7 +23,7 @@ namespace PriroNia.PageModels
     {
         private readonly IDataService dataService;
 
-        public override string FilterPillName => "location";
+        public override string FilterPillName => "category";
         public override string ScreenContext => "category filter brand page";
 
         #region Properties

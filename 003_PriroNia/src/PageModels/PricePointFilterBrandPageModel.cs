@@ -33,7 +33,7 @@ namespace PriroNia.PageModels
         private Command<ObservableGroupCollection<string, SelectableFilterItem>> _selectAllOrNoneCommand;
         private AsyncCommand _applySelectionsCommand;
         private ObservableCollection<SelectableFilterItem> _pricePoints;
-        public override string FilterPillName => "location";
+        public override string FilterPillName => "price point";
         public override string ScreenContext => "price point filter brand page";
 
         public Action<ObservableGroupCollection<string, SelectableFilterItem>> OnHeaderTappedAction

@@ -27,7 +27,7 @@ namespace PriroNia.PageModels
     {
         IDataService dataService;
 
-        public override string FilterPillName => "location";
+        public override string FilterPillName => "showroom details";
 
         public override string ScreenContext => "showroom details page";
 

@@ -19,7 +19,7 @@ namespace PriroNia.PageModels
     public class StyleFilterBrandPageModel : BaseFilterBrandPageModel, IHasListViewModel
     {
         IDataService dataService;
-        public override string FilterPillName => "location";
+        public override string FilterPillName => "style";
         public override string ScreenContext => "style filter brand page";
 
         Action<ObservableGroupCollection<string, SelectableFilterItem>> onHeaderTappedAction;
