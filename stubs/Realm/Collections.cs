@@ -223,27 +223,10 @@ namespace Realms.Helpers
         IQueryable Objects();
     }
 
-    /// <summary>
-    /// Puts the stored objects in place of a query's root, to run it with LINQ to objects. Realm reads a
-    /// member in a query by its name, whatever parameter it hangs on; a parameter not bound by any enclosing
-    /// lambda is therefore bound here to the innermost parameter of its type (002's FilterBy builds such one).
-    /// </summary>
+    /// <summary>Puts the stored objects in place of a query's root, to run it with LINQ to objects.</summary>
     internal sealed class QueryRewriter : ExpressionVisitor
     {
-        private readonly List<ParameterExpression> scope = new List<ParameterExpression>();
-
         protected override Expression VisitConstant(ConstantExpression node) =>
             node.Value is ITableRoot root ? Expression.Constant(root.Objects(), typeof(IQueryable<>).MakeGenericType(node.Type.GetGenericArguments())) : node;
-
-        protected override Expression VisitLambda<TDelegate>(Expression<TDelegate> node)
-        {
-            scope.AddRange(node.Parameters);
-            var body = Visit(node.Body);
-            scope.RemoveRange(scope.Count - node.Parameters.Count, node.Parameters.Count);
-            return node.Update(body, node.Parameters);
-        }
-
-        protected override Expression VisitParameter(ParameterExpression node) =>
-            scope.Contains(node) ? node : scope.LastOrDefault(p => p.Type == node.Type) ?? node;
     }
 }
