@@ -18,7 +18,7 @@ using Xunit;
 
 namespace PriroNia.Tests
 {
-    /// <summary>The launch and account jobs (J1-J8, J44), each run from the app icon on a device of its own.</summary>
+    /// <summary>The launch and account jobs, each run from the app icon on a device of its own.</summary>
     [Collection("App")]
     public class AccountJobsTests : IDisposable
     {
@@ -102,9 +102,9 @@ namespace PriroNia.Tests
             });
         }
 
-        // J1: start on a new device: flags, the disk-space check, the wait for internet access, no stored token: Landing.
+        // Start on a new device: flags, the disk-space check, the wait for internet access, no stored token: Landing.
         [Fact]
-        public void J1_NewDevice_StartupChecksPass_ThenLanding()
+        public void NewDevice_StartupChecksPass_ThenLanding()
         {
             device.Flags($$"""{"minimum-storage-bytes": 1000, "low-storage-bytes": 2000}""");
 
@@ -118,7 +118,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J1_SecondLauncherInstance_Finishes_TheAppRunsOn()
+        public void SecondLauncherInstance_Finishes_TheAppRunsOn()
         {
             device.Start();
             AppHarness.Shows<LandingPageModel>();
@@ -131,7 +131,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J1_LowStorage_AlertsOnce_AndGoesOn()
+        public void LowStorage_AlertsOnce_AndGoesOn()
         {
             device.Flags($$"""{"low-storage-bytes": {{FreeBytes() * 2}}}""");
 
@@ -142,7 +142,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J1_FullStorage_AlertRepeats_UntilThereIsSpace()
+        public void FullStorage_AlertRepeats_UntilThereIsSpace()
         {
             device.Flags($$"""{"minimum-storage-bytes": {{FreeBytes() * 2}}}""");
 
@@ -155,9 +155,9 @@ namespace PriroNia.Tests
             Assert.All(AppHarness.Alerts(), alert => Assert.Equal(StorageFull, alert));
         }
 
-        // J2: the update flag set, the store listing names a newer version than the installed one.
+        // The update flag set, the store listing names a newer version than the installed one.
         [Fact]
-        public void J2_NewerStoreVersion_RequiredUpdatePrompt_OpensTheStore()
+        public void NewerStoreVersion_RequiredUpdatePrompt_OpensTheStore()
         {
             var installed = Version.Parse(VersionTracking.CurrentVersion);
             var newer = new Version(installed.Major, installed.Minor + 1, 0);
@@ -183,7 +183,7 @@ namespace PriroNia.Tests
         [InlineData(HttpStatusCode.OK, "<html>no version here</html>")]
         [InlineData(HttpStatusCode.OK, "[[[\"{installed}\"]]")]
         [InlineData((HttpStatusCode)0, null)]
-        public void J2_NoNewerStoreVersion_StartGoesOn(HttpStatusCode status, string page)
+        public void NoNewerStoreVersion_StartGoesOn(HttpStatusCode status, string page)
         {
             device.Flags("""{"force-app-update": true}""");
             var store = status == 0 ? Task.CompletedTask : StoreListing(status, page.Replace("{installed}", VersionTracking.CurrentVersion));
@@ -195,9 +195,9 @@ namespace PriroNia.Tests
             Assert.Empty(AppHarness.Alerts());
         }
 
-        // J3: auto sign-in without internet access: the stored Velviza token signs in its buyer.
+        // Auto sign-in without internet access: the stored Velviza token signs in its buyer.
         [Fact]
-        public void J3_StoredTokens_NoInternet_SignsInOffline_ToMarkets()
+        public void StoredTokens_NoInternet_SignsInOffline_ToMarkets()
         {
             device.SignedInBefore(AppHarness.Jwt("msal-user"), AppHarness.VelvizaJwt("buyer-7"));
 
@@ -214,7 +214,7 @@ namespace PriroNia.Tests
         /// (OblaDorBaseUrl, this machine) can't be reached: an outage, so the app falls back to the offline path.
         /// </summary>
         [Fact]
-        public void J3_StoredTokens_Online_TokenEndpointUnreachable_FallsBackOffline_ToMarkets()
+        public void StoredTokens_Online_TokenEndpointUnreachable_FallsBackOffline_ToMarkets()
         {
             device.SignedInBefore(AppHarness.Jwt("msal-user"), AppHarness.VelvizaJwt("buyer-8"));
 
@@ -229,7 +229,7 @@ namespace PriroNia.Tests
         /// token of the identity token's subject, which is stored and signs that buyer in.
         /// </summary>
         [Fact]
-        public void J3_StoredTokens_Online_TokenServiceExchangesToken_ToMarkets()
+        public void StoredTokens_Online_TokenServiceExchangesToken_ToMarkets()
         {
             var oldToken = AppHarness.VelvizaJwt("buyer-8");
             device.SignedInBefore(AppHarness.Jwt("msal-user"), oldToken);
@@ -250,7 +250,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J3_OfflineSignInFails_TokensCleared_Landing()
+        public void OfflineSignInFails_TokensCleared_Landing()
         {
             device.SignedInBefore(AppHarness.Jwt("msal-user"), null);
 
@@ -260,9 +260,9 @@ namespace PriroNia.Tests
             Assert.Null(HeadlessPlatform.RunAsync(() => FreshIOC.Container.Resolve<IJwtManager>().GetStoredMsalJWT()).GetAwaiter().GetResult());
         }
 
-        // J4: the carousel advances every 3.5 s to its last screen; the push opt-in is asked at the first Landing only.
+        // The carousel advances every 3.5 s to its last screen; the push opt-in is asked at the first Landing only.
         [Fact]
-        public void J4_Carousel_Advances_AndPushOptInAskedOnce()
+        public void Carousel_Advances_AndPushOptInAskedOnce()
         {
             var first = Printed(() =>
             {
@@ -282,9 +282,9 @@ namespace PriroNia.Tests
             Assert.DoesNotContain("[onesignal] push permission", second);
         }
 
-        // J5, J6: sign in and activate account run up to MSAL's interactive call, which needs a device web view.
+        // Sign in and activate account run up to MSAL's interactive call, which needs a device web view.
         [Fact]
-        public void J5_J6_SignInAndActivate_StopAtMsalsInteractiveSignIn()
+        public void SignInAndActivate_StopAtMsalsInteractiveSignIn()
         {
             device.Start();
             var landing = AppHarness.Shows<LandingPageModel>();
@@ -299,7 +299,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J5_J6_J7_NoInternet_Alerts()
+        public void SignInAndActivate_NoInternet_Alerts()
         {
             device.Start();
             var landing = AppHarness.Shows<LandingPageModel>();
@@ -314,7 +314,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J5_J6_J7_StorageFull_Alerts()
+        public void SignInAndActivate_StorageFull_Alerts()
         {
             device.Start();
             var landing = AppHarness.Shows<LandingPageModel>();
@@ -328,9 +328,9 @@ namespace PriroNia.Tests
             Assert.IsType<LandingPageModel>(Screen.CurrentPage.BindingContext);
         }
 
-        // J7: continue as guest: anonymous sign-in, then the markets page with the server's markets.
+        // Continue as guest: anonymous sign-in, then the markets page with the server's markets.
         [Fact]
-        public void J7_ContinueAsGuest_ShowsTheMarkets()
+        public void ContinueAsGuest_ShowsTheMarkets()
         {
             device.Serve("Market", Market(1, "Atlanta Spring"));
 
@@ -341,9 +341,9 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { "Atlanta Spring" }, MarketNames(markets));
         }
 
-        // J8: sign out from the menu; a guest going to sign in is signed out to Landing.
+        // Sign out from the menu; a guest going to sign in is signed out to Landing.
         [Fact]
-        public void J8_SignOutFromTheMenu_Landing()
+        public void SignOutFromTheMenu_Landing()
         {
             var markets = Guest();
 
@@ -354,7 +354,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J8_GuestTapsLogIn_Landing_ThenSignIn()
+        public void GuestTapsLogIn_Landing_ThenSignIn()
         {
             var markets = Guest();
 
@@ -366,10 +366,10 @@ namespace PriroNia.Tests
             Assert.StartsWith("Error: To enable the embedded webview", AppHarness.Alerts().Single());
         }
 
-        // J44: sleep pauses sync (nothing comes in, even when the network comes back), resume brings the server's changes;
+        // Sleep pauses sync (nothing comes in, even when the network comes back), resume brings the server's changes;
         // the network regained reconnects; a client reset (development tools) signs out.
         [Fact]
-        public void J44_SleepResume_Reconnect_ClientReset()
+        public void SleepResume_Reconnect_ClientReset()
         {
             device.Flags("""{"menu-options": true}""");
             device.Serve("Market", Market(1, "Atlanta Spring"));

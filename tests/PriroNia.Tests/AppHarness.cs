@@ -63,7 +63,7 @@ namespace PriroNia.Tests
             Token($"\"sub\":\"{subject}\",\"given_name\":\"Jo\",\"family_name\":\"Buyer\",\"email\":\"jo@gifts.example\",\"exp\":4102444800");
 
         /// <summary>
-        /// What a previous sign-in (J5) left on this device, after a first start: its tokens, stored with the app's
+        /// What a previous sign-in left on this device, after a first start: its tokens, stored with the app's
         /// JwtManager, its first sign-in done, and, when asked, its tutorials seen.
         /// </summary>
         public void SignedInBefore(string msalJwt, string velvizaJwt, bool tutorialsSeen = false)
@@ -122,7 +122,7 @@ namespace PriroNia.Tests
         }
 
         /// <summary>
-        /// A buyer who signed in before: the app restores the session at its start (J3, offline path, as the online one
+        /// A buyer who signed in before: the app restores the session at its start (offline path, as the online one
         /// asks the token service), then the device is online again.
         /// </summary>
         public MarketsPageModel BuyerAtMarkets(string buyer = MarketData.Buyer, bool tutorialsSeen = true)

@@ -64,9 +64,9 @@ namespace PriroNia.Tests
             Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
         }
 
-        /// <summary>J38: the scan button can't open the camera without a licence.</summary>
+        /// <summary>The scan button can't open the camera without a licence.</summary>
         [Fact]
-        public void J38_ScanButton_StopsAtLicence()
+        public void ScanButton_StopsAtLicence()
         {
             var home = GuestAtMarket();
             var errors = HeadlessPlatform.Errors.Count;
@@ -75,11 +75,11 @@ namespace PriroNia.Tests
         }
 
         /// <summary>
-        /// J38 behind the licence: code A checks the buyer in to showroom A, and the scan-complete popup's "Showroom details"
+        /// Code A checks the buyer in to showroom A, and the scan-complete popup's "Showroom details"
         /// closes the camera and shows A's details.
         /// </summary>
         [Fact]
-        public void J38_ScanShowroomCode_ChecksIn_AndOpensTheShowroomDetails()
+        public void ScanShowroomCode_ChecksIn_AndOpensTheShowroomDetails()
         {
             var camera = Scan(GuestAtMarket());
             AppHarness.Tap(camera.DetectedBarcodeCommand, new DetectedBarcodeEventArgs { Text = MarketData.ScanCodeA });
@@ -93,9 +93,9 @@ namespace PriroNia.Tests
             Assert.Empty(ModalPages());
         }
 
-        /// <summary>J38 checks: a code of another site, and one of an exhibitor not in the market, say "Something went wrong".</summary>
+        /// <summary>A code of another site, and one of an exhibitor not in the market, say "Something went wrong".</summary>
         [Fact]
-        public void J38_ForeignOrUnknownCode_SaysSomethingWentWrong_AndChecksNothingIn()
+        public void ForeignOrUnknownCode_SaysSomethingWentWrong_AndChecksNothingIn()
         {
             var home = GuestAtMarket();
             var camera = Scan(home);
@@ -111,9 +111,9 @@ namespace PriroNia.Tests
             Assert.False(HeadlessPlatform.Run(() => Showrooms().GetCheckedInShowroom(MarketData.MarketId).IsValidShowroom));
         }
 
-        /// <summary>J39: after a scan of showroom A, "add snaps" and a picture: the photo is in the album and in A's visit.</summary>
+        /// <summary>After a scan of showroom A, "add snaps" and a picture: the photo is in the album and in A's visit.</summary>
         [Fact]
-        public void J39_SnapAfterScan_SavesPhotoToAlbumAndShowroomVisit()
+        public void SnapAfterScan_SavesPhotoToAlbumAndShowroomVisit()
         {
             var home = GuestAtMarket();
             var camera = Scan(home);
@@ -134,11 +134,11 @@ namespace PriroNia.Tests
         }
 
         /// <summary>
-        /// J40: snap with no showroom checked in: the picker's search finds the Birch showrooms; choosing one opens the camera on
+        /// Snap with no showroom checked in: the picker's search finds the Birch showrooms; choosing one opens the camera on
         /// it; the camera's change showroom goes back to the picker, and another choice opens the camera on that one.
         /// </summary>
         [Fact]
-        public void J40_SnapWithoutShowroom_SearchAndSelectShowroom_GoesOnToCamera_AndChangeShowroomPicksAnother()
+        public void SnapWithoutShowroom_SearchAndSelectShowroom_GoesOnToCamera_AndChangeShowroomPicksAnother()
         {
             var home = GuestAtMarket();
             AppHarness.PlainPageForCameraPage();
@@ -163,9 +163,9 @@ namespace PriroNia.Tests
             Assert.Single(ModalPages());
         }
 
-        /// <summary>J40 check: the camera switched from scan to snap with no showroom closes and opens the picker.</summary>
+        /// <summary>The camera switched from scan to snap with no showroom closes and opens the picker.</summary>
         [Fact]
-        public void J40_ScanSwitchedToSnapWithoutShowroom_OpensThePicker()
+        public void ScanSwitchedToSnapWithoutShowroom_OpensThePicker()
         {
             var camera = Scan(GuestAtMarket());
 
@@ -175,9 +175,9 @@ namespace PriroNia.Tests
             Assert.IsType<PriroNia.Pages.SelectShowroomPage>(Assert.Single(ModalPages()));
         }
 
-        /// <summary>J40 check: a search shorter than two letters lists every showroom.</summary>
+        /// <summary>A search shorter than two letters lists every showroom.</summary>
         [Fact]
-        public void J40_OneLetterSearch_ListsAllShowrooms()
+        public void OneLetterSearch_ListsAllShowrooms()
         {
             var home = GuestAtMarket();
             AppHarness.Tap(home.MarketHomeViewModel.ScanAndSnapTappedCommand);
@@ -189,9 +189,9 @@ namespace PriroNia.Tests
             Assert.Equal(4, HeadlessPlatform.Run(() => picker.Brands.Count));
         }
 
-        /// <summary>J41: a registered buyer sees the home tutorial once; after "reset tutorials" in the flyout, again.</summary>
+        /// <summary>A registered buyer sees the home tutorial once; after "reset tutorials" in the flyout, again.</summary>
         [Fact]
-        public void J41_HomeTutorial_ShownOnce_AndAgainAfterReset()
+        public void HomeTutorial_ShownOnce_AndAgainAfterReset()
         {
             BuyerAtMarkets();
             OpenMarket();
@@ -228,9 +228,9 @@ namespace PriroNia.Tests
             return home;
         }
 
-        /// <summary>J42: the fifth search asks for a review; "yes" asks the store for one.</summary>
+        /// <summary>The fifth search asks for a review; "yes" asks the store for one.</summary>
         [Fact]
-        public void J42_FifthSearch_PromptsForReview_YesRequestsStoreReview()
+        public void FifthSearch_PromptsForReview_YesRequestsStoreReview()
         {
             var home = GuestAtBrandDirectory();
             var store = (StoreReviewStandIn)CrossStoreReview.Current;
@@ -245,9 +245,9 @@ namespace PriroNia.Tests
             Assert.IsType<MarketHomeTabbedPageModel>(Screen.CurrentPage.BindingContext);
         }
 
-        /// <summary>J42 checks: "no" requests nothing, and no second prompt comes within 24 hours (the tenth search).</summary>
+        /// <summary>"No" requests nothing, and no second prompt comes within 24 hours (the tenth search).</summary>
         [Fact]
-        public void J42_ReviewPromptAnsweredNo_RequestsNothing_AndNoSecondPromptThatDay()
+        public void ReviewPromptAnsweredNo_RequestsNothing_AndNoSecondPromptThatDay()
         {
             var home = GuestAtBrandDirectory();
             var store = (StoreReviewStandIn)CrossStoreReview.Current;
@@ -262,11 +262,11 @@ namespace PriroNia.Tests
         }
 
         /// <summary>
-        /// J43: a notification opened on the landing page with a link to showroom A reaches A's showroom details; back at
+        /// A notification opened on the landing page with a link to showroom A reaches A's showroom details; back at
         /// the market home, a second one reaches B's.
         /// </summary>
         [Fact]
-        public void J43_NotificationsWithShowroomLinks_OpenShowroomDetails_OneAfterTheOther()
+        public void NotificationsWithShowroomLinks_OpenShowroomDetails_OneAfterTheOther()
         {
             var device = new AppHarness();
             device.ServeMarket();
@@ -280,9 +280,9 @@ namespace PriroNia.Tests
             Assert.Equal(MarketData.BirchStudio, AppHarness.OpenShowroomNotification(MarketData.ExhibitorB).Brand.Name);
         }
 
-        /// <summary>J43 check: malformed links (a market id that isn't a number, a wrong host) say "Invalid Deep Link" and go nowhere.</summary>
+        /// <summary>Malformed links (a market id that isn't a number, a wrong host) say "Invalid Deep Link" and go nowhere.</summary>
         [Fact]
-        public void J43_InvalidLink_SaysInvalidDeepLink()
+        public void InvalidLink_SaysInvalidDeepLink()
         {
             var device = new AppHarness();
             device.ServeMarket();

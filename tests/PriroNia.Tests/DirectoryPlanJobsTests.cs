@@ -24,16 +24,16 @@ using Xunit;
 
 namespace PriroNia.Tests
 {
-    /// <summary>J19-J27: the market home, the brand directory and its filters, the brand popup and the market plan.</summary>
+    /// <summary>The market home, the brand directory and its filters, the brand popup and the market plan.</summary>
     [Collection("App")]
     public class DirectoryPlanJobsTests
     {
         const string All = "Alder Home, Alder Kids, Birch Garden, Birch Studio";
         const int HomeTab = 0, BrandsTab = 1, PlanTab = 2;
 
-        /// <summary>J19: a guest's market home offers log-in, and a market information link opens in the browser.</summary>
+        /// <summary>A guest's market home offers log-in, and a market information link opens in the browser.</summary>
         [Fact]
-        public void J19_Guest_HomeOffersLogIn_AndOpensMarketInformation()
+        public void Guest_HomeOffersLogIn_AndOpensMarketInformation()
         {
             var home = OpenMarketAsGuest().MarketHomeViewModel;
             var screen = Console.Out;
@@ -53,9 +53,9 @@ namespace PriroNia.Tests
             Assert.Contains("[device] Browser.Open External https://market.example/hours", output.ToString());
         }
 
-        /// <summary>J19: a market information entry without a link shows an error instead of opening the browser.</summary>
+        /// <summary>A market information entry without a link shows an error instead of opening the browser.</summary>
         [Fact]
-        public void J19_MarketInformationWithoutLink_ShowsError()
+        public void MarketInformationWithoutLink_ShowsError()
         {
             var home = OpenMarketAsGuest().MarketHomeViewModel;
 
@@ -64,9 +64,9 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { "Error: There isn’t any market information." }, AppHarness.Alerts());
         }
 
-        /// <summary>J19: a buyer's home lists the plan (showrooms not yet visited first) and a plan item opens its showroom.</summary>
+        /// <summary>A buyer's home lists the plan (showrooms not yet visited first) and a plan item opens its showroom.</summary>
         [Fact]
-        public void J19_Buyer_HomeListsThePlanNotVisitedFirst_AndOpensAShowroom()
+        public void Buyer_HomeListsThePlanNotVisitedFirst_AndOpensAShowroom()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.AlderHome, MarketData.BirchStudio);
@@ -79,9 +79,9 @@ namespace PriroNia.Tests
             Assert.Equal(MarketData.BirchStudio, AppHarness.Shows<ShowroomDetailsPageModel>().Title);
         }
 
-        /// <summary>J20: quick search on the home opens the brand directory; typing a name lists the brands that contain it.</summary>
+        /// <summary>Quick search on the home opens the brand directory; typing a name lists the brands that contain it.</summary>
         [Fact]
-        public void J20_QuickSearch_OpensTheDirectory_AndSearchListsMatchingBrands()
+        public void QuickSearch_OpensTheDirectory_AndSearchListsMatchingBrands()
         {
             var market = OpenMarketAsGuest();
 
@@ -93,9 +93,9 @@ namespace PriroNia.Tests
             Assert.Equal("Birch Garden, Birch Studio", Names(directory));
         }
 
-        /// <summary>J20: a one-letter search shows the unfiltered list, and clearing the search lists every brand again.</summary>
+        /// <summary>A one-letter search shows the unfiltered list, and clearing the search lists every brand again.</summary>
         [Fact]
-        public void J20_OneLetterOrEmptySearch_ListsAllBrands()
+        public void OneLetterOrEmptySearch_ListsAllBrands()
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -106,9 +106,9 @@ namespace PriroNia.Tests
             Assert.Equal(All, Names(directory));
         }
 
-        /// <summary>J21: a search that matches no brand shows the no-results state.</summary>
+        /// <summary>A search that matches no brand shows the no-results state.</summary>
         [Fact]
-        public void J21_SearchWithNoMatch_ShowsNoResults()
+        public void SearchWithNoMatch_ShowsNoResults()
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -118,7 +118,7 @@ namespace PriroNia.Tests
             Assert.Equal("0 matching brands", HeadlessPlatform.Run(() => ((GroupedBrandsList)DirectoryView().FindByName("GroupedList")).ResultsText));
         }
 
-        /// <summary>J21: each filter popup lists the market's choices; applying one filters the brands, clearing its pill lists all again.</summary>
+        /// <summary>Each filter popup lists the market's choices; applying one filters the brands, clearing its pill lists all again.</summary>
         [Theory]
         [InlineData("category", "Home Decor", "Candles", "Alder Home")]
         [InlineData("location", "Building 2", "Floor 3", "Birch Garden, Birch Studio")]
@@ -126,7 +126,7 @@ namespace PriroNia.Tests
         [InlineData("product attributes", null, "Eco-friendly", "Birch Garden, Birch Studio")]
         [InlineData("price point", null, "$$", "Alder Home, Alder Kids")]
         [InlineData("showroom details", null, "Appointment only", "Birch Garden, Birch Studio")]
-        public void J21_FilterPopup_AppliesAndClears(string pill, string group, string choice, string expected)
+        public void FilterPopup_AppliesAndClears(string pill, string group, string choice, string expected)
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -139,9 +139,9 @@ namespace PriroNia.Tests
             Assert.Equal(All, Names(directory));
         }
 
-        /// <summary>J21: the new and showroom-specials pills filter in place; clear all lists every brand again.</summary>
+        /// <summary>The new and showroom-specials pills filter in place; clear all lists every brand again.</summary>
         [Fact]
-        public void J21_NewAndSpecialsPills_Filter_AndClearAllListsAllBrands()
+        public void NewAndSpecialsPills_Filter_AndClearAllListsAllBrands()
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -155,9 +155,9 @@ namespace PriroNia.Tests
             Assert.Equal(All, Names(directory));
         }
 
-        /// <summary>J21: the visited pill lists the brands of the showrooms the buyer visited, or of those not visited.</summary>
+        /// <summary>The visited pill lists the brands of the showrooms the buyer visited, or of those not visited.</summary>
         [Fact]
-        public void J21_Buyer_VisitedPill_FiltersByVisit()
+        public void Buyer_VisitedPill_FiltersByVisit()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.BirchStudio);
@@ -178,9 +178,9 @@ namespace PriroNia.Tests
             Assert.Equal("Alder Home, Alder Kids", Names(directory));
         }
 
-        /// <summary>J21: "view results" with nothing chosen is ignored: the popup stays open and the list unfiltered.</summary>
+        /// <summary>"View results" with nothing chosen is ignored: the popup stays open and the list unfiltered.</summary>
         [Fact]
-        public void J21_ApplyWithNothingChosen_IsIgnored()
+        public void ApplyWithNothingChosen_IsIgnored()
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -193,9 +193,9 @@ namespace PriroNia.Tests
             Assert.False(Pill("style").FilterPill.Active);
         }
 
-        /// <summary>J22: tapping a brand opens its popup (name, showroom location, not visited); its showroom link opens the showroom.</summary>
+        /// <summary>Tapping a brand opens its popup (name, showroom location, not visited); its showroom link opens the showroom.</summary>
         [Fact]
-        public void J22_BrandPopup_ShowsTheBrand_AndOpensItsShowroom()
+        public void BrandPopup_ShowsTheBrand_AndOpensItsShowroom()
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -210,9 +210,9 @@ namespace PriroNia.Tests
             Assert.Equal(MarketData.BirchStudio, AppHarness.Shows<ShowroomDetailsPageModel>().Title);
         }
 
-        /// <summary>J22: the first tap on a brand while the search keyboard is up only closes the keyboard.</summary>
+        /// <summary>The first tap on a brand while the search keyboard is up only closes the keyboard.</summary>
         [Fact]
-        public void J22_FirstTapWhileSearching_OnlyClosesTheKeyboard()
+        public void FirstTapWhileSearching_OnlyClosesTheKeyboard()
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -224,9 +224,9 @@ namespace PriroNia.Tests
             Assert.Equal(MarketData.AlderHome, AppHarness.Shows<BrandDetailPopupPageModel>().Brand.Name);
         }
 
-        /// <summary>J23: a buyer adds a brand to the plan from the directory and the brand popup, and removes one again.</summary>
+        /// <summary>A buyer adds a brand to the plan from the directory and the brand popup, and removes one again.</summary>
         [Fact]
-        public void J23_Buyer_AddsBrandsToThePlan_AndRemovesOne()
+        public void Buyer_AddsBrandsToThePlan_AndRemovesOne()
         {
             var market = OpenMarketAsBuyer();
             ShowTab(BrandsTab);
@@ -241,9 +241,9 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.BirchStudio }, PlanBrands(MarketData.MarketId));
         }
 
-        /// <summary>J23: a guest's plan toggle adds nothing.</summary>
+        /// <summary>A guest's plan toggle adds nothing.</summary>
         [Fact]
-        public void J23_Guest_PlanToggle_AddsNothing()
+        public void Guest_PlanToggle_AddsNothing()
         {
             var directory = OpenDirectoryAsGuest();
 
@@ -253,9 +253,9 @@ namespace PriroNia.Tests
             Assert.Empty(PlanBrands(MarketData.MarketId));
         }
 
-        /// <summary>J24: a brand on the plan is marked visited from its popup; the planner shows it visited.</summary>
+        /// <summary>A brand on the plan is marked visited from its popup; the planner shows it visited.</summary>
         [Fact]
-        public void J24_Buyer_MarksAShowroomVisited()
+        public void Buyer_MarksAShowroomVisited()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.BirchStudio);
@@ -269,9 +269,9 @@ namespace PriroNia.Tests
             Assert.Equal(1, PlanItem(planner, MarketData.BirchStudio).VisitedCount);
         }
 
-        /// <summary>J24: a visited showroom is not visited again, and its brand can't be toggled off the plan.</summary>
+        /// <summary>A visited showroom is not visited again, and its brand can't be toggled off the plan.</summary>
         [Fact]
-        public void J24_VisitedShowroom_IsNotVisitedAgain_NorRemovedByToggle()
+        public void VisitedShowroom_IsNotVisitedAgain_NorRemovedByToggle()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.AlderHome);
@@ -286,9 +286,9 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.AlderHome }, PlanBrands(MarketData.MarketId));
         }
 
-        /// <summary>J25: the planner lists the plan by date added; it filters visited and not visited, and sorts by name.</summary>
+        /// <summary>The planner lists the plan by date added; it filters visited and not visited, and sorts by name.</summary>
         [Fact]
-        public void J25_Buyer_Planner_FiltersAndSorts()
+        public void Buyer_Planner_FiltersAndSorts()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.BirchStudio, MarketData.AlderHome);
@@ -305,9 +305,9 @@ namespace PriroNia.Tests
             Assert.Equal("Unscheduled: Alder Home, Birch Studio", Plan(planner));
         }
 
-        /// <summary>J25: while the custom sort is edited, a filter tap is ignored.</summary>
+        /// <summary>While the custom sort is edited, a filter tap is ignored.</summary>
         [Fact]
-        public void J25_FilterWhileEditingCustomSort_IsIgnored()
+        public void FilterWhileEditingCustomSort_IsIgnored()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.BirchStudio, MarketData.AlderHome);
@@ -320,9 +320,9 @@ namespace PriroNia.Tests
             Assert.Equal("Unscheduled: Birch Studio, Alder Home", Plan(planner));
         }
 
-        /// <summary>J26: swiping a plan item not yet visited removes it from the plan.</summary>
+        /// <summary>Swiping a plan item not yet visited removes it from the plan.</summary>
         [Fact]
-        public void J26_Buyer_SwipeRemovesAPlanItem()
+        public void Buyer_SwipeRemovesAPlanItem()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.BirchStudio, MarketData.AlderHome);
@@ -333,9 +333,9 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.AlderHome }, PlanBrands(MarketData.MarketId));
         }
 
-        /// <summary>J26: swiping a visited plan item keeps it and says why.</summary>
+        /// <summary>Swiping a visited plan item keeps it and says why.</summary>
         [Fact]
-        public void J26_SwipeOnAVisitedItem_KeepsItAndSaysWhy()
+        public void SwipeOnAVisitedItem_KeepsItAndSaysWhy()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.AlderHome);
@@ -347,9 +347,9 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.AlderHome }, PlanBrands(MarketData.MarketId));
         }
 
-        /// <summary>J27: a plan item is scheduled on a market day; the planner groups it under that day, before the unscheduled ones.</summary>
+        /// <summary>A plan item is scheduled on a market day; the planner groups it under that day, before the unscheduled ones.</summary>
         [Fact]
-        public void J27_Buyer_SchedulesAPlanItem()
+        public void Buyer_SchedulesAPlanItem()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.BirchStudio, MarketData.AlderHome);
@@ -360,9 +360,9 @@ namespace PriroNia.Tests
             Assert.Equal(day.ToString("dddd, MMM d") + ": Alder Home; Unscheduled: Birch Studio", Plan(planner));
         }
 
-        /// <summary>J27: saving with "Unscheduled" checked takes a scheduled item back to the unscheduled ones.</summary>
+        /// <summary>Saving with "Unscheduled" checked takes a scheduled item back to the unscheduled ones.</summary>
         [Fact]
-        public void J27_SavingUnscheduled_ClearsTheSchedule()
+        public void SavingUnscheduled_ClearsTheSchedule()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.AlderHome);
@@ -374,11 +374,11 @@ namespace PriroNia.Tests
         }
 
         /// <summary>
-        /// J23/J27: one plan item is scheduled and another taken off in one main-thread turn; the plan service's
+        /// One plan item is scheduled and another taken off in one main-thread turn; the plan service's
         /// subscription gets both commits at once, and the planner shows the scheduled item under its day.
         /// </summary>
         [Fact]
-        public void J27_ScheduleAndRemoveInOneTurn_PlannerShowsBoth()
+        public void ScheduleAndRemoveInOneTurn_PlannerShowsBoth()
         {
             var market = OpenMarketAsBuyer();
             var planner = AddToPlan(market, MarketData.BirchStudio, MarketData.AlderHome);
@@ -415,7 +415,7 @@ namespace PriroNia.Tests
         }
 
         /// <summary>
-        /// A registered buyer who signed in before (J3): the tokens and preferences a previous session left are stored
+        /// A registered buyer who signed in before: the tokens and preferences a previous session left are stored
         /// through the app's own services, the app is started with no network (the session is restored from the stored
         /// tokens), the network comes back, the buyer taps the market.
         /// </summary>

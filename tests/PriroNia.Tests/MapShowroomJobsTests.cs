@@ -19,13 +19,13 @@ using Xunit;
 
 namespace PriroNia.Tests
 {
-    /// <summary>J28-J37: the map tab and map page, placemarks, showroom details, contact, notes, gallery and photo viewer.</summary>
+    /// <summary>The map tab and map page, placemarks, showroom details, contact, notes, gallery and photo viewer.</summary>
     [Collection("App")]
     public class MapShowroomJobsTests
     {
         /// <summary>
         /// Starts the app on a device with the shared market on the server and opens that market: as a guest (Landing → continue as
-        /// guest), or as the buyer whose earlier sign-in the app restores (J3, offline path: the tokens its JwtManager stored and the
+        /// guest), or as the buyer whose earlier sign-in the app restores (offline path: the tokens its JwtManager stored and the
         /// first sign-in done, the tutorials dismissed; the device then comes online).
         /// </summary>
         static MarketHomeTabbedPageModel OpenMarket(bool buyer = false, Action<AppHarness> serve = null, AppHarness device = null)
@@ -103,7 +103,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J28_MapTab_ShowsTheMarketsSiteOnItsDefaultFloor_WithTheSimulatedLocationChosen()
+        public void MapTab_ShowsTheMarketsSiteOnItsDefaultFloor_WithTheSimulatedLocationChosen()
         {
             var home = OpenMarket(serve: d => d.Flags("""{"menu-options": true}"""));
             Screen.QueueAnswer("SIMULATE");
@@ -118,7 +118,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J28_MapTab_OfAMarketWithoutAMeridianSite_ShowsTheMapError()
+        public void MapTab_OfAMarketWithoutAMeridianSite_ShowsTheMapError()
         {
             OpenMarket(serve: d => Edit(d, "Market", $"\"channelShortName\": \"{MarketData.Site}\"", "\"channelShortName\": \"ELSEWHERE\""));
 
@@ -128,7 +128,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J29_TappedPlacemark_OpensItsShowroomPopup_ThenDirectionsOrShowroomDetails()
+        public void TappedPlacemark_OpensItsShowroomPopup_ThenDirectionsOrShowroomDetails()
         {
             OpenMarket();
             Tab(3);
@@ -147,7 +147,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J29_PlacemarkOfNoShowroom_ShowsTheIncorrectDataAlert()
+        public void PlacemarkOfNoShowroom_ShowsTheIncorrectDataAlert()
         {
             OpenMarket();
             Tab(3);
@@ -160,7 +160,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J30_ShowroomLocationAndDirections_OpenTheMapOnTheShowroomsFloor()
+        public void ShowroomLocationAndDirections_OpenTheMapOnTheShowroomsFloor()
         {
             OpenMarket();
             var showroom = OpenShowroom(MarketData.BirchGarden);
@@ -176,7 +176,7 @@ namespace PriroNia.Tests
         }
     
         [Fact]
-        public void J30_ExhibitorWithoutShowrooms_OpensNoMap()
+        public void ExhibitorWithoutShowrooms_OpensNoMap()
         {
             OpenMarket(serve: d => Edit(d, "ExhibitorInfo",
                 $"[{{\"buildingId\": \"Building 2\", \"floor\": \"3\", \"roomId\": \"{MarketData.RoomB}\", \"floorMapId\": \"{MarketData.FloorMapB}\"}}]", "[]"));
@@ -189,7 +189,7 @@ namespace PriroNia.Tests
         }
     
         [Fact]
-        public void J30_MapOpenedWithoutInternet_ShowsNoInternet()
+        public void MapOpenedWithoutInternet_ShowsNoInternet()
         {
             OpenMarket();
             var showroom = OpenShowroom(MarketData.BirchGarden);
@@ -202,7 +202,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J31_ShowroomDetailsFromTheDirectory_ShowTheShowroom()
+        public void ShowroomDetailsFromTheDirectory_ShowTheShowroom()
         {
             OpenMarket();
 
@@ -213,7 +213,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J31_ShowroomDetailsFromThePlan_ShowThePlannedShowroom()
+        public void ShowroomDetailsFromThePlan_ShowThePlannedShowroom()
         {
             OpenMarket(buyer: true);
             Tab(1);
@@ -229,7 +229,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J31_ShowroomDetailsFromADeepLink_ShowTheLinkedShowroom()
+        public void ShowroomDetailsFromADeepLink_ShowTheLinkedShowroom()
         {
             OpenMarket();
             Back();
@@ -240,7 +240,7 @@ namespace PriroNia.Tests
 
         /// <summary>A link opened on the landing page while offline: continuing as guest fails once with the no-internet alert, and the link is not retried.</summary>
         [Fact]
-        public void J31_DeepLinkOnTheLandingPageOffline_AlertsOnce()
+        public void DeepLinkOnTheLandingPageOffline_AlertsOnce()
         {
             var device = new AppHarness();
             device.ServeMarket();
@@ -256,7 +256,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J32_ContactInfo_CallsMailsCopiesAndOpensTheSocialLink()
+        public void ContactInfo_CallsMailsCopiesAndOpensTheSocialLink()
         {
             OpenMarket();
             AppHarness.Tap(OpenShowroom(MarketData.BirchGarden).ContactInformationTappedCommand);
@@ -277,7 +277,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J33_Notify_ComposesTheBuyersTextToTheShowroom()
+        public void Notify_ComposesTheBuyersTextToTheShowroom()
         {
             OpenMarket(buyer: true);
             var showroom = OpenShowroom(MarketData.AlderHome);
@@ -288,7 +288,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J34_ShowroomBrands_ListTheOtherBrandsItShows_AndShopOpensTheShops()
+        public void ShowroomBrands_ListTheOtherBrandsItShows_AndShopOpensTheShops()
         {
             OpenMarket();
             var showroom = OpenShowroom(MarketData.AlderHome);
@@ -305,7 +305,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J32_ContactWithoutPhoneOrEmail_CallsAndMailsNothing()
+        public void ContactWithoutPhoneOrEmail_CallsAndMailsNothing()
         {
             OpenMarket(serve: d => Edit(d, "ExhibitorInfo", $"\"telephone\": \"555-0100\", \"smsNumber\": \"555-0101\", \"email\": \"{MarketData.ExhibitorB}@showroom.example\"",
                 "\"telephone\": \" \", \"smsNumber\": \"555-0101\", \"email\": \"\""));
@@ -323,7 +323,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J33_SmsNumberWithoutDigits_ComposesNoText()
+        public void SmsNumberWithoutDigits_ComposesNoText()
         {
             OpenMarket(serve: d => Edit(d, "ExhibitorInfo", "\"smsNumber\": \"555-0101\"", "\"smsNumber\": \"ask at desk\""));
             var showroom = OpenShowroom(MarketData.AlderHome);
@@ -333,7 +333,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J34_BrandWithoutShopLink_ShowsNoUriAvailable()
+        public void BrandWithoutShopLink_ShowsNoUriAvailable()
         {
             OpenMarket(serve: d => Edit(d, "Brand", "\"velvizaUri\": \"https://shop.example/brands/5001\"", "\"velvizaUri\": \"\""));
             var showroom = OpenShowroom(MarketData.AlderHome);
@@ -355,7 +355,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J35_ShowroomNote_IsSavedAndReadBackAfterARestart()
+        public void ShowroomNote_IsSavedAndReadBackAfterARestart()
         {
             var device = new AppHarness();
             OpenMarket(buyer: true, device: device);
@@ -370,7 +370,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J35_NoteClearedAndDone_IsSavedEmpty_ButDoneWithoutAChangeSavesNothing()
+        public void NoteClearedAndDone_IsSavedEmpty_ButDoneWithoutAChangeSavesNothing()
         {
             OpenMarket(buyer: true);
             var showroom = OpenShowroom(MarketData.BirchStudio);
@@ -388,7 +388,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J35_GuestTappingNotesInARegistrationMarket_IsSignedOutToLogIn()
+        public void GuestTappingNotesInARegistrationMarket_IsSignedOutToLogIn()
         {
             OpenMarket();
             var showroom = OpenShowroom(MarketData.BirchStudio);
@@ -402,7 +402,7 @@ namespace PriroNia.Tests
         static readonly byte[] Picture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
 
         /// <summary>
-        /// Snaps a photo in a showroom as J39 saves it: the showroom's scan and snap button opens the camera on it (a plain page in
+        /// Snaps a photo in a showroom as the camera saves it: the showroom's scan and snap button opens the camera on it (a plain page in
         /// the camera page's place, behind the licence check), the shutter's PhotoCapturedCommand runs with the picture, and back
         /// closes the camera.
         /// </summary>
@@ -429,7 +429,7 @@ namespace PriroNia.Tests
         static Photo[] Photos(ShowroomGalleryPageModel gallery) => HeadlessPlatform.Run(() => gallery.ThumbnailPhotos.Where(p => p.Type == PhotoType.Normal).ToArray());
 
         [Fact]
-        public void J36_Gallery_ShowsThePhotoSnappedInTheShowroom()
+        public void Gallery_ShowsThePhotoSnappedInTheShowroom()
         {
             OpenMarket(buyer: true);
             var showroom = OpenShowroom(MarketData.AlderHome);
@@ -444,7 +444,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J36_GalleryOfAShowroomNotVisited_IsEmpty()
+        public void GalleryOfAShowroomNotVisited_IsEmpty()
         {
             OpenMarket(buyer: true);
 
@@ -454,7 +454,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J37_PhotoViewer_SavesTheNote_SharesThePhoto_AndDeletesItWhenConfirmed()
+        public void PhotoViewer_SavesTheNote_SharesThePhoto_AndDeletesItWhenConfirmed()
         {
             var (gallery, viewer) = PhotoWithNote("Blue candle set, 12 units");
             var printed = Printed(() => AppHarness.Tap(viewer.SharePhotoCommand));
@@ -467,7 +467,7 @@ namespace PriroNia.Tests
         }
 
         [Fact]
-        public void J37_DeleteCancelled_KeepsThePhotoAndItsNote()
+        public void DeleteCancelled_KeepsThePhotoAndItsNote()
         {
             var (_, viewer) = PhotoWithNote("Blue candle set");
 

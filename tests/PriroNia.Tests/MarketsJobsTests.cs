@@ -52,7 +52,7 @@ namespace PriroNia.Tests
             File.WriteAllText(file, File.ReadAllText(file).Replace(text, by));
         }
 
-        /// <summary>J9: a guest continues from the landing page to the markets list, which shows the active market only.</summary>
+        /// <summary>A guest continues from the landing page to the markets list, which shows the active market only.</summary>
         [Fact]
         public void Guest_SeesTheActiveMarketInTheMarketsList()
         {
@@ -67,7 +67,7 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.MarketName }, names);
         }
 
-        /// <summary>J9: a buyer's list puts the markets the buyer is registered for first, then the others, each by start date.</summary>
+        /// <summary>A buyer's list puts the markets the buyer is registered for first, then the others, each by start date.</summary>
         [Fact]
         public void Buyer_SeesRegisteredMarketsFirst()
         {
@@ -86,7 +86,7 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.MarketName, "Early Home Market" }, names);
         }
 
-        /// <summary>J10: pulling the list down brings in what changed on the server.</summary>
+        /// <summary>Pulling the list down brings in what changed on the server.</summary>
         [Fact]
         public void PullToRefresh_ShowsTheMarketAsTheServerNowHasIt()
         {
@@ -101,7 +101,7 @@ namespace PriroNia.Tests
             Assert.False(markets.IsRefreshing);
         }
 
-        /// <summary>J11: tapping a market syncs its data and opens its home; the tabs show its brand directory, plan and map.</summary>
+        /// <summary>Tapping a market syncs its data and opens its home; the tabs show its brand directory, plan and map.</summary>
         [Fact]
         public void TappingAMarket_OpensItsHome_WithItsBrandsInTheDirectoryTab()
         {
@@ -121,7 +121,7 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { MarketData.AlderHome, MarketData.AlderKids, MarketData.BirchGarden, MarketData.BirchStudio }, brands);
         }
 
-        /// <summary>J11 offline: a market not yet synced alerts "No internet"; one opened before opens from the device.</summary>
+        /// <summary>Offline, a market not yet synced alerts "No internet"; one opened before opens from the device.</summary>
         [Fact]
         public void Offline_AMarketNotYetSyncedAlerts_OneSyncedBeforeOpens()
         {
@@ -144,7 +144,7 @@ namespace PriroNia.Tests
             Assert.Equal(MarketData.MarketId, AppHarness.Shows<MarketHomeTabbedPageModel>().BuyerMarket.MarketId);
         }
 
-        /// <summary>J11: a market tapped while the flyout menu is open is not opened.</summary>
+        /// <summary>A market tapped while the flyout menu is open is not opened.</summary>
         [Fact]
         public void MarketTappedWithTheFlyoutOpen_IsNotOpened()
         {
@@ -158,7 +158,7 @@ namespace PriroNia.Tests
             Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
         }
 
-        /// <summary>J12: a buyer not registered for the market opens its registration link in the browser.</summary>
+        /// <summary>A buyer not registered for the market opens its registration link in the browser.</summary>
         [Fact]
         public void UnregisteredBuyer_RegisterOpensTheMarketsRegistrationLink()
         {
@@ -173,7 +173,7 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { "[device] Browser.Open External https://register.example/" + MarketData.EventCode }, calls);
         }
 
-        /// <summary>J12: a market with no registration link alerts instead of opening the browser.</summary>
+        /// <summary>A market with no registration link alerts instead of opening the browser.</summary>
         [Fact]
         public void Register_WithoutARegistrationLink_Alerts()
         {
@@ -188,7 +188,7 @@ namespace PriroNia.Tests
             Assert.Contains("Error: Registration information is not available right now.", AppHarness.Alerts());
         }
 
-        /// <summary>J13: a registered buyer's registration summary shows the QR code of badge, event, name and account.</summary>
+        /// <summary>A registered buyer's registration summary shows the QR code of badge, event, name and account.</summary>
         [Fact]
         public void RegisteredBuyer_RegistrationSummaryShowsTheBadgeQrCode()
         {
@@ -203,7 +203,7 @@ namespace PriroNia.Tests
             Assert.Equal(expected, summary.QRCodeData);
         }
 
-        /// <summary>J14: the flyout menu shows the buyer and opens help, feedback and the partner site in the browser, closing after each.</summary>
+        /// <summary>The flyout menu shows the buyer and opens help, feedback and the partner site in the browser, closing after each.</summary>
         [Fact]
         public void FlyoutMenu_ShowsTheBuyer_AndOpensHelpFeedbackAndPartnerLinks()
         {
@@ -227,7 +227,7 @@ namespace PriroNia.Tests
             Assert.False(FreshIOC.Container.Resolve<IAppStateManager>().FlyoutContainer.IsFlyoutOpen);
         }
 
-        /// <summary>J14: after a modal page (a deep-linked showroom) was shown and closed, the hamburger on the markets page opens the menu.</summary>
+        /// <summary>After a modal page (a deep-linked showroom) was shown and closed, the hamburger on the markets page opens the menu.</summary>
         [Fact]
         public void FlyoutMenu_OpensOnMarkets_AfterAModalPageWasShownAndClosed()
         {
@@ -244,7 +244,7 @@ namespace PriroNia.Tests
             Assert.True(FreshIOC.Container.Resolve<IAppStateManager>().FlyoutContainer.IsFlyoutOpen);
         }
 
-        /// <summary>J15: the flyout lists the buyer's past market; tapping it opens its activity: the showroom in the buyer's plan.</summary>
+        /// <summary>The flyout lists the buyer's past market; tapping it opens its activity: the showroom in the buyer's plan.</summary>
         [Fact]
         public void PastMarket_OpensItsActivity_WithTheShowroomsOfThePlan()
         {
@@ -260,7 +260,7 @@ namespace PriroNia.Tests
             Assert.Equal(new[] { (MarketData.ExhibitorA, MarketData.RoomA) }, activity.VisitedShowrooms.Select(s => (s.ExhibitorCoreBrandId, s.Room)));
         }
 
-        /// <summary>J15 offline: a past market not yet synced alerts "No Internet Access" and opens nothing.</summary>
+        /// <summary>Offline, a past market not yet synced alerts "No Internet Access" and opens nothing.</summary>
         [Fact]
         public void PastMarket_OfflineAndNotSynced_Alerts()
         {
@@ -275,7 +275,7 @@ namespace PriroNia.Tests
             Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
         }
 
-        /// <summary>J16: with the beta flag on, a guest's flyout offers seller access, which opens the configured seller link.</summary>
+        /// <summary>With the beta flag on, a guest's flyout offers seller access, which opens the configured seller link.</summary>
         [Fact]
         public void SellerAccess_WithTheBetaFlag_OpensTheSellerLinkForAGuest()
         {
@@ -291,7 +291,7 @@ namespace PriroNia.Tests
             Assert.Equal((MarketData.SellerLink, "BETA ACCESS"), (seller.URLlink, seller.Title));
         }
 
-        /// <summary>J16: without the flag seller access is not offered; with no seller link configured the tap opens nothing.</summary>
+        /// <summary>Without the flag seller access is not offered; with no seller link configured the tap opens nothing.</summary>
         [Fact]
         public void SellerAccess_HiddenWithoutTheFlag_AndNothingOpensWithoutALink()
         {
@@ -307,7 +307,7 @@ namespace PriroNia.Tests
             Assert.IsType<MarketsPageModel>(Screen.CurrentPage.BindingContext);
         }
 
-        /// <summary>J17: with the menu flag on, the development tools reset review tracking, simulate a client reset (signed out) and crash the app.</summary>
+        /// <summary>With the menu flag on, the development tools reset review tracking, simulate a client reset (signed out) and crash the app.</summary>
         [Fact]
         public void DevelopmentTools_ResetReviewTracking_SimulateClientReset_AndCrash()
         {
@@ -333,7 +333,7 @@ namespace PriroNia.Tests
             Assert.True(Platform.CurrentActivity.IsFinishing);
         }
 
-        /// <summary>J18: the font icons page lists the app font's single-character icons; tapping one opens its page.</summary>
+        /// <summary>The font icons page lists the app font's single-character icons; tapping one opens its page.</summary>
         [Fact]
         public void FontIcons_ListsTheFontsIcons_AndOpensOne()
         {
