@@ -348,9 +348,9 @@ namespace PriroNia.PageModels
             {
                 await CoreMethods.PopAllPopups();
             }
-            catch (RGPopupStackInvalidException policeman)
+            catch (RGPopupStackInvalidException popupStackException)
             {
-                if (!policeman.Message.Equals(NO_PAGE_IN_POPUP_STACK_MESSAGE))
+                if (!popupStackException.Message.Equals(NO_PAGE_IN_POPUP_STACK_MESSAGE))
                 {
                     throw;
                 }
@@ -502,9 +502,9 @@ namespace PriroNia.PageModels
             {
                 await CoreMethods.PopAllPopups();
             }
-            catch (RGPopupStackInvalidException policeman)
+            catch (RGPopupStackInvalidException popupStackException)
             {
-                if (!policeman.Message.Equals(NO_PAGE_IN_POPUP_STACK_MESSAGE))
+                if (!popupStackException.Message.Equals(NO_PAGE_IN_POPUP_STACK_MESSAGE))
                 {
                     throw;
                 }
