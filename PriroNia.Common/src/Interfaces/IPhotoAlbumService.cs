@@ -25,7 +25,7 @@ namespace PriroNia.Common.Interfaces
         /// </summary>
         Task<Photo> RetrievePhoto(string localIdentifier, Size? size = null, float? qualityPercentage = null, PhotoDeliveryMode photoDeliveryMode = PhotoDeliveryMode.Quality);
 
-        Task<Photo> RetrieveDetailPhoto(string localIdentifier, double height, double width);
+        Task<Photo> RetrieveDetailPhoto(string localIdentifier, double width, double height);
 
         Task<Photo> RetrieveThumbnailPhoto(string localIdentifier);
 

@@ -35,11 +35,11 @@ namespace PriroNia.Services
 
         public abstract bool ImageExists(string localIdentifier);
 
-        public Task<Photo> RetrieveDetailPhoto(string localIdentifier, double height, double width)
+        public Task<Photo> RetrieveDetailPhoto(string localIdentifier, double width, double height)
         {
             return RetrievePhoto(
                 localIdentifier,
-                new Size(height, width),
+                new Size(width, height),
                 75);
         }
 
