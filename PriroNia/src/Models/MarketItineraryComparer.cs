@@ -37,7 +37,7 @@ namespace PriroNia.Models
                     return this.ApplySortDirection(this.SortByBrandName(x, y));
               
                 case "DateAdded":
-                    return this.ApplySortDirection(this.SortByDateAddede(x,y));
+                    return this.ApplySortDirection(this.SortByDateAdded(x,y));
 
                 default:
                     throw new ArgumentOutOfRangeException($"Can't sort on column {this.columnToSortOn}");
@@ -49,7 +49,7 @@ namespace PriroNia.Models
             return x.BrandName.CompareTo(y.BrandName);
         }
 
-        private int SortByDateAddede(MarketPlanModel x, MarketPlanModel y)
+        private int SortByDateAdded(MarketPlanModel x, MarketPlanModel y)
         {
             // Dates are compared by their actual value, so the order follows the time.
             return Nullable.Compare(x.DateAdded, y.DateAdded);
