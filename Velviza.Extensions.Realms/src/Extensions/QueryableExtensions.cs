@@ -92,8 +92,7 @@ namespace Velviza.Extensions.Realms.Extensions
             // property access to its own argument.
             var parameter = (ParameterExpression)((MemberExpression)expression.Left).Expression;
 
-            var lamdaWithCompare = Expression.Lambda<Func<TSource, bool>>(expression, parameter);
-            return lamdaWithCompare;
+            return Expression.Lambda<Func<TSource, bool>>(expression, parameter);
         }
     }
 }
