@@ -55,7 +55,7 @@ namespace PriroNia.Components
 
         public object TogglePlanForBrandCommand
         {
-            get => (ICommand)GetValue(TogglePlanForBrandCommandProperty);
+            get => GetValue(TogglePlanForBrandCommandProperty);
             set
             {
                 if (Equals(TogglePlanForBrandCommand, value))
