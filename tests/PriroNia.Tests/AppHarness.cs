@@ -114,10 +114,14 @@ namespace PriroNia.Tests
             registrations[typeof(PriroNia.Pages.CameraPage)] = registration;
         }
 
+        /// <summary>A notification opened with a link to the showroom of the exhibitor.</summary>
+        public static void OpenNotification(string exhibitor) =>
+            HeadlessPlatform.Run(() => OneSignalSDK.Xamarin.OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{exhibitor}"));
+
         /// <summary>A notification opened with a link to the showroom of the exhibitor; its details show.</summary>
         public static ShowroomDetailsPageModel OpenShowroomNotification(string exhibitor)
         {
-            HeadlessPlatform.Run(() => OneSignalSDK.Xamarin.OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{exhibitor}"));
+            OpenNotification(exhibitor);
             return Shows<ShowroomDetailsPageModel>(60);
         }
 

@@ -248,7 +248,7 @@ namespace PriroNia.Tests
             AppHarness.Shows<LandingPageModel>();
             Connectivity.HostReport(NetworkAccess.None);
 
-            HeadlessPlatform.Run(() => OneSignalSDK.Xamarin.OneSignal.Default.SimulateNotificationOpened($"oblador://mobileapp.example/markets/{MarketData.MarketId}/brands/{MarketData.ExhibitorB}"));
+            AppHarness.OpenNotification(MarketData.ExhibitorB);
             HeadlessPlatform.WaitIdle(300);
 
             Assert.Single(AppHarness.Alerts());
