@@ -397,6 +397,26 @@ namespace PriroNia.Tests
             Assert.Equal(day.ToString("dddd, MMM d") + ": Alder Home", Plan(planner));
         }
 
+        /// <summary>Two plan items taken off in one main-thread turn reach the plan service as one change; both leave the plan.</summary>
+        [Fact]
+        public void TwoRemovedInOneTurn_BothLeaveThePlan()
+        {
+            var market = OpenMarketAsBuyer();
+            var planner = AddToPlan(market, MarketData.BirchStudio, MarketData.AlderHome);
+            var errors = HeadlessPlatform.Errors.Count;
+
+            HeadlessPlatform.Run(() =>
+            {
+                var plans = FreshIOC.Container.Resolve<DataStorage.Interfaces.IDataService>().GetMarketPlanService();
+                plans.RemoveMarketPlanItem(PlanItem(planner, MarketData.BirchStudio));
+                plans.RemoveMarketPlanItem(PlanItem(planner, MarketData.AlderHome));
+            });
+            HeadlessPlatform.WaitIdle(300);
+
+            Assert.Empty(HeadlessPlatform.Errors.Skip(errors));
+            Assert.Empty(PlanBrands(MarketData.MarketId));
+        }
+
         // ---- the way there, as a user goes ----
 
         /// <summary>A new device: the landing page, continue as a guest, tap the market.</summary>

@@ -143,8 +143,9 @@ namespace PriroNia.DataStorage.Services
                     var queriedMarketId = (int)args.Parameters[0];
                     var models = cachedMarketPlanModelsByMarketId[queriedMarketId];
                     // Deletions are applied before insertions and modifications, so the later
-                    // indices line up with the list after the removals.
-                    foreach (var deletedItem in args.Changes.DeletedIndices)
+                    // indices line up with the list after the removals. They run from the highest
+                    // index down, so each removal leaves the lower indices still to come in place.
+                    foreach (var deletedItem in args.Changes.DeletedIndices.OrderByDescending(index => index))
                     {
                         // The model is read before RemoveAt so the removed event can still report
                         // its MarketPlanId.
