@@ -139,6 +139,8 @@ namespace PriroNia.Tests
             await data.SynchronizeMarketDataOnMainThreadAsync(7, true, CancellationToken.None);
 
             Assert.NotNull(data.GetMarketPlanService().AddBrandToMarketPlan(buyer, 7, data.GetBrandService().GetBrands(7).Single()));
+            // A brand no exhibitor shows has no exhibitor record to plan: nothing is added.
+            Assert.Null(data.GetMarketPlanService().AddBrandToMarketPlan(buyer, 7, new EvsaVia.OblaDor.Shared.Realm.Brand.Brand { MarketId = 7 }));
 
             var plan = Served("MarketPlan").Single();
             Assert.Equal((buyer, 7), (plan["_partition"].AsString, plan["marketId"].AsInt32));

@@ -335,7 +335,7 @@ namespace PriroNia.DataStorage.Services
                 brandIdForExhibitor = brand.Id;
             }
             // otherwise create a new market plan
-            return PersistMarketPlanForBrand(buyerId, marketId, brand.ShownBy.ExhibitorCoreBrandId, null, brandIdForExhibitor);
+            return PersistMarketPlanForBrand(buyerId, marketId, brand.ShownBy?.ExhibitorCoreBrandId, null, brandIdForExhibitor);
         }
 
         /// <summary>
