@@ -258,6 +258,17 @@ namespace PriroNia.Tests
 
             Assert.Equal(("1 showroom", "0 photos"), (activity.FormattedVisitedShowrooms, activity.FormattedPhotosInfo));
             Assert.Equal(new[] { (MarketData.ExhibitorA, MarketData.RoomA) }, activity.VisitedShowrooms.Select(s => (s.ExhibitorCoreBrandId, s.Room)));
+
+            // Once the page is closed, a change to the plan no longer rebuilds its summary.
+            var shown = activity.VisitedShowrooms;
+            Screen.PressBack();
+            HeadlessPlatform.Run(() =>
+            {
+                var plans = FreshIOC.Container.Resolve<DataStorage.Interfaces.IDataService>().GetMarketPlanService();
+                plans.SaveScheduleForPlan(plans.GetMarketPlans(MarketData.PastMarketId)[0].MarketPlan, DateTime.Today);
+            });
+            HeadlessPlatform.WaitIdle(300);
+            Assert.Same(shown, activity.VisitedShowrooms);
         }
 
         /// <summary>Offline, a past market not yet synced alerts "No Internet Access" and opens nothing.</summary>

@@ -51,8 +51,7 @@ namespace PriroNia.PageModels
             this.dataService = dataService;
             this.photoAlbumService = photoAlbumService;
 
-            // These handlers are never removed, so the plan service keeps this page model alive
-            // after the page closes.
+            // These handlers are removed in OnPagePopped, so a closed page no longer rebuilds.
             var marketPlanService = dataService.GetMarketPlanService();
             marketPlanService.MarketPlanModelAdded += MarketPlanService_MarketPlanModelAdded;
             marketPlanService.ExistingMarketPlanModelUpdated += MarketPlanService_MarketPlanModelChanged;
@@ -67,6 +66,15 @@ namespace PriroNia.PageModels
         private void MarketPlanService_MarketPlanModelChanged(object sender, DataUpdatedEventArgs<MarketPlanModel> args)
         {
             Setup(BuyerMarket);
+        }
+
+        protected override void OnPagePopped(object sender, EventArgs e)
+        {
+            base.OnPagePopped(sender, e);
+
+            var marketPlanService = dataService.GetMarketPlanService();
+            marketPlanService.MarketPlanModelAdded -= MarketPlanService_MarketPlanModelAdded;
+            marketPlanService.ExistingMarketPlanModelUpdated -= MarketPlanService_MarketPlanModelChanged;
         }
 
         public override string ScreenContext => "past markets page";
